@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AutoDestroy : MonoBehaviour {
+    public float delay;
+	void Start () {
+        Destroy(gameObject, delay);
+	}
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using UnityEngine;
+
+public class CommandControll : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void Animator_SetBool(string parameter, bool value, float delay = 0f)
+	{
+		// Stopping by name only affects coroutines started by name. This one is started through an
+		// IEnumerator, so an earlier delayed set is not cancelled.
+		StopCoroutine("Animator_SetBool_Delay");
+		if (delay > 0f)
+		{
+			StartCoroutine(Animator_SetBool_Delay(parameter, value, delay));
+			return;
+		}
+		Animator component = GetComponent<Animator>();
+		if (!(component == null))
+		{
+			component.SetBool(parameter, value);
+		}
+	}
+
+	/// <summary>
+	/// Calls back with no delay after waiting, so the value is applied at once.
+	/// </summary>
+	private IEnumerator Animator_SetBool_Delay(string parameter, bool value, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		Animator_SetBool(parameter, value);
+	}
+}

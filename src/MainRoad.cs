@@ -1,0 +1,108 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Owns the ground control points; deforms them on hits and refreshes the curve and any meshes that
+/// follow it.
+/// </summary>
+public class MainRoad : MonoBehaviour
+{
+    //ground
+    public List<Transform> listPoints = new List<Transform>();
+    public PatchCurve patch;
+
+    //ceiling
+    public PatchCurve refWayA;
+    public PatchCurve refWayB;
+
+    public static MainRoad P;
+    public AnimationCurve groudCurve;
+    public double cheackSumX, cheackSumY;
+    bool isStart;
+    GroundMeshDeformer[] meshDeformes;
+    void Awake()
+    {
+        P = this;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        if (GameReferee.P != null && GameReferee.P.groundDeformRoot != null)
+        {
+            meshDeformes = GameReferee.P.groundDeformRoot.GetComponentsInChildren<GroundMeshDeformer>(true);
+        }
+        if (refWayA && refWayB)
+        {
+            // Seeded with the match seed so every client generates the same terrain.
+            Random.InitState(Match.GetMatchRndSeed());
+            float rounr = Random.Range(0f, 1f);
+            float pnPong = rounr;
+            foreach (Transform t in listPoints)
+            {
+                // Each point's height is blended between the two reference ways, drifting by 0.05
+                // to 0.08 per point.
+                pnPong = Mathf.PingPong(rounr, 1);
+                Vector3 p = t.position;
+                Vector3 t1 = refWayA.NearestPoint3D(p);
+                Vector3 t2 = refWayB.NearestPoint3D(p);
+                p.y = Vector3.Lerp(t1, t2, pnPong).y;
+                t.position = p;
+                rounr += Random.Range(0.05f, 0.08f);
+            }
+        }
+        patch.Refresh();
+        if (meshDeformes != null)
+            foreach (var item in meshDeformes)
+            {
+                item.UpdateGroundMesh();
+            }
+    }
+
+
+    // Update is called once per frame
+    void FixedUpdate()
+    {
+        if (!isStart)
+        {
+            isStart = true;
+        }
+    }
+    public void EffectFromPoint(Vector3 point, float damage, float r)
+    {
+        Vector3 deltaB = Vector3.zero;
+
+        float Bn = transform.position.y;
+        for (int i = 0; i < listPoints.Count; i++)
+        {
+            float d = Vector2.Distance(listPoints[i].position, point);
+            Vector3 bn = listPoints[i].position;
+
+            Vector3 detlaB = Vector3.down *
+              groudCurve.Evaluate(d / r) * damage * listPoints[i].localScale.z;
+            bn += detlaB;
+            // Points pushed below the road's base are lifted back above it by 30% of the
+            // overshoot.
+            if (bn.y < Bn)
+            {
+                bn.y += (Bn - bn.y) * 1.3f;
+            }
+            deltaB += detlaB;
+            listPoints[i].position = bn;
+        }
+        // The curve must refresh before the meshes and obstacles resample it.
+        patch.Refresh();
+
+        if (meshDeformes != null)
+            foreach (var item in meshDeformes)
+            {
+                item.DamageColorFromPoint(point, damage, r);
+                item.UpdateGroundMesh();
+            }
+
+        foreach (var t in GameReferee.P.tankObstacles)
+        {
+            t.Refresh();
+        }
+    }
+}

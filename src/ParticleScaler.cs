@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class ParticleScaler : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+      
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+     
+    }
+    public void OnWillRenderObject()
+    {
+        // A negative lossy x scale means a parent mirrors this object.
+        if (transform.lossyScale.x < 0)
+        { //if <0 then it is mirroring
+            // This multiplies local x and y by 5 on every render while the object stays mirrored,
+            // so the growth compounds.
+            transform.localScale = new Vector3(transform.localScale.x * 5, transform.localScale.y * 5, transform.localScale.z);
+        }
+    }
+}

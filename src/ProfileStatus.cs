@@ -1,0 +1,62 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ProfileStatus : MonoBehaviour
+{
+    public TextMeshProUGUI totalPlay_txt;
+    public TextMeshProUGUI totalWon_txt;
+    public TextMeshProUGUI totalLose_txt;
+    public TextMeshProUGUI totlaCup_txt;
+    public TextMeshProUGUI leagueCup_txt;
+    public TextMeshProUGUI clanCup_txt;
+    public Slider diagram;
+    public TextMeshProUGUI redPercent;
+    public TextMeshProUGUI greenPercent;
+
+    public void SetInfo(int totalPlay, int totalWon, int totalLose, int totalCup, int leagueCup)
+    {
+        totlaCup_txt.text = "Total : " + totalCup;
+        leagueCup_txt.text = "League : " + leagueCup;
+        clanCup_txt.text = "Clan : 0";
+
+        totalPlay_txt.text = "Total Play : <b>" + totalPlay + "</b>";
+        totalWon_txt.text = "Total Won : <b>" + totalWon + "</b>";
+        totalLose_txt.text = "Total Lose : <b>" + totalLose + "</b>";
+
+        float totlaPlay_n = totalPlay;
+        float totalWon_n = totalWon;
+        float totalLost_n = totalLose;
+
+        // With no games played the ratios below would divide by zero, so the chart is hidden
+        // instead.
+        if (totlaPlay_n == 0)
+        {
+            if (diagram != null)
+                diagram.gameObject.SetActive(false);
+        }
+        else
+        {
+            // The slider value is the win ratio in the range 0..1.
+            diagram.value = totalWon_n / totlaPlay_n;
+
+            // Maps the win ratio onto a half turn: 0 wins gives 0 rad, all wins gives PI.
+            float v = ((totalWon_n / totlaPlay_n)) * Mathf.PI;
+
+            // A point on a circle of radius 50. For example, a ratio of 0.5 gives (sin PI/2, cos
+            // PI/2) * 50 = (50, 0).
+            Vector2 pos = new Vector2(Mathf.Sin(v), Mathf.Cos(v)) * 50;
+
+            greenPercent.rectTransform.localPosition = pos;
+            redPercent.rectTransform.localPosition = pos;
+
+            // The "%" in a .NET custom format multiplies by 100, so 0.25 shows as 25 followed by
+            // the TMP space tag and "%".
+            greenPercent.text = (totalWon_n / totlaPlay_n).ToString("0<space=3>%");
+            redPercent.text = (totalLost_n / totlaPlay_n).ToString("0<space=3>%");
+
+            if (diagram != null)
+                diagram.gameObject.SetActive(true);
+        }
+    }
+}

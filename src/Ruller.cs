@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Ruller : MonoBehaviour
+{
+    public Transform a;
+    public Transform b;
+    void Update()
+    {
+
+    }
+}

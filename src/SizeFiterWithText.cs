@@ -1,0 +1,78 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+/// <summary>
+/// Sizes this rect to the preferred width of its text plus padding, optionally clamped by maxSize.
+/// </summary>
+public class SizeFiterWithText : MonoBehaviour
+{
+    public bool editMode;
+    public Text refrenceText;
+    public TextMeshProUGUI refreshTextMesh;
+    RectTransform rectTransform;
+    public Vector2 padding = new Vector2(100, 0);
+    public Vector2 maxSize;
+    public bool justChekOnActive = true;
+    private void Awake()
+    {
+        rectTransform = GetComponent<RectTransform>();
+        SetSize();
+    }
+    void Start()
+    {
+        SetSize();
+    }
+    private void OnEnable()
+    {
+        SetSize();
+    }
+
+    void SetSize()
+    {
+        // The TextMeshPro text takes precedence; refrenceText is used only when none is set.
+        if (refreshTextMesh != null)
+        {
+            rectTransform.sizeDelta = new Vector2(refreshTextMesh.preferredWidth, rectTransform.sizeDelta.y) + padding;
+        }
+        else
+        {
+            rectTransform.sizeDelta = new Vector2(refrenceText.preferredWidth, rectTransform.sizeDelta.y) + padding;
+        }
+        // A zero maxSize means no limit; otherwise each axis is clamped, so preferred width 500
+        // with padding 100 and maxSize.x 400 gives 400.
+        if (maxSize != Vector2.zero)
+        {
+            rectTransform.sizeDelta = Vector3.Min(rectTransform.sizeDelta, maxSize);
+        }
+    }
+
+    /// <summary>
+    /// With justChekOnActive off, the size is recomputed every physics step to follow changing
+    /// text.
+    /// </summary>
+    private void FixedUpdate()
+    {
+        if (!justChekOnActive)
+        {
+            SetSize();
+        }
+    }
+
+    /// <summary>
+    /// In the editor, editMode makes the size update whenever gizmos are drawn, without entering
+    /// play mode.
+    /// </summary>
+    private void OnDrawGizmos()
+    {
+        if (!editMode)
+        {
+            return;
+        }
+        if (rectTransform == null)
+        {
+            rectTransform = GetComponent<RectTransform>();
+        }
+        SetSize();
+    }
+}

@@ -1,0 +1,64 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+[System.Serializable]
+public class TankData
+{
+    public int id;
+    public int theme;
+    public int upgrade;
+    public bool isUnlock;
+
+    public TankData()
+    {
+        this.isUnlock = false;
+    }
+
+    /// <summary>
+    /// Values are parsed through text, so quoted numbers also work; isUnlock is always false here.
+    /// </summary>
+    public TankData(JObject jO)
+    {
+        this.id = int.Parse(jO["id"].ToString());
+        this.theme = int.Parse(jO["theme"].ToString());
+        this.upgrade = int.Parse(jO["upgrade"].ToString());
+    }
+
+    public TankData(string joString)
+    {
+        JObject jO = JObject.Parse(joString);
+        this.id = int.Parse(jO["id"].ToString());
+        this.theme = int.Parse(jO["theme"].ToString());
+        this.upgrade = int.Parse(jO["upgrade"].ToString());
+    }
+
+    public TankData(int id, int theme, int upgrade)
+    {
+        this.id = id;
+        this.theme = theme;
+        this.upgrade = upgrade;
+    }
+
+    public GameObject GetPerfab()
+    {
+        return TankManager.GetTankPrefabById(id);
+    }
+
+    /// <summary>
+    /// isUnlock is not written, so a round trip through JSON resets it to false.
+    /// </summary>
+    public JObject ToJson()
+    {
+        return new JObject()
+        {
+            ["id"] = this.id,
+            ["theme"] = this.theme,
+            ["upgrade"] = this.upgrade,
+        };
+    }
+
+    public override string ToString()
+    {
+        return ToJson().ToString();
+    }
+}

@@ -1,0 +1,149 @@
+using System.Collections;
+using UnityEngine;
+
+public class UIProfileTankManager : MonoBehaviour
+{
+  public static UIProfileTankManager p;
+  public Camera cam;
+  private Tank currentTank;
+
+  /// <summary>
+  /// Sets the static instance and keeps the preview camera off until a texture is requested.
+  /// </summary>
+  void Awake()
+  {
+    p = this;
+    cam.enabled = false;
+  }
+  void Start()
+  {
+
+  }
+  public void ShowMyTank()
+  {
+    StartCoroutine(_ShowMyTank());
+  }
+    public void ShowUserTank(TankData tankData)
+    {
+      StartCoroutine(_ShowUserTank(tankData));
+    }
+  public RenderTexture GetRenderTexture(Vector2 resulation)
+  {
+    return GetRenderTexture((int)resulation.x, (int)resulation.y);
+  }
+  /// <summary>
+  /// Returns a new texture of the given size; with no camera it comes back unrendered, otherwise
+  /// the camera is enabled and renders into it once.
+  /// </summary>
+  public RenderTexture GetRenderTexture(int width, int height)
+  {
+    RenderTexture renderTexture = new RenderTexture(width, height, 0);
+    if (cam == null)
+    {
+      return renderTexture;
+    }
+
+    cam.enabled = true;
+    // Keeps the texture from being freed by an unload of unused assets while UI still shows it.
+    renderTexture.hideFlags = HideFlags.DontUnloadUnusedAsset;
+    cam.targetTexture = renderTexture;
+    cam.Render();
+
+    return renderTexture;
+  }
+
+  public int GetMyTankId()
+  {
+    return TankManager.GetIndexById(GameNetwork.GetOnlinePrefsInteger("CurrentTankId", 0));
+  }
+
+  /// <summary>
+  /// Clears any shown tank, spawns the player's current tank under this object, and moves it to its
+  /// resting x one frame later.
+  /// </summary>
+  IEnumerator _ShowMyTank(int upgrade = -1)
+  {
+    Remove();
+
+    int userTank = this.GetMyTankId();
+
+    GameObject go = Instantiate(TankManager.instance.tanks[userTank].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
+    go.transform.parent = transform;
+    Tank tank = go.GetComponent<Tank>();
+    currentTank = tank;
+    TankController tc = go.GetComponent<TankController>();
+    TankProperties tp = go.GetComponent<TankProperties>();
+
+    // A negative upgrade, the default, goes to the custom-properties path; zero or more loads the
+    // saved properties.
+    if (upgrade < 0)
+    {
+        tp.LoadCustomProperties(upgrade, 1);
+    }
+    else
+    {
+        tp.LoadProperties();
+    }
+    tc.xTimePos = -15f;
+    tc.moveSpeed = 15f;
+
+    // Waits one frame so the tank starts from its entry x before the final x and side are set.
+    yield return true;
+
+    tc.xTimePos = -21f;
+    tank.sessionPosition = SessionPosition.Right;
+  }
+    public TankData GetMyTankData()
+    {
+        int tankIndext = this.GetMyTankId();
+        int theme = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndext + ")theme", 0);
+        int upgrade = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndext + ")upgrade", 0);
+        return new TankData(tankIndext, theme, upgrade);
+    }
+    /// <summary>
+    /// Same as the own-tank preview but uses the given theme and upgrade and a nearer start x.
+    /// </summary>
+    public IEnumerator _ShowUserTank(TankData tankData)
+  {
+    Remove();
+
+    int userTank = TankManager.GetIndexById(tankData.id);
+
+    GameObject go = Instantiate(TankManager.instance.tanks[userTank].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
+    go.transform.parent = transform;
+    Tank tank = go.GetComponent<Tank>();
+    currentTank = tank;
+    TankController tc = go.GetComponent<TankController>();
+    TankProperties tp = go.GetComponent<TankProperties>();
+
+    tp.LoadCustomProperties(tankData.theme, tankData.upgrade);
+    tc.xTimePos = -10f;
+    tc.moveSpeed = 15f;
+
+    yield return true;
+
+    tc.xTimePos = -21f;
+    tank.sessionPosition = SessionPosition.Right;
+  }
+  public void RefreshTank()
+  {
+    if(currentTank != null)
+    {
+      TankProperties tp = currentTank.GetComponent<TankProperties>();
+      tp.LoadProperties();
+    }
+  }
+  /// <summary>
+  /// Destroys every child that has a TankController, so only one preview tank remains after a new
+  /// spawn.
+  /// </summary>
+  public void Remove()
+  {
+    TankController[] tcs = GetComponentsInChildren<TankController>();
+
+    foreach (TankController tc in tcs)
+    {
+      Destroy(tc.gameObject);
+    }
+  }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Actor with a mass value.
+/// </summary>
+public class Vehicle : Actor {
+    public float mass;
+
+}
