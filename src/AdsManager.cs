@@ -111,7 +111,7 @@ public class AdsManager : MonoBehaviour
 
                 if (resultCallbackCustom != null)
                 {
-                    resultCallbackCustom(result);
+                    resultCallbackCustom((AdsShowResult)result);
                 }
             };
 

@@ -164,7 +164,7 @@ public class AutoLogin_Scene : MonoBehaviour {
     public void PlayOffline() {//UI
         Match.MakeOffline();
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.Button , AnalyticsManager.Event.PracticeOffline_Connection);
-        LevelManager.LoadScene("level_OldDesert" , addLoadMap: true  , fadeOut: true);
+        LevelManager.LoadScene("level_OldDesert" , fade: true  , loadingText: true);
     }
 
     public void TryAgain() {

@@ -338,7 +338,7 @@ public class ChatUI : MonoBehaviour
 				}
 				// Your own message shows on the left for position ONE, or for TWO when the camera
 				// is reversed. Incoming messages use the opposite test.
-				if (Match.GetMyPositoin() == (reverseCam ? Position.TWO : Position.ONE))
+				if (Match.GetMyPositoin() == (reverseCam ? SessionPosition.Right : SessionPosition.Left))
 				{
 					playerLeft.ShowMessage(chatMessage, 4f);
 				}
@@ -368,7 +368,7 @@ public class ChatUI : MonoBehaviour
 				{
 					reverseCam = GameManager.P.reverseCam;
 				}
-				if (Match.GetMyPositoin() == (reverseCam ? Position.ONE : Position.TWO))
+				if (Match.GetMyPositoin() == (reverseCam ? SessionPosition.Left : SessionPosition.Right))
 				{
 					playerLeft.ShowMessage(chatMessage, 4f);
 				}

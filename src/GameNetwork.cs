@@ -1,4 +1,3 @@
-using Firebase.Messaging;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

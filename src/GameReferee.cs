@@ -227,7 +227,7 @@ public class GameReferee : MonoBehaviour
 		tankP = obj.GetComponent<TankProperties>();
 		tank = tankP.tank;
 		tankC = tankP.tankController;
-		tankP.tankController.GetTank().SetPower(0.12f);
+		tankP.tankController.GetTank().SetPower(0.12f, 0);
 		tankP.SetTankData(Match.GetLeftPlayer().tankData);
 		tank.defenceLevel = Match.GetLeftPlayer().defenceLevel;
 		// Tanks spawn 20 units beyond their start spot and drive in at 273. For example, a start
@@ -240,7 +240,7 @@ public class GameReferee : MonoBehaviour
 		tankP = obj.GetComponent<TankProperties>();
 		tank = tankP.tank;
 		tankC = tankP.tankController;
-		tankP.tankController.GetTank().SetPower(0.12f);
+		tankP.tankController.GetTank().SetPower(0.12f, 0);
 		tankP.SetTankData(Match.GetRightPlayer().tankData);
 		tank.defenceLevel = Match.GetRightPlayer().defenceLevel;
 		tankC.xTimePos = Match.GetStartDistacne() + 20f;
@@ -296,11 +296,11 @@ public class GameReferee : MonoBehaviour
 		}
 		if (Match.GetMatchType() == MatchType.Training)
 		{
-			GameManager.SetCanUse(isCanUse: false);
+			GameManager.SetCanUse(state: false);
 		}
 		else if (Match.GetMatchType() == MatchType.Offline)
 		{
-			GameManager.SetCanUse(isCanUse: true);
+			GameManager.SetCanUse(state: true);
 		}
 		else if (GameManager.P.IsOnlineGame())
 		{
@@ -727,7 +727,7 @@ public class GameReferee : MonoBehaviour
 		yield return new WaitForFixedUpdate();
 		if (packet.HasValue("FireAngle") && packet.HasValue("AngleTime"))
 		{
-			tankController.SetTubeAngle(packet.GetFloat("FireAngle"), packet.GetFloat("AngleTime"), isFromNetwork: false);
+			tankController.SetTubeAngle(packet.GetFloat("FireAngle"), packet.GetFloat("AngleTime"), force: false);
 			while (tankController.GetTank().IsMoveTube())
 			{
 				yield return new WaitForFixedUpdate();
@@ -1279,7 +1279,7 @@ public class GameReferee : MonoBehaviour
 		Debug.Log("FirstTutorial 1");
 		Revolver.instance.GoToSlot(7);
 		int sims = 0;
-		Coroutine enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon));
+		Coroutine enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		TutorialManager.TutorialClass tutItem2 = TutorialManager.GetTutorialWithKey("Wellcom");
 		tutItem2.Start();
 		yield return new WaitForSecondsRealtime(0.2f);
@@ -1295,7 +1295,7 @@ public class GameReferee : MonoBehaviour
 		yield return Tutorial_TapToFire();
 		tutItem2.End();
 		FireController.ForceShow = false;
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		ControlPanel.p.Close();
 		yield return Tut_WaitForAllBullets();
 		// Tutorials set the turn by hand because _TurnProcess does not run in Training.
@@ -1306,7 +1306,7 @@ public class GameReferee : MonoBehaviour
 		yield return GetRightTank().ai.TUT_FIRE_TO_ENAMY("Free");
 		yield return Tut_WaitForAllBullets();
 		turn = SessionPosition.Left;
-		GameManager.SetCanUse(isCanUse: true);
+		GameManager.SetCanUse(state: true);
 		FireController.P.Work(work: false);
 		FireController.SetTutorialMode(isTut: false);
 		ControlPanel.p.Open();
@@ -1317,9 +1317,9 @@ public class GameReferee : MonoBehaviour
 		yield return Util.FIXED_WAIT(1.5f);
 		yield return Tutorial_MoveSlider();
 		tutItem2.End();
-		enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon));
+		enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		ControlPanel.p.moveSlider.interactable = false;
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		tutItem2 = TutorialManager.GetTutorialWithKey("SafedYourPosition");
 		tutItem2.Start();
 		while (!tutItem2.IsEnded())
@@ -1342,7 +1342,7 @@ public class GameReferee : MonoBehaviour
 		yield return Tutorial_TapToFire();
 		FireController.ForceShow = false;
 		FireController.SetTutorialMode(isTut: false);
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		yield return Tut_WaitForAllBullets();
 		tutItem2 = TutorialManager.GetTutorialWithKey("InGameWin");
 		tutItem2.Start();
@@ -1365,7 +1365,7 @@ public class GameReferee : MonoBehaviour
 		balloon.targetPoint = balloonTargetPoint;
 		balloon.Show();
 		yield return new WaitForSeconds(1f);
-		Coroutine job = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon));
+		Coroutine job = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		TutorialManager.TutorialClass tutItem = TutorialManager.GetTutorialWithKey("BalloonText1");
 		tutItem.Start();
 		ControlPanel.p.Open();
@@ -1388,15 +1388,15 @@ public class GameReferee : MonoBehaviour
 		Revolver.instance.GoToSlot(6);
 		yield return new WaitForSeconds(1f);
 		yield return Tutorial_TapToFire();
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		turn = SessionPosition.Right;
 		ControlPanel.p.Close();
 		yield return new WaitForSeconds(2f);
-		yield return GetRightTank().ai.TUT_FIRE_TO_POINT("Hammer", GetLeftTank().transform.position + Vector3.right * 6f, free: false);
+		yield return GetRightTank().ai.TUT_FIRE_TO_POINT("Hammer", GetLeftTank().transform.position + Vector3.right * 6f, staticRndSeed: false);
 		yield return Tut_WaitForAllBullets();
 		balloon.Hide();
 		turn = SessionPosition.Left;
-		job = StartCoroutine(GetLeftTank().ai.SimulateShooting(smallBank.transform.position, AiSimType.Bank));
+		job = StartCoroutine(GetLeftTank().ai.SimulateShooting(smallBank.transform.position, AiSimType.Bank, 0f));
 		tutItem = TutorialManager.GetTutorialWithKey("BankText");
 		tutItem.Start();
 		while (!tutItem.IsEnded())
@@ -1410,10 +1410,10 @@ public class GameReferee : MonoBehaviour
 		{
 			yield return true;
 		}
-		GameManager.SetCanUse(isCanUse: true);
+		GameManager.SetCanUse(state: true);
 		ControlPanel.p.Open();
 		ControlPanel.p.DisableAll();
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		yield return job;
 		part = uiTutorial.GetPart("Revolver_SwipLeft");
 		part.Play();
@@ -1426,13 +1426,13 @@ public class GameReferee : MonoBehaviour
 		fireWay.tutTempTargetPoint = smallBank.transform.position;
 		FireController.SetProgressIntensity(0.7f);
 		yield return new WaitForSeconds(0.5f);
-		GameManager.SetCanUse(isCanUse: true);
+		GameManager.SetCanUse(state: true);
 		ControlPanel.p.DisableAll();
 		yield return new WaitForSeconds(0.4f);
 		yield return Tutorial_TryAiming(fireWay, forBank: true);
 		UnityEngine.Object.Destroy(fireWay.gameObject);
 		smallBank.HideHint();
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		yield return Tutorial_TapToFire();
 		yield return Tut_WaitForAllBullets();
 		ControlPanel.p.DisableAll();
@@ -1471,7 +1471,7 @@ public class GameReferee : MonoBehaviour
 				isFitstShow = false;
 			}
 			yield return new WaitForSecondsRealtime(1f);
-			GameManager.SetCanUse(isCanUse: true);
+			GameManager.SetCanUse(state: true);
 			while (!FireController.P.IsWorking())
 			{
 				yield return new WaitForEndOfFrame();
@@ -1502,7 +1502,7 @@ public class GameReferee : MonoBehaviour
 				done = true;
 			}
 		}
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 	}
 
 	/// <summary>
@@ -1528,7 +1528,7 @@ public class GameReferee : MonoBehaviour
 				isFitstShow = false;
 			}
 			yield return new WaitForSecondsRealtime(1f);
-			GameManager.SetCanUse(isCanUse: true);
+			GameManager.SetCanUse(state: true);
 			while (!FireController.P.IsWorking())
 			{
 				yield return new WaitForEndOfFrame();
@@ -1568,7 +1568,7 @@ public class GameReferee : MonoBehaviour
 				done = true;
 			}
 		}
-		GameManager.SetCanUse(isCanUse: false);
+		GameManager.SetCanUse(state: false);
 		FireController.P.forceGreen = true;
 	}
 
@@ -1608,7 +1608,7 @@ public class GameReferee : MonoBehaviour
 		tutItem.Start();
 		yield return new WaitForSeconds(1f);
 		ControlPanel.p.moveSlider.interactable = true;
-		GameManager.SetCanUse(isCanUse: true);
+		GameManager.SetCanUse(state: true);
 		while (!GetLeftTank().GetTank().IsMoveing())
 		{
 			yield return new WaitForFixedUpdate();

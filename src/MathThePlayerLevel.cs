@@ -1,5 +1,3 @@
-using ApolloSystem;
-using GooglePlayGames.BasicApi;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -43,7 +43,7 @@ public class NotificationUISlot : MonoBehaviour
             rect.localScale = Vector3.one;
             icon.enabled = false;
         }
-        if (message.type == NotificationMessage.MessageType.Default)
+        if (message.type == NotificationMessage.MessageType.Normal)
         {
             if (message.icon != null)
             {

@@ -344,7 +344,7 @@ public class ProfileUI : MonoBehaviour
             {
                 if(TankManager.ExistTanks(profileInfo.currentTankId))
                 {
-                    UIGameTanks.p.SetTanks(profileInfo.tanksData);
+                    UIGameTanks.p.SetTanks(profileInfo.tanksData, !isMyProfile);
                     UIGameTanks.p.ShowSelectedTank(profileInfo.currentTankId);
                     // The render texture is sized to the icon's rect so the preview matches its
                     // on-screen resolution.

@@ -1,4 +1,3 @@
-using TTSDK;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using SmartLib.Mouse;
-using TTSDK;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,11 +1,8 @@
 using UnityEngine;
-using JoostenProductions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using MergingTanks;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Garage screen controller: fills the three ammo slots, sells and upgrades ammo, power-ups, tanks,
@@ -631,7 +628,7 @@ public class Upgrade : MonoBehaviour
         UpgradeMessageBox.p.ShowArmor(cost, upgradeXp , () => {
         
             AudioManager.PlayAudioFx(ShareResource.instance.buyAndUpgradeAudioFx, 0.6f, 1.0f);
-            GameNetwork.EarnArmor();
+            GameNetwork.EarnArmor(1);
 
             AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.ItemIds.UpgradeArmory, GameNetwork.GetArmor());
             RefreshControllPanel();
@@ -644,7 +641,7 @@ public class Upgrade : MonoBehaviour
     {
         GameObject go = UIGameTanks.p.GetCurrentTank();
         TankProperties tankP = go.GetComponent<TankProperties>();
-        UpgradeMessageBox.p.ShowOutward(tankP);
+        UpgradeMessageBox.p.ShowOutward(tankP, null);
     }
 
     public void UpgradeDefence()
@@ -666,7 +663,7 @@ public class Upgrade : MonoBehaviour
         UpgradeMessageBox.p.ShowDefence(cost,  () => {
 
             AudioManager.PlayAudioFx(ShareResource.instance.buyAndUpgradeAudioFx, 0.6f, 1.0f);
-            GameNetwork.EarnDefenceLevel();
+            GameNetwork.EarnDefenceLevel(1);
             AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.ItemIds.UpgradeDefense, GameNetwork.GetDefenceLevel());
             RefreshControllPanel();
             

@@ -1,15 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using TankToTank;
-using TankToTank.AdsManager;
-using TankToTank.Analytics;
-using TankToTank.Game;
-using TankToTank.UserData;
 using TMPro;
 using UnityEngine;
-using UnityEngine.TextCore.LowLevel;
 using UnityEngine.UI;
-using Utility = TankToTank.Utility;
 
 /// <summary>
 /// Singleton dialog for purchases and upgrades. Every Show method starts with OpenWindow then

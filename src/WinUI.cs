@@ -1,7 +1,6 @@
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
-using EchoNet;
 
 public class WinUI : MonoBehaviour
 {

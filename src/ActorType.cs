@@ -1,0 +1,7 @@
+/// <summary>
+/// Who controls an actor.
+/// </summary>
+public enum ActorType
+{
+    player,
+}

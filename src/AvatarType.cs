@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of avatar; Systematic avatars are not offered in the avatar shop.
+/// </summary>
+public enum AvatarType
+{
+    Systematic,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Where the match camera is pushed for an effect.
+/// </summary>
+public enum CameraEffectOffset
+{
+    Normal,
+    Left,
+    Right,
+    DroneZoomBack,
+    AirforceZoomBack,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a challenge cell.
+/// </summary>
+public enum ChallengeType
+{
+    Normal,
+}

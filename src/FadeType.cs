@@ -1,0 +1,8 @@
+/// <summary>
+/// Direction of a menu or message box fade.
+/// </summary>
+public enum FadeType
+{
+    FadeIn,
+    FadeOut,
+}

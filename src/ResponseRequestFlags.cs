@@ -1,0 +1,8 @@
+/// <summary>
+/// State of a request waiting for its answer.
+/// </summary>
+public enum ResponseRequestFlags
+{
+    Down,
+    Wait,
+}
