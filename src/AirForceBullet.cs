@@ -67,7 +67,7 @@ public class AirForceBullet : BulletBase {
 
 
         var item = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Damage);
-        float dmg = item.GetValueUpgrade(properties, upgradeLevel);
+        float dmg = item.GetValueUpgrade(properties, upgrade);
 
         // Damage is a percentage of the league coins; for example, 25 with 1000 league coins gives
         // a cost of 250.

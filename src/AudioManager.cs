@@ -204,8 +204,8 @@ public class AudioManager : MonoBehaviour
         ShareResource.aduioFxActive = PlayerPrefs.GetInt("aduioFxActive", 1) == 1 ? true : false;
         ShareResource.aduioFxVolume = ShareResource.aduioFxActive ? 1 : 0;
 
-        // Music state is read from the same "aduioFxActive" key as effects.
-        ShareResource.musicActive = PlayerPrefs.GetInt("aduioFxActive", 1) == 1 ? true : false;
+        // Music state is read from the "musicActive" key that SetMusicState saves.
+        ShareResource.musicActive = PlayerPrefs.GetInt("musicActive", 1) == 1 ? true : false;
         ShareResource.musicVolume = ShareResource.musicActive ? 1 : 0;
     }
 

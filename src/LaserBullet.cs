@@ -134,6 +134,7 @@ public class LaserBullet : BulletBase
 		{
 			flag1 = true;
 			Simulate(0.01f);
+			_hitTag = hitTag; _hitTransfrom = hitTransform;
 			// Damage is applied at the end point before the closing effects play.
 			OnHit(shootingCurve.TimeToPos(hitTime), Vector3.zero, true);
 		

@@ -284,6 +284,7 @@ public class MainMenu : MonoBehaviour {
         GameStaticData.data.selectedLeague = ofLeague;
         Inventory.SetOfflineDefault();
         GameStaticData.data.gameMode = GameMode.OfflineTowPlayer;
+        Match.MakeOffline();
         LevelManager.LoadScene("level_OldDesert");
         
     }

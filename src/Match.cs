@@ -152,10 +152,9 @@ public class Match
 		if(chatMessage !=null){
 			var packet = new DataFrame();
 			packet.other = id;
-			// SendAction already sends the frame as a MATCH_ACTION, so the following
-			// GameNetwork.SendFrame sends the same chat packet a second time.
+			// SendAction sends the frame as a MATCH_ACTION, so the chat packet goes out once,
+			// like every other match action.
 			SendAction("CHAT_MESSAGE", packet);
-			GameNetwork.SendFrame(packet);
 			AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.Event.SendChat, id.ToString());
 			// Bots never get chat over the network, so both tanks are told locally and each bot
 			// reacts to the sticker id.
@@ -276,7 +275,7 @@ public class Match
 			if(UnityEngine.Random.Range(0,100)<70){
 				oppTank.theme = 0; 
 			}else{
-				GameObject tankPrefab = TankManager.GetTankPrefabById(TankManager.GetIndexById(oppTank.id));
+				GameObject tankPrefab = TankManager.GetTankPrefabById(oppTank.id);
 				List<TankTheme> themesList = tankPrefab.GetComponent<TankProperties>().themes;
 				// Random.Range with int arguments excludes the upper bound, so the index stays
 				// inside the theme list; an empty list would throw here.

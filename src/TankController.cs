@@ -184,7 +184,7 @@ public class TankController : MonoBehaviour
                     GameReferee.P._network_game_data.SetValue("AIR_FORCE_UPGRADE", upgradeLevel);
                 }
 
-                AirForce af = AirForce.MakeNewAirforce(ammo.upgradeLevel, ammo);
+                AirForce af = AirForce.MakeNewAirforce(upgradeLevel, ammo);
                 af.AttactFromTank(GetTank());
 
                 if (IsOwnerTank())

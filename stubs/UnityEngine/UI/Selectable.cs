@@ -11,5 +11,11 @@ namespace UnityEngine.UI
 
         /// The target graphic when it is an Image.
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+
+        /// As in Unity, an unset target graphic becomes the Graphic on the same object.
+        protected virtual void Awake()
+        {
+            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+        }
     }
 }

@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using static SceneKit;
+
+/// <summary>
+/// The garage (the "Upgrade" menu, Upgrade.cs): the ammo list the garage fills from the AmmoManager
+/// asset, the three power-up cards, the ammo wheel, the armour / defence / paint bars, the tank
+/// buttons, the play button (MainMenu.StartMatch) and the garage tutorials by level. Clicks:
+/// "Upgrade.UpgradeArmor", "Upgrade.UpgradeDefence", "Upgrade.BuyTank", "Upgrade.AutoLoad",
+/// "Upgrade.NextTank", "PlayMatch.onClick"; an ammo card's buttons are "btn" and "upgradeBtn".
+/// </summary>
+public static partial class MenuScenes
+{
+    static void BuildGarage(Menu menu, MainMenu mainMenu)
+    {
+        GameObject go = menu.gameObject;
+        go.AddComponent<ElementRefrence>();
+        go.AddComponent<Animator>().AddState("Idle", 0f);
+        Upgrade garage = go.AddComponent<Upgrade>();
+        garage.playBtn = Btn("PlayMatch", go.transform, mainMenu.StartMatch).GetComponent<RectTransform>();
+
+        MatchInfoSlot info = UI<MatchInfoSlot>("MatchInfo", go.transform);
+        info.leagueName = Text("leagueName", info.transform);
+        info.entryCoins = Text("entryCoins", info.transform);
+        info.prizeCoins = Text("prizeCoins", info.transform);
+        garage.matchInfoSlot = info;
+
+        ScrollRect gunScroll = Scroll("GunList", go.transform);
+        garage.gunList = gunScroll.gameObject.AddComponent<ScrollRectSnap>();
+        garage.ammoItem_ref = AmmoCard("AmmoItem", go.transform, false);
+        Transform powerUps = UI("PowerUps", go.transform).transform;
+        garage.superPowerItem_1 = AmmoCard("PowerUp1", powerUps, true);
+        garage.superPowerItem_2 = AmmoCard("PowerUp2", powerUps, true);
+        garage.superPowerItem_3 = AmmoCard("PowerUp3", powerUps, true);
+        garage.superPowerItem_4 = AmmoCard("PowerUp4", powerUps, true);
+
+        garage.themeList = Scroll("ThemeList", go.transform);
+        garage.themeSlot_ref = UI<ThemeSlotUI>("ThemeSlot", go.transform);
+        garage.themeSlot_ref.gameObject.AddComponent<Button>();
+        garage.buyBtn = Btn("BuyTank", go.transform, garage.BuyTank).gameObject;
+        garage.upgradeBtn = Btn("UpgradeTank", go.transform, garage.UpgradeSelectedTank).gameObject;
+        garage.unlockBtn = UI<ButtonLable>("UnlockTank", go.transform);
+        garage.unlockBtn.lable_txt = Text("lable", garage.unlockBtn.transform);
+        garage.tankView = UI<RawImage>("TankView", go.transform);
+        garage.armorUpgradeProgress = UpgradeBar("Armor", go.transform);
+        garage.defenceUpgradeProgress = UpgradeBar("Defence", go.transform);
+        garage.outwardUpgradeProgress = UpgradeBar("Outward", go.transform);
+        garage.autoLoad_btn = Btn("AutoLoad", go.transform, garage.AutoLoad);
+        garage.autoLoad_btn.gameObject.AddComponent<Animator>().AddState("Idle", 0f);
+
+        Revolver revolver = UI<Revolver>("Revolver", go.transform);
+        revolver.gameObject.AddComponent<CanvasGroup>();
+        revolver.selectedSlot = None<Slot>();
+        revolver.slots = new Slot[8];
+        for (int i = 0; i < 8; i++)
+        {
+            Slot slot = UI<Slot>("Slot" + i, revolver.transform);
+            slot.ammo = None<Ammo>();
+            slot.image = slot.gameObject.AddComponent<Image>();
+            slot.lable = UI<Text>("Lable", slot.transform);
+            slot.gameObject.AddComponent<Button>().targetGraphic = slot.image;
+            UI("Fire", slot.transform, false);
+            revolver.slots[i] = slot;
+        }
+
+        RectTransform play = garage.playBtn;
+        garage.garageTutorial = GarageTutorial(go.transform, "garage", play,
+            "This is your garage. Load three bullets and go!", "Pick a light bullet.", "Pick a medium bullet.", "Pick a heavy bullet.");
+        garage.upgradeTutorial = GarageTutorial(go.transform, "upgrade", play,
+            "Stronger bullets win battles.", "Upgrade your light bullet.", "Upgraded!", "Pick a light bullet.", "Pick a medium bullet.", "Pick a heavy bullet.");
+        garage.autoLoadTutorial = GarageTutorial(go.transform, "autoLoad", play, "Auto load fills your wheel with your last bullets.");
+        garage.autoLoadTutorial.parts[0].targetRect = garage.autoLoad_btn.GetComponent<RectTransform>();
+        garage.buyTankTutorial = GarageTutorial(go.transform, "buyTank", play, "You can buy a new tank now!");
+        garage.buyTankTutorial.parts[0].targetRect = garage.buyBtn.GetComponent<RectTransform>();
+    }
+
+    /// <summary>An ammo card: icon, lock, labels, the upgrade bar (inside its own panel) and the two buttons.</summary>
+    static AmmoItem AmmoCard(string name, Transform parent, bool active)
+    {
+        AmmoItem card = UI<AmmoItem>(name, parent, active);
+        card.item = None<Ammo>();
+        Transform t = card.transform;
+        card.icon = UI<Image>("icon", t);
+        card.lockIcon = UI<Image>("lockIcon", t);
+        card.lable = Text("lable", t);
+        card.value = Text("value", t);
+        card.upgradeSlider = UpgradeBar("upgradeSlider", UI("UpgradePanel", t).transform);
+        card.upgradeBtn = Btn("upgradeBtn", t);
+        card.btn = Btn("btn", t);
+        card.buyPanel = UI("buyPanel", t).GetComponent<RectTransform>();
+        card.backGroundImg = UI<Image>("backGround", t);
+        card.commingSon = UI("commingSoon", t, false);
+        return card;
+    }
+
+    /// <summary>An upgrade bar on a slider (its fill rect holds an Image), with its label and "available" badge.</summary>
+    static UpgradeProgress UpgradeBar(string name, Transform parent)
+    {
+        UpgradeProgress bar = UI<UpgradeProgress>(name, parent);
+        bar.slider = UI<Slider>("slider", bar.transform);
+        bar.slider.fillRect = UI<Image>("fill", bar.slider.transform).rectTransform;
+        bar.sliderLable = Text("lable", bar.transform);
+        bar.availableBadge = UI("availableBadge", bar.transform, false);
+        bar.maxIcon = UI<Image>("maxIcon", bar.transform);
+        return bar;
+    }
+
+    /// <summary>A garage tutorial: one part per step (the garage sets the ammo targets when it fills its list), then the play button.</summary>
+    static TutorialItem GarageTutorial(Transform parent, string title, RectTransform play, params string[] steps)
+    {
+        TutorialItem item = UI(title + "Tutorial", parent).AddComponent<TutorialItem>();
+        item.title = title;
+        item.parts = new List<TutorialItem.TutorialPart>();
+        foreach (string step in steps)
+        {
+            item.parts.Add(new TutorialItem.TutorialPart
+            {
+                name = step, targetRect = None<RectTransform>(), viewRect = None<RectTransform>(),
+                intractType = TutorialItem.IntractType.Tap, description = step,
+            });
+        }
+        item.parts.Add(new TutorialItem.TutorialPart
+        {
+            name = "play", targetRect = play, viewRect = None<RectTransform>(), intractType = TutorialItem.IntractType.Tap,
+            description = "Tap Play to find an opponent.",
+        });
+        return item;
+    }
+}

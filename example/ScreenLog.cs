@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using TMPro;
+
+/// <summary>
+/// The start's screen, as console lines (the UI stand-ins draw nothing): each scene that loads, each
+/// window that opens or closes, the menu MainMenu shows, and each text on screen when it takes a new
+/// value (rich-text tags and trailing dots left out, so animated dots print once; numbers print once
+/// they have held for a moment, so counters and clocks print their settled value).
+/// </summary>
+public static class ScreenLog
+{
+    const float Settle = 1.2f;
+
+    sealed class Seen
+    {
+        public string text, printed;
+        public float since;
+    }
+
+    static readonly Dictionary<Component, Seen> texts = new Dictionary<Component, Seen>();
+    static readonly HashSet<WindowsOpener> open = new HashSet<WindowsOpener>();
+    static string menu;
+
+    public static void Start()
+    {
+        SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] " + scene.name);
+    }
+
+    /// <summary>Called once a frame, before the frame runs.</summary>
+    public static void Frame()
+    {
+        var nowOpen = new HashSet<WindowsOpener>();
+        foreach (WindowsOpener window in UnityEngine.Object.FindObjectsOfType<WindowsOpener>())
+        {
+            if (window.isOpen)
+            {
+                nowOpen.Add(window);
+            }
+        }
+        foreach (WindowsOpener window in nowOpen)
+        {
+            if (!open.Contains(window))
+            {
+                Console.WriteLine("[window] " + window.name + " opened");
+                // What the window shows prints again, as it appears again.
+                foreach (Component c in new List<Component>(texts.Keys))
+                {
+                    if (c && Under(c.transform, window.transform))
+                    {
+                        texts.Remove(c);
+                    }
+                }
+            }
+        }
+        foreach (WindowsOpener window in open)
+        {
+            if (!nowOpen.Contains(window))
+            {
+                Console.WriteLine("[window] " + (window ? window.name : "a window") + " closed");
+            }
+        }
+        open.Clear();
+        open.UnionWith(nowOpen);
+
+        string current = MainMenu.p != null && MainMenu.p.currentMenu != null ? MainMenu.p.currentMenu.menuName : null;
+        if (current != menu && current != null)
+        {
+            Console.WriteLine("[menu] " + current);
+        }
+        menu = current;
+
+        var live = new HashSet<Component>();
+        foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
+        {
+            Watch(t, t.text, live);
+        }
+        foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+        {
+            Watch(t, t.text, live);
+        }
+        foreach (Component gone in new List<Component>(texts.Keys))
+        {
+            if (!live.Contains(gone))
+            {
+                texts.Remove(gone);
+            }
+        }
+    }
+
+    static bool Under(Transform t, Transform parent)
+    {
+        for (; t != null; t = t.parent)
+        {
+            if (t == parent)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    static void Watch(Component c, string raw, HashSet<Component> live)
+    {
+        live.Add(c);
+        string text = Regex.Replace(raw ?? "", "<[^>]*>", "").Trim().TrimEnd('.').Trim();
+        if (!texts.TryGetValue(c, out Seen seen))
+        {
+            seen = new Seen { text = text, since = Time.unscaledTime };
+            texts[c] = seen;
+        }
+        if (seen.text != text)
+        {
+            seen.text = text;
+            seen.since = Time.unscaledTime;
+            if (text.Length == 0)
+            {
+                seen.printed = null;
+            }
+        }
+        // Words print at once; numbers (counters, clocks) once they have settled.
+        bool words = Regex.IsMatch(text, "[A-Za-z]");
+        if (text.Length > 0 && text != seen.printed && (words || Time.unscaledTime - seen.since >= Settle))
+        {
+            seen.printed = text;
+            string where = c.transform.parent != null ? c.transform.parent.name + "/" : "";
+            Console.WriteLine("[text] " + where + c.name + ": " + text.Replace("\n", " / "));
+        }
+    }
+}
