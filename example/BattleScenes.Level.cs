@@ -20,7 +20,7 @@ public static partial class BattleScenes
     {
         GameManager manager = Add<GameManager>("GameManager");
         manager.isMenu = false;
-        manager.damageCircle_perfab = None<GameObject>();
+        manager.damageCircle_perfab = SceneKit.None<GameObject>();
 
         // ---- the ground
         Transform level = Go("Level").transform;
@@ -59,8 +59,9 @@ public static partial class BattleScenes
         // ---- the referee, the level's places and the aim input
         GameReferee referee = Add<GameReferee>("GameReferee");
         referee.groundDeformRoot = groundRoot;
+        // The big bank sits on the hill top, the small one high above it (a lob's target).
         referee.bigBank = Bank("BigBank", level, 0f, HillTop + 1.6f, 2.4f, 1.6f);
-        referee.smallBank = Bank("SmallBank", level, 0f, HillTop + 9f, 1.6f, 1.2f);
+        referee.smallBank = Bank("SmallBank", level, 0f, HillTop + 15f, 1.6f, 1.2f);
 
         GameResourceManager places = Add<GameResourceManager>("GameResourceManager");
         places.tankMoveLeft_LimLeft = Go("tankMoveLeft_LimLeft", level, -45f, 0f).transform;

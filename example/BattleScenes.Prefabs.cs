@@ -177,7 +177,7 @@ public static partial class BattleScenes
     {
         GameObject go = bullet.gameObject;
         go.AddComponent<AudioSource>();
-        bullet.graphic = Ui<SpriteRenderer>("_", go.transform);
+        bullet.graphic = Add<SpriteRenderer>("_", go.transform);
         bullet.type = spec.bullet;
         bullet.isFree = spec.name == "Free";
         bullet.mountDamage = spec.mount;
@@ -333,7 +333,7 @@ public static partial class BattleScenes
                 animator.AddState("LeftToRight_Fly", FlyOverClip.Seconds, "OnEndAnimation");
                 animator.AddState("RightToLeft", 0.02f, "FlyRightToLeft", "RightToLeft_Fly");
                 animator.AddState("RightToLeft_Fly", FlyOverClip.Seconds, "OnEndAnimation");
-                GameObject plane = Go("plane", go.transform, -FlyOverClip.HalfSpan, 20f);
+                GameObject plane = Go("plane", go.transform, -FlyOverClip.HalfSpan, 40f);
                 AirForce airForce = go.AddComponent<AirForce>();
                 airForce.airForceAnimator = animator;
                 airForce.firePoint = Go("firePoint", plane.transform, 0f, -0.5f).transform;
@@ -368,7 +368,7 @@ public static partial class BattleScenes
         {
             direction = sign;
             time = 0f;
-            firePoint.localEulerAngles = new Vector3(0f, 0f, sign > 0f ? -45f : -135f);
+            firePoint.localEulerAngles = new Vector3(0f, 0f, sign > 0f ? -68f : -112f);
         }
 
         void Update()
@@ -380,19 +380,20 @@ public static partial class BattleScenes
         }
     }
 
-    /// <summary>The air strike's missile: it homes on the target tank; its slow curve time (Speed) keeps the
-    /// shell's own ground test from ending it before it arrives.</summary>
+    /// <summary>The air strike's missile: it homes on the target tank and blows up by it. Its curve time barely
+    /// moves (Speed), so the shell's own ground test stays on the missile and ends it only where a missed missile
+    /// meets the ground.</summary>
     static GameObject AirForceMissile() => Prefab("AirForceMissile", () =>
     {
         GameObject go = Go("AirForceMissile");
         AirForceBullet missile = go.AddComponent<AirForceBullet>();
         missile.type = BulletType.airForceBullet;
-        missile.graphic = Ui<SpriteRenderer>("_", go.transform);
+        missile.graphic = Add<SpriteRenderer>("_", go.transform);
         missile.mountDamage = 0.1f;
         missile.groundDamage = 0.5f;
         missile.expositionAudioFx = Clips(1);
         missile.properties = Properties("AirForceMissile", -1, 18f, 35f, 3f, 4f);
-        missile.properties.upgradeItems.Add(Item(UpgradableItem.Properties.Item.Type.Speed, 0.2f, 0.25f));
+        missile.properties.upgradeItems.Add(Item(UpgradableItem.Properties.Item.Type.Speed, 0.05f, 0.06f));
         return go;
     });
 

@@ -102,8 +102,8 @@ public static partial class BattleScenes
         result.matchInfoSlot.prizeCoins = Text("prizeCoins", result.matchInfoSlot.transform);
         result.player_Left = Player("PlayerLeft", go.transform, false);
         result.player_Rigth = Player("PlayerRight", go.transform, false);
-        result.player_Left.timerSlider = None<Slider>();
-        result.player_Rigth.timerSlider = None<Slider>();
+        result.player_Left.timerSlider = SceneKit.None<Slider>();
+        result.player_Rigth.timerSlider = SceneKit.None<Slider>();
         result.cupRoot = Ui("Cup", go.transform);
         result.cupText = Text("CupText", result.cupRoot.transform);
         result.xpRoot = Ui("Xp", go.transform);

@@ -157,10 +157,10 @@ public static partial class BattleScenes
             for (Type t = script.GetType(); t != null && t.Assembly == game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
                     if (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.Assembly != game || f.FieldType.IsAbstract) continue;
                     if ((object)f.GetValue(script) != null || Kept.Contains(t.Name + "." + f.Name)) continue;
-                    if (!s_None.TryGetValue(f.FieldType, out Object none)) s_None[f.FieldType] = none = NoneOf(f.FieldType);
+                    if (!s_None.TryGetValue(f.FieldType, out Object none)) s_None[f.FieldType] = none = SceneKit.None(f.FieldType);
                     f.SetValue(script, none);
                 }
         return made;
@@ -171,18 +171,6 @@ public static partial class BattleScenes
 
     /// <summary>A blank effect prefab (a particle or smoke the code places; it draws nothing here).</summary>
     static GameObject Effect(string name) => Prefab(name, () => Go(name));
-
-    /// <summary>Stands for a reference the scene left empty: it reads as null, as a missing reference does in
-    /// Unity, and the loader's fill pass leaves it alone.</summary>
-    static T None<T>() where T : Object => (T)NoneOf(typeof(T));
-
-    static Object NoneOf(Type type)
-    {
-        var go = new GameObject("None");
-        Object o = type == typeof(GameObject) ? go : (Object)go.AddComponent(type);
-        Object.DestroyImmediate(go);
-        return o;
-    }
 
     static GameObject Go(string name, Transform parent = null, float x = 0f, float y = 0f, float z = 0f)
     {

@@ -116,7 +116,7 @@ public static partial class MenuScenes
             audio.musics.Add(new MusicClass { name = music, aduioSource = source });
         }
         audio.audioFxClips = new List<AudioFxClip>();
-        foreach (string clip in new[] { "CollectPackCoins", "Enter", "Exit", "PickupCoin", "WalkieTalkie", "coinDrop" })
+        foreach (string clip in new[] { "CollectPackCoins", "Enter", "Exit", "Fire", "PickupCoin", "WalkieTalkie", "coinDrop" })
         {
             audio.audioFxClips.Add(new AudioFxClip { name = clip });
         }

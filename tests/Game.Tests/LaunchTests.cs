@@ -34,7 +34,7 @@ public class LaunchTests : IDisposable
 
     public void Dispose()
     {
-        StopGame();
+        GameRun.StopGame();
         server?.Stop();
         PlayerPrefs.FilePath = null;
         try { Directory.Delete(dir, true); } catch (IOException) { }
@@ -45,14 +45,14 @@ public class LaunchTests : IDisposable
     [Fact]
     public void LogoSceneLoadsAutoLoginAndWithNoServerTheTryAgainWindowOpens()
     {
-        Launch(FreePort());
+        Launch(GameRun.FreePort());
         var loaded = new System.Collections.Generic.List<string>();
         SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "AutoLogin", 2));
+        Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "AutoLogin", 2));
         Assert.Equal(new[] { "LogoScene", "AutoLogin" }, loaded);
 
         WindowsOpener tryAgain = AutoLogin_Scene.P.tryAgainWindow;
-        Assert.True(RunUntil(() => tryAgain.isOpen, 10));
+        Assert.True(GameRun.RunUntil(() => tryAgain.isOpen, 10));
         Assert.Contains(Title(tryAgain), new[] { "Connection Faild! Please Try Again", "Check Your Internet Connection" });
     }
 
@@ -61,13 +61,13 @@ public class LaunchTests : IDisposable
     {
         StartServer();
         Launch(server.Port);
-        Assert.True(RunUntil(InMainMenu, 20));
+        Assert.True(GameRun.RunUntil(InMainMenu, 20));
         JObject account = (JObject)((JArray)JObject.Parse(File.ReadAllText(Accounts))["accounts"]).Single();
         string token = (string)account["Token"];
         Assert.Equal(token, PlayerPrefs.GetString("TOKEN", "NO_TOKEN"));
         Assert.Equal((string)account["Nickname"], UpPanel.P.userName.text);
         Assert.Equal(((long)account["Coins"]).ToString("N0", System.Globalization.CultureInfo.InvariantCulture), UpPanel.P.coin.text);
-        StopGame();
+        GameRun.StopGame();
 
         // The next launch finds the token: the server's values for that account are what the top bar shows.
         server.Stop();
@@ -80,7 +80,7 @@ public class LaunchTests : IDisposable
         File.WriteAllText(Accounts, file.ToString());
         StartServer();
         Launch(server.Port);
-        Assert.True(RunUntil(InMainMenu, 20));
+        Assert.True(GameRun.RunUntil(InMainMenu, 20));
         Assert.Equal("Tester", UpPanel.P.userName.text);
         Assert.Equal("1,234,567", UpPanel.P.coin.text);
         Assert.Equal("42", UpPanel.P.gem.text);
@@ -95,12 +95,12 @@ public class LaunchTests : IDisposable
         StartServer();
         server.LastVersion = 2.5f;
         Launch(server.Port);
-        Assert.True(RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.UpdateWindow.isOpen, 10));
-        StopGame();
+        Assert.True(GameRun.RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.UpdateWindow.isOpen, 10));
+        GameRun.StopGame();
 
         server.Stop();
         Launch(server.Port);
-        Assert.True(RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.tryAgainWindow.isOpen, 10));
+        Assert.True(GameRun.RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.tryAgainWindow.isOpen, 10));
         Assert.False(GameNetwork.IsLogin());
     }
 
@@ -110,42 +110,9 @@ public class LaunchTests : IDisposable
         server.Start(0, Accounts);
     }
 
-    /// <summary>A launch of the game: a fresh engine, this test's PlayerPrefs file, the scene table, build index 0.</summary>
     void Launch(int port)
     {
-        Engine.Reset();
-        PlayerPrefs.FilePath = Path.Combine(dir, "playerprefs.json");
-        SceneTable.serverAddress = "127.0.0.1";
-        SceneTable.serverPort = port;
-        Ping.AddressOverride = "127.0.0.1";
-        SceneTable.Register();
-        SceneManager.LoadScene(0);
-    }
-
-    /// <summary>Ends a launch's connection (its keepalive stops), as quitting the app does.</summary>
-    static void StopGame()
-    {
-        if (GameNetwork.instance != null)
-        {
-            GameNetwork.FullDisconnect(GameNetwork.OnDisconnectType.UnKnown);
-        }
-        Engine.Reset();
-    }
-
-    /// <summary>Steps frames of 1/30 s, a little faster than real time (the network runs on threads), until done or the timeout.</summary>
-    static bool RunUntil(Func<bool> done, double timeoutSeconds)
-    {
-        var clock = Stopwatch.StartNew();
-        while (clock.Elapsed.TotalSeconds < timeoutSeconds)
-        {
-            Engine.Step(1f / 30f);
-            if (done())
-            {
-                return true;
-            }
-            Thread.Sleep(10);
-        }
-        return false;
+        GameRun.Launch(dir, port);
     }
 
     /// <summary>The MainMenu scene is up and its top bar has run Start (it shows the account's coins from then on).</summary>
@@ -164,13 +131,4 @@ public class LaunchTests : IDisposable
 
     static string Title(WindowsOpener window) =>
         window.GetComponent<ElementRefrence>().GetElement<TextMeshProUGUI>("title").text;
-
-    static int FreePort()
-    {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
 }
