@@ -256,8 +256,8 @@ public static partial class BattleScenes
         new TutorialItem.TutorialPart { name = name, targetRect = target, intractType = type };
 
     /// <summary>The ammo wheel: slot i sits at i × 45 degrees (light 0, free 1, drill 2, shield 3, drone 4, air
-    /// force 5, heavy 6, medium 7); a turn snaps with a small overshoot.</summary>
-    static Revolver Revolver(Transform parent)
+    /// force 5, heavy 6, medium 7); a turn snaps with a small overshoot. The garage shows the same wheel.</summary>
+    public static Revolver Revolver(Transform parent)
     {
         GameObject go = Ui("Revolver", parent);
         go.AddComponent<CanvasGroup>();

@@ -50,19 +50,11 @@ public static partial class MenuScenes
         garage.autoLoad_btn = Btn("AutoLoad", go.transform, garage.AutoLoad);
         garage.autoLoad_btn.gameObject.AddComponent<Animator>().AddState("Idle", 0f);
 
-        Revolver revolver = UI<Revolver>("Revolver", go.transform);
-        revolver.gameObject.AddComponent<CanvasGroup>();
+        Revolver revolver = BattleScenes.Revolver(go.transform);
         revolver.selectedSlot = None<Slot>();
-        revolver.slots = new Slot[8];
-        for (int i = 0; i < 8; i++)
+        foreach (Slot slot in revolver.slots)
         {
-            Slot slot = UI<Slot>("Slot" + i, revolver.transform);
             slot.ammo = None<Ammo>();
-            slot.image = slot.gameObject.AddComponent<Image>();
-            slot.lable = UI<Text>("Lable", slot.transform);
-            slot.gameObject.AddComponent<Button>().targetGraphic = slot.image;
-            UI("Fire", slot.transform, false);
-            revolver.slots[i] = slot;
         }
 
         RectTransform play = garage.playBtn;
