@@ -1,22 +1,17 @@
 // Stand-in for the app store's billing behind Unity IAP (UnityEngine.Purchasing): every purchase answers unpaid; only a test's TestPayNext makes one succeed.
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
     /// <summary>
-    /// A paid purchase gives a receipt, JSON {"Store","TransactionID","ProductId","Signature"}, where
-    /// Signature is hex HMAC-SHA256 of ProductId + ":" + TransactionID under the key ReceiptKey, so
-    /// the server can tell a receipt this store issued (IsIssuedReceipt) from any other text.
-    /// Answers come before the call returns.
+    /// A paid purchase gives a receipt, JSON {"Store","TransactionID","ProductId"}. Answers come before
+    /// the call returns.
     /// </summary>
     public static class BillingStore
     {
         private const string StoreName = "BillingStandIn";
-        private const string ReceiptKey = "billing-stand-in";
 
         private static readonly Dictionary<string, int> paidNext = new Dictionary<string, int>();
 
@@ -72,7 +67,6 @@ namespace UnityEngine.Purchasing
                 ["Store"] = StoreName,
                 ["TransactionID"] = transactionId,
                 ["ProductId"] = sku,
-                ["Signature"] = Sign(sku, transactionId),
             });
             Debug.Log("BillingStore: purchase of " + sku + " paid, transaction " + transactionId);
             if (onPaid != null)
@@ -89,35 +83,6 @@ namespace UnityEngine.Purchasing
                 int count;
                 paidNext.TryGetValue(sku, out count);
                 paidNext[sku] = count + 1;
-            }
-        }
-
-        /// <summary>
-        /// True when receipt is one this store issued for a paid purchase.
-        /// </summary>
-        public static bool IsIssuedReceipt(string receipt)
-        {
-            try
-            {
-                Dictionary<string, string> fields = JsonSerializer.Deserialize<Dictionary<string, string>>(receipt);
-                string store, sku, transactionId, signature;
-                return fields.TryGetValue("Store", out store) && store == StoreName
-                    && fields.TryGetValue("ProductId", out sku) && sku != null
-                    && fields.TryGetValue("TransactionID", out transactionId) && transactionId != null
-                    && fields.TryGetValue("Signature", out signature) && signature == Sign(sku, transactionId);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
-        private static string Sign(string sku, string transactionId)
-        {
-            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(ReceiptKey)))
-            {
-                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(sku + ":" + transactionId));
-                return Convert.ToHexString(hash).ToLowerInvariant();
             }
         }
     }
