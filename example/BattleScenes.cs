@@ -174,9 +174,8 @@ public static partial class BattleScenes
 
     static GameObject Go(string name, Transform parent = null, float x = 0f, float y = 0f, float z = 0f)
     {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        else s_Roots.Add(go);
+        GameObject go = SceneKit.Obj(name, parent);
+        if (parent == null) s_Roots.Add(go);
         go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
@@ -187,9 +186,8 @@ public static partial class BattleScenes
     /// <summary>A UI object (RectTransform) under parent.</summary>
     static GameObject Ui(string name, Transform parent)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent, false);
-        else s_Roots.Add(go);
+        GameObject go = SceneKit.UI(name, parent);
+        if (parent == null) s_Roots.Add(go);
         return go;
     }
 

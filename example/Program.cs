@@ -126,20 +126,9 @@ public static class Program
         {
             if (t.parent == null)
             {
-                Transform found = FindUnder(t, leaf);
-                if (found != null) return found.gameObject;
+                GameObject found = Utility.FindDeepChilld(t, leaf);
+                if (found != null) return found;
             }
-        }
-        return null;
-    }
-
-    static Transform FindUnder(Transform t, string name)
-    {
-        if (t.name == name) return t;
-        foreach (Transform child in t)
-        {
-            Transform found = FindUnder(child, name);
-            if (found != null) return found;
         }
         return null;
     }
