@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 
@@ -211,6 +212,8 @@ public static partial class BattleScenes
         panel.moveSlider = Ui<Slider>("MoveSlider", panelGo.transform);
         panel.moveSlider.minValue = -1f;
         panel.moveSlider.maxValue = 1f;
+        // Letting go of the move slider springs it back to the middle: the tank stops.
+        SceneKit.Trigger(panel.moveSlider.gameObject, EventTriggerType.PointerUp, panel.moveSlider, "set_value", 0f);
         panel.radioBtn = Button("RadioButton", panelGo.transform);
         panel.radioBtn.gameObject.AddComponent<Animator>();
         panel.leaveBtn = Button("LeaveButton", panelGo.transform);
@@ -276,6 +279,9 @@ public static partial class BattleScenes
             revolver.slots[i] = slot;
         }
         revolver.rollSound = new AudioClip { name = "roll" };
+        SceneKit.Trigger(go, EventTriggerType.BeginDrag, revolver, "OnDragBegin");
+        SceneKit.Trigger(go, EventTriggerType.Drag, revolver, "OnDrag");
+        SceneKit.Trigger(go, EventTriggerType.EndDrag, revolver, "OnDragEnd");
         return revolver;
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 using static SceneKit;
@@ -191,6 +192,8 @@ public static partial class MenuScenes
         intract.area = UI("area", intract.transform).GetComponent<RectTransform>();
         intract.actbtn = Btn("actbtn", intract.transform);
         intract.description_txt = Text("description", intract.transform);
+        Trigger(intract.gameObject, EventTriggerType.PointerDown, intract, "OnPointerDown");
+        Trigger(intract.gameObject, EventTriggerType.PointerUp, intract, "OnPointerUp");
         intract.hand_Rect = UI("hand", intract.transform).GetComponent<RectTransform>();
         Animator hand = intract.hand_Rect.gameObject.AddComponent<Animator>();
         foreach (string state in new[] { "None", "Tap", "SwipeLeft", "SwipeRight", "SwipeUp", "SwipeDown" })

@@ -65,6 +65,8 @@ public static partial class MenuScenes
         box.icon = UI<Image>("icon", box.UIParent.transform);
         box.okButton = UI<CustomButton>("okButton", box.UIParent.transform);
         box.cancelButton = UI<CustomButton>("cancelButton", box.UIParent.transform);
+        box.okButton.GetButton().onClick.AddListener(box.Ok);
+        box.cancelButton.GetButton().onClick.AddListener(box.Cancel);
         box.loadingParent = UI("loadingParent", root.transform, false);
         box.notificationContent = UI("notificationContent", root.transform);
 

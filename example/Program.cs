@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The start: does the Unity player's part. It loads build index 0 and runs the frame loop at wall-clock speed;
-/// a line on standard input, "ObjectName.Method [argument]", is delivered to that object as a click.
+/// a line on standard input, "ObjectName.Method [argument]", is delivered to that object as a click, and
+/// "drag ObjectName dx dy" drags the finger from that object.
 /// The console shows the game's Debug output and what the screen holds (ScreenLog).
 /// Usage: dotnet run --project example -- [server address:port]
 /// </summary>
@@ -61,6 +64,11 @@ public static class Program
     /// </summary>
     public static void Click(string line)
     {
+        if (line.StartsWith("drag "))
+        {
+            Drag(line);
+            return;
+        }
         int space = line.IndexOf(' ');
         string target = space < 0 ? line : line.Substring(0, space);
         string argument = space < 0 ? null : line.Substring(space + 1).Trim();
@@ -98,6 +106,85 @@ public static class Program
             return;
         }
         Debug.LogWarning("Click: " + go.name + " has no " + method + (argument == null ? "()" : "(" + argument + ")"));
+    }
+
+    /// <summary>Frames a typed drag's movement takes (a quick swipe at 60 frames a second).</summary>
+    const int DragFrames = 12;
+
+    /// <summary>
+    /// "drag ObjectName dx dy": the finger presses at the object's point on screen (a UI object's own position, a
+    /// world object's through the game's camera), moves dx, dy pixels over a few frames and lets go. A UI object's
+    /// pointer handlers hear it (PointerEvents).
+    /// </summary>
+    public static void Drag(string line)
+    {
+        string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        GameObject go = parts.Length == 4 ? FindAny(parts[1]) : null;
+        if (go == null || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
+            || !float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+        {
+            Debug.LogWarning("Drag: use drag ObjectName dx dy (" + line + ")");
+            return;
+        }
+        Vector3 at = go.transform.position;
+        Action<Touch> events = null;
+        if (go.GetComponent<RectTransform>() != null)
+        {
+            bool dragging = false;
+            events = touch => PointerEvents(go, touch, ref dragging);
+        }
+        else
+        {
+            Camera cam = GameCamera.P != null ? GameCamera.P.mainCam : UnityEngine.Object.FindObjectOfType<Camera>();
+            at = cam.WorldToScreenPoint(at);
+        }
+        Input.Drag(at, new Vector2(dx, dy), DragFrames, events);
+    }
+
+    /// <summary>
+    /// What Unity's event system hands a UI object's pointer handlers (its scripts and the scene's EventTrigger) for
+    /// the finger: down on the press, begin drag on the first move, drag on each move, end drag and up on letting go.
+    /// </summary>
+    static void PointerEvents(GameObject go, Touch touch, ref bool dragging)
+    {
+        if (!go)
+        {
+            return;
+        }
+        var data = new PointerEventData { position = touch.position, delta = touch.deltaPosition };
+        Component[] handlers = go.GetComponents<Component>();
+        if (touch.phase == TouchPhase.Began)
+        {
+            foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(handlers)) h.OnPointerDown(data);
+        }
+        else if (touch.phase == TouchPhase.Moved)
+        {
+            if (!dragging)
+            {
+                dragging = true;
+                foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(handlers)) h.OnBeginDrag(data);
+            }
+            foreach (IDragHandler h in Handlers<IDragHandler>(handlers)) h.OnDrag(data);
+        }
+        else if (touch.phase == TouchPhase.Ended)
+        {
+            if (dragging)
+            {
+                foreach (IEndDragHandler h in Handlers<IEndDragHandler>(handlers)) h.OnEndDrag(data);
+            }
+            foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(handlers)) h.OnPointerUp(data);
+        }
+    }
+
+    static IEnumerable<T> Handlers<T>(Component[] components)
+    {
+        foreach (Component c in components)
+        {
+            if (c is T handler && c is Behaviour b && b.enabled)
+            {
+                yield return handler;
+            }
+        }
     }
 
     static object Convert(string text, Type type)

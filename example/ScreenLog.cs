@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,9 +8,9 @@ using TMPro;
 
 /// <summary>
 /// The start's screen, as console lines (the UI stand-ins draw nothing): each scene that loads, each
-/// window that opens or closes, the menu MainMenu shows, and each text on screen when it takes a new
-/// value (rich-text tags and trailing dots left out, so animated dots print once; numbers print once
-/// they have held for a moment, so counters and clocks print their settled value).
+/// window that opens or closes, the menu MainMenu shows, the battle's field (Battle), and each text on
+/// screen when it takes a new value (rich-text tags and trailing dots left out, so animated dots print
+/// once; numbers print once they have held for a moment, so counters and clocks print their settled value).
 /// </summary>
 public static class ScreenLog
 {
@@ -24,6 +25,9 @@ public static class ScreenLog
     static readonly Dictionary<Component, Seen> texts = new Dictionary<Component, Seen>();
     static readonly HashSet<WindowsOpener> open = new HashSet<WindowsOpener>();
     static string menu;
+    static Vector3 lastHit;
+    static Slot lastSlot;
+    static readonly Dictionary<SessionPosition, float> tankAt = new Dictionary<SessionPosition, float>();
 
     public static void Start()
     {
@@ -73,6 +77,11 @@ public static class ScreenLog
         }
         menu = current;
 
+        if (GameReferee.P != null && GameReferee.P.GameRefereeIsStarted())
+        {
+            Battle();
+        }
+
         var live = new HashSet<Component>();
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
         {
@@ -90,6 +99,34 @@ public static class ScreenLog
             }
         }
     }
+
+    /// <summary>The battle's field: where the last shell burst, where each tank stands once it stops, the ammo the wheel
+    /// has selected.</summary>
+    static void Battle()
+    {
+        if (GameReferee.P.lastBulletPos != lastHit)
+        {
+            lastHit = GameReferee.P.lastBulletPos;
+            Console.WriteLine("[hit] x " + Number(lastHit.x) + ", y " + Number(lastHit.y));
+        }
+        foreach (TankController controller in new[] { GameReferee.P.GetLeftTank(), GameReferee.P.GetRightTank() })
+        {
+            Tank tank = controller.GetTank();
+            if (!tank.IsMoveing() && (!tankAt.TryGetValue(tank.sessionPosition, out float x) || Mathf.Abs(x - tank.GetXPos()) > 0.5f))
+            {
+                tankAt[tank.sessionPosition] = tank.GetXPos();
+                Console.WriteLine("[tank] " + tank.sessionPosition + " at x " + Number(tank.GetXPos()));
+            }
+        }
+        Slot slot = Revolver.instance != null ? Revolver.instance.GetCurrentSlot() : null;
+        if (slot != lastSlot && slot != null && slot.ammo != null)
+        {
+            Console.WriteLine("[ammo] " + slot.ammo.ammoName);
+        }
+        lastSlot = slot;
+    }
+
+    static string Number(float value) => value.ToString("0.0", CultureInfo.InvariantCulture);
 
     static bool Under(Transform t, Transform parent)
     {

@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Job 2: the offline two-player match on one device, from the try-again window's offline button: aim, pick
-/// ammo, fire, damage, turns, the end and the rematch.
+/// Job 2: the offline two-player match on one device, from the try-again window's offline button: aim by drag,
+/// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on.
 /// </summary>
 [Collection("Scenes")]
 public class OfflineMatchTests : IDisposable
@@ -26,15 +27,10 @@ public class OfflineMatchTests : IDisposable
     }
 
     [Fact]
-    public void AnOfflineMatchIsPlayedToAWinnerAndRematched()
+    public void AnOfflineMatchIsAimedByDragPlayedToItsLastTurnAndRematched()
     {
-        GameRun.Launch(dir, GameRun.FreePort());
-        Assert.True(GameRun.RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.tryAgainWindow.isOpen, 10));
-        AutoLogin_Scene.P.PlayOffline();
-        Assert.True(Play(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted() && GameManager.P.canUse, 20));
-        Assert.Equal("level_OldDesert", SceneManager.GetActiveScene().name);
-
-        float startHealth = GameReferee.P.GetLeftTank().GetTank().health + GameReferee.P.GetRightTank().GetTank().health;
+        StartOfflineMatch();
+        var hitsBy = new HashSet<string>();
         int shots = 0;
         while (!GameReferee.P.endGame && shots < 40)
         {
@@ -43,26 +39,157 @@ public class OfflineMatchTests : IDisposable
             {
                 break;
             }
-            SessionPosition turn = GameReferee.P.turn;
-            Revolver.instance.GoToSlot(shots % 2 == 0 ? 0 : 7);
+            TankController tank = GameReferee.P.GetCurrentTank(), enemy = GameReferee.P.GetUnCurrentTank();
+            float side = tank.GetTank().sessionPosition == SessionPosition.Left ? 1f : -1f;
+            Program.Click(shots % 2 == 0 ? "Revolver.GoToSlot 0" : "Revolver.GoToSlot 7");
             Play(() => false, 1.5f);
-            Aim(GameReferee.P.GetCurrentTank(), GameReferee.P.GetUnCurrentTank());
-            UIManager.P.Fire();
+            if (shots == 0)
+            {
+                // The move slider drives the tank while the finger holds it and springs back when it lets go.
+                float x = tank.GetTank().GetXPos();
+                Program.Click("drag MoveSlider 40 0");
+                Play(() => false, 1f);
+                Assert.True(tank.GetTank().GetXPos() > x + 0.3f);
+                Assert.Equal(0f, ControlPanel.p.moveSlider.value);
+            }
+            if (shots < 2)
+            {
+                // The readout follows the drag: its direction is the elevation, its length the power.
+                Drag(tank, side * (shots == 0 ? 120f : 60f), shots == 0 ? 90f : 150f);
+                Assert.Equal(shots == 0 ? "36" : "68", UI_FireController.instance.angle_Text.text.Substring(0, 2));
+                Assert.Equal(shots == 0 ? "60%" : "65%", UI_FireController.instance.power_Text.text);
+            }
+            else
+            {
+                AimByDrag(tank, enemy);
+            }
+            string ammo = Revolver.instance.GetCurrentAmmo().ammoName;
+            float enemyHealth = enemy.GetTank().health;
+            Vector3 landed = GameReferee.P.lastBulletPos;
+            SessionPosition turn = GameReferee.P.turn;
+            Program.Click("FireButton.onClick");
             Assert.True(Play(() => GameReferee.P.GetBulletsCount() > 0, 1));
             Assert.True(Play(() => GameReferee.P.turn != turn || GameReferee.P.endGame, 25));
+            Assert.NotEqual(landed, GameReferee.P.lastBulletPos);
+            if (enemy.GetTank().health < enemyHealth)
+            {
+                hitsBy.Add(ammo);
+            }
             shots++;
         }
         Assert.True(GameReferee.P.endGame);
-        Assert.True(GameReferee.P.GetLeftTank().GetTank().health + GameReferee.P.GetRightTank().GetTank().health < startHealth);
-        Assert.True(Play(() => Match.GetWinnerPosition() != SessionPosition.None, 10));
-        Assert.Equal(1, Match.GetWinnerPlayer().GetWinCount());
+        Assert.Equal(new[] { "BEP", "Syring" }, new SortedSet<string>(hitsBy));
 
-        // The end dialog's first button is the rematch: the battle loads again and the win stays counted.
+        // The last turn is over: the healthier tank wins, a tie goes to the right.
+        float left = GameReferee.P.GetLeftTank().GetTank().health, right = GameReferee.P.GetRightTank().GetTank().health;
+        Assert.True(Play(() => MessageBox.p.lableText.text.StartsWith("Winner"), 10));
+        Assert.Equal(right >= left ? SessionPosition.Right : SessionPosition.Left, Match.GetWinnerPosition());
+        Assert.Equal(1, Match.GetWinnerPlayer().GetWinCount());
+        Assert.Contains(Match.GetWinnerPlayer().playerName, MessageBox.p.lableText.text);
+
+        // The end dialog's Rematch loads the battle again and the win stays counted.
         Play(() => false, 2);
         GameReferee ended = GameReferee.P;
-        GameObject.Find("MessageBox").SendMessage("Ok");
+        Program.Click("okButton.onClick");
         Assert.True(Play(() => GameReferee.P != null && GameReferee.P != ended && GameReferee.P.GameRefereeIsStarted() && GameManager.P.canUse, 20));
         Assert.Equal(1, Match.GetLeftPlayer().GetWinCount() + Match.GetRightPlayer().GetWinCount());
+    }
+
+    [Fact]
+    public void AShellOnATankTakesItsCostByLevelLessTheDefenceAndTheMatchEndsWhenHealthRunsOut()
+    {
+        StartOfflineMatch(defenceLevel: 40);
+        TankController first = GameReferee.P.GetCurrentTank(), second = GameReferee.P.GetUnCurrentTank();
+        first.GetTank().defenceLevel = 0;
+
+        // BEP costs 8% of the league's 1000 coins at level 0 and 14% at its top level 14: 11% at level 7. The
+        // shooter pays the cost; a shell on the tank takes all of it, less the defended part.
+        float before = first.GetTank().health;
+        Assert.Equal(66f, Drop(first, second, 7));
+        Assert.Equal(before - 110f + 2 * 66f, first.GetTank().health);
+        Assert.Equal(80f, Drop(second, first, 0));
+
+        // A tank left with less health than the hit loses at once, before the last turn.
+        second.GetTank().health = 40f;
+        Drop(first, second, 0);
+        Assert.True(GameReferee.P.endGame);
+        Assert.True(GameReferee.GetLeftTurn() > 0);
+        Assert.True(Play(() => MessageBox.p.lableText.text.StartsWith("Winner"), 10));
+        Assert.Equal(first.GetTank().sessionPosition, Match.GetWinnerPosition());
+
+        // The end dialog's Menu goes back to the AutoLogin scene.
+        Play(() => false, 2);
+        Program.Click("cancelButton.onClick");
+        Assert.True(Play(() => SceneManager.GetActiveScene().name == "AutoLogin", 10));
+    }
+
+    [Fact]
+    public void ATurnLeftAlonePassesWhenItsTimeIsUp()
+    {
+        StartOfflineMatch();
+        Assert.True(Play(() => GameManager.P.canUse && !GameReferee.P.IsTurning(), 30));
+        SessionPosition turn = GameReferee.P.turn;
+        int turnsLeft = GameReferee.GetLeftTurn();
+        float health = GameReferee.P.GetCurrentTank().GetTank().health, start = Time.time;
+
+        Assert.True(Play(() => GameReferee.P.turn != turn, GameReferee.turnTime + 5));
+        Assert.True(Time.time - start >= GameReferee.turnTime);
+        Assert.Equal(health, GameReferee.P.GetTankByPosition(turn).GetTank().health);
+        Assert.Equal(0, GameReferee.P.GetBulletsCount());
+        Assert.True(GameReferee.GetLeftTurn() < turnsLeft);
+    }
+
+    /// <summary>Launches with no server and starts an offline match from the try-again window, as the player does.</summary>
+    void StartOfflineMatch(int defenceLevel = 0)
+    {
+        GameRun.Launch(dir, GameRun.FreePort());
+        Assert.True(GameRun.RunUntil(() => AutoLogin_Scene.P != null && AutoLogin_Scene.P.tryAgainWindow.isOpen, 10));
+        Program.Click("AutoLogin_Scene.PlayOffline");
+        Match.GetLeftPlayer().defenceLevel = Match.GetRightPlayer().defenceLevel = defenceLevel;
+        Assert.True(Play(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted() && GameManager.P.canUse, 20));
+        Assert.Equal("level_OldDesert", SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>
+    /// A BEP shell at the given upgrade level, fired by shooter as a shot that came over the network is (a
+    /// position, a rotation, a power), dropped straight onto target; the damage target took.
+    /// </summary>
+    static float Drop(TankController shooter, TankController target, int level)
+    {
+        // The tanks roll in on a spring after the turn starts: the shell waits for the target to stand.
+        Play(() => Mathf.Abs(target.GetTank().GetPosition().x - target.GetTank().GetXPos()) < 0.05f, 6);
+        float health = target.GetTank().health;
+        SessionPosition turn = GameReferee.P.turn;
+        shooter.Fire(target.GetTank().GetPosition() + Vector3.up * 3f, Quaternion.Euler(0f, 0f, -90f), 0f, "BEP", level);
+        Assert.True(Play(() => GameReferee.P.turn != turn || GameReferee.P.endGame, 25));
+        return health - target.GetTank().health;
+    }
+
+    /// <summary>The player's drag from the tank (the start's typed line), held until the aim has settled.</summary>
+    static void Drag(TankController tank, float dx, float dy)
+    {
+        Program.Click(FormattableString.Invariant($"drag {tank.name} {dx} {dy}"));
+        Play(() => false, 0.6f);
+    }
+
+    /// <summary>
+    /// Aims by drag: a first drag sets a 52 degree elevation toward the enemy; the second, in the same direction, is
+    /// as long as the power whose shell curve (speed squared over 12 per unit of fall) reaches the enemy, at 35% of
+    /// the screen height for full power.
+    /// </summary>
+    static void AimByDrag(TankController tank, TankController enemy)
+    {
+        float side = tank.GetTank().sessionPosition == SessionPosition.Left ? 1f : -1f;
+        var direction = new Vector2(side * Mathf.Cos(52f * Mathf.Deg2Rad), Mathf.Sin(52f * Mathf.Deg2Rad));
+        Drag(tank, direction.x * 100f, direction.y * 100f);
+        Transform spine = tank.gunTube1.gunSpine;
+        Vector3 target = enemy.GetTank().GetPosition() + Vector3.up * 0.4f;
+        float off = Vector3.Distance(spine.position, tank.gunTube1.firePoint.position);
+        float dx = target.x - spine.position.x, dy = target.y - spine.position.y;
+        float u = dx / spine.right.x - off;
+        float speed2 = 12f * u * u / (spine.right.y * (u + off) - dy);
+        float length = Mathf.Clamp01(speed2 / 50f / GameManager.P.maxBulletSpeed) * Screen.height * 0.35f;
+        Drag(tank, direction.x * length, direction.y * length);
     }
 
     /// <summary>Steps 1/60 s frames as fast as they run (no network here) until done or the game-time limit.</summary>
@@ -77,28 +204,5 @@ public class OfflineMatchTests : IDisposable
             Engine.Step(1f / 60f);
         }
         return done();
-    }
-
-    /// <summary>
-    /// Aims as a drag does: a 52 degree elevation and the power whose shell curve (speed squared over 12 per unit
-    /// of fall) reaches the other tank, handed to the tank as new keys.
-    /// </summary>
-    static void Aim(TankController tank, TankController enemy)
-    {
-        Tank body = tank.GetTank();
-        float angle = body.sessionPosition == SessionPosition.Right ? 52f : 128f;
-        body.enterpolateTimerSource += 0.05f;
-        tank.SetTubeAngle(angle, body.enterpolateTimerSource, true);
-        Play(() => false, 0.3f);
-        Transform spine = tank.gunTube1.gunSpine;
-        Vector3 target = enemy.GetTank().GetPosition() + Vector3.up * 0.4f;
-        float off = Vector3.Distance(spine.position, tank.gunTube1.firePoint.position);
-        float dx = target.x - spine.position.x, dy = target.y - spine.position.y;
-        float u = dx / spine.right.x - off;
-        float speed2 = 12f * u * u / (spine.right.y * (u + off) - dy);
-        body.enterpolateTimerSource += 0.05f;
-        tank.SetPower(Mathf.Clamp01(speed2 / 50f / GameManager.P.maxBulletSpeed), body.enterpolateTimerSource);
-        tank.SetTubeAngle(angle, body.enterpolateTimerSource, true);
-        Play(() => false, 0.2f);
     }
 }

@@ -46,6 +46,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Resources.Clear();
             Time.Reset();
+            Input.Clear();
             s_InFrame = s_QuitRequested = s_Quit = false;
         }
 
@@ -72,6 +73,7 @@ namespace UnityEngine
                 Time.s_DeltaTime = deltaTime * Time.s_TimeScale;
                 Time.s_Time += Time.s_DeltaTime;
                 while (s_Posted.TryDequeue(out Action a)) Guard(a);
+                Guard(Input.NextFrame);
                 while (Time.s_FixedTime + Time.s_FixedDeltaTime <= Time.s_Time + 1e-6)
                 {
                     Time.s_FixedTime += Time.s_FixedDeltaTime;

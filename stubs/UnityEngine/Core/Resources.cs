@@ -45,8 +45,11 @@ namespace UnityEngine
             return o is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? go.GetComponent<T>() : null;
         }
 
+        /// <summary>Drops the entries; the assets made (no scene holds them) are destroyed with the rest of the launch.</summary>
         internal static void Clear()
         {
+            foreach (Object made in s_Made.Values)
+                if ((object)made != null) made.m_Destroyed = true;
             s_Makers.Clear();
             s_Made.Clear();
         }

@@ -7,6 +7,9 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
+        /// The pointer's position on screen, in pixels.
+        public Vector2 position { get; set; }
+
         /// The pointer's movement since the last event, in pixels.
         public Vector2 delta { get; set; }
     }

@@ -1,10 +1,12 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: clamps its value and raises onValueChanged; draws nothing.
+// Stand-in for Unity's UnityEngine.UI.Slider: clamps its value and raises onValueChanged; a press or drag on it sets the
+// value from the pointer's place across its width, as Unity's does; draws nothing.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -29,6 +31,18 @@ namespace UnityEngine.UI
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+
+        public void OnPointerDown(PointerEventData eventData) => Follow(eventData);
+        public void OnDrag(PointerEventData eventData) => Follow(eventData);
+
+        /// The value at the pointer's place from the left edge (min) to the right edge (max) of the slider's rect.
+        void Follow(PointerEventData eventData)
+        {
+            if (!interactable || !(transform is RectTransform rt)) return;
+            Vector3 local = transform.InverseTransformPoint(eventData.position);
+            Rect r = rt.rect;
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.InverseLerp(r.xMin, r.xMax, local.x));
         }
     }
 }
