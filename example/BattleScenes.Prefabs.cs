@@ -68,7 +68,12 @@ public static partial class BattleScenes
         properties.gemPrice = id == 0 ? 0 : id == 1 ? 50 : 250;
         properties.unlockLevel = id == 0 ? 0 : id == 1 ? 3 : 8;
         properties.defultUnlock = id == 0;
-        properties.themes = new List<TankTheme> { new TankTheme { id = 0, hue1 = 0f, hue2 = 0f } };
+        // The paint jobs: theme 0 is the tank's own colours (always unlocked), 1..3 are bought in the garage.
+        properties.themes = new List<TankTheme>
+        {
+            new TankTheme { id = 0, hue1 = 0f, hue2 = 0f }, new TankTheme { id = 1, hue1 = 0.3f, hue2 = 0.1f },
+            new TankTheme { id = 2, hue1 = 0.55f, hue2 = 0.5f }, new TankTheme { id = 3, hue1 = 0.8f, hue2 = 0.95f },
+        };
         // The trainer's tank wears theme 6 (Match.MakeTraining).
         if (id == 4) properties.themes.Add(new TankTheme { id = 6, hue1 = 0.6f, hue2 = 0.1f });
         return go;
@@ -158,8 +163,8 @@ public static partial class BattleScenes
     static UpgradableItem.Properties.Item Item(UpgradableItem.Properties.Item.Type type, float min, float max) =>
         new UpgradableItem.Properties.Item { type = type, minUpgradeValue = min, maxUpgradeValue = max };
 
-    /// <summary>The icon an ammo shows (one blank sprite for every upgrade level).</summary>
-    static UIAmmoIcon AmmoIcon(string name) => Prefab("Icon_" + name, () =>
+    /// <summary>The icon an ammo (or the garage's defence bar) shows: one blank sprite for every upgrade level.</summary>
+    public static UIAmmoIcon AmmoIcon(string name) => Prefab("Icon_" + name, () =>
     {
         GameObject go = Ui("Icon_" + name, null);
         UIAmmoIcon icon = go.AddComponent<UIAmmoIcon>();

@@ -64,6 +64,13 @@ public static partial class MenuScenes
             UI<Text>("Title", slot.transform);
         }
         spin.freeTimerText = UI<Text>("freeTimer", window.transform);
+        // The wheel's two faces: the free spin's and the video spin's (Spin turns to it when no free spin is left).
+        GameObject free = UI("FreeSide", window.transform, false);
+        Text("label", free.transform, "Free spin!");
+        GameObject video = UI("VideoSide", window.transform, false);
+        Text("label", video.transform, "No free spin now: watch a video to spin");
+        spin.freeActiveLayers = new[] { free };
+        spin.premActiveLayers = new[] { video };
         return spin;
     }
 
@@ -257,6 +264,7 @@ public static partial class MenuScenes
         box.title = Text("title", t);
         box.description = Text("description", t);
         box.closeBtn = Btn("UpgradeClose", t);
+        box.closeBtn.onClick.AddPersistentListener(box, "Hide");
         box.buyBtn = UI<CustomButton>("UpgradeBuy", t);
         box.buyGemBtn = UI<CustomButton>("UpgradeBuyGem", t);
         box.videoBtn = Btn("UpgradeVideo", t);

@@ -48,6 +48,7 @@ public static partial class MenuScenes
         share.levelColors = new[] { new Color(0.6f, 0.6f, 0.6f), Color.green, Color.blue, Color.yellow, Color.red };
 
         // Armour allowed by level (armour a from level 2a-1) and the level each defence step opens at (d at level 2d).
+        share.defenceIcon = BattleScenes.AmmoIcon("Defence");
         share.levelToMaxArmor = new AnimationCurve();
         share.defenceOpenLevel = new AnimationCurve();
         for (int step = 1; step <= 20; step++)

@@ -59,7 +59,7 @@ public static class Program
     /// <summary>
     /// Calls "ObjectName.Method [argument]" on the named object, as a button's onClick calls its handler:
     /// the object may be inactive (it is looked for under the active roots too), the method may be
-    /// static, and the argument is text, a number, an enum value or the name of an object.
+    /// static, and the argument is text, a number, an enum value or the name of an object (see FindAny).
     /// "ButtonName.onClick" presses that Button (runs the listeners the code added).
     /// </summary>
     public static void Click(string line)
@@ -69,7 +69,8 @@ public static class Program
             Drag(line);
             return;
         }
-        int space = line.IndexOf(' ');
+        // An object's name may hold spaces ("Light Item/upgradeBtn.onClick"): the argument follows the method.
+        int space = line.IndexOf(' ', Math.Max(0, line.IndexOf('.')));
         string target = space < 0 ? line : line.Substring(0, space);
         string argument = space < 0 ? null : line.Substring(space + 1).Trim();
         int dot = target.LastIndexOf('.');
@@ -203,20 +204,55 @@ public static class Program
         }
     }
 
-    /// <summary>An active object of that name (or path), else one under an active root, active or not.</summary>
+    /// <summary>
+    /// An active object of that name (or path "Parent/Name"), else one under an active root, active or not;
+    /// "Name#n" is the n-th (from 1) of the objects of that name in the hierarchy's order (the rows of a list).
+    /// </summary>
     static GameObject FindAny(string name)
     {
+        int hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+        {
+            List<GameObject> rows = FindAll(name.Substring(0, hash));
+            return n >= 1 && n <= rows.Count ? rows[n - 1] : null;
+        }
         GameObject go = GameObject.Find(name);
         if (go != null) return go;
-        string leaf = name.Substring(name.LastIndexOf('/') + 1);
+        List<GameObject> found = FindAll(name);
+        return found.Count > 0 ? found[0] : null;
+    }
+
+    /// <summary>The objects under the active roots whose path ends in that one, depth first in sibling order.</summary>
+    static List<GameObject> FindAll(string path)
+    {
+        var found = new List<GameObject>();
+        string[] parts = path.Split('/');
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
             if (t.parent == null)
             {
-                GameObject found = Utility.FindDeepChilld(t, leaf);
-                if (found != null) return found;
+                Collect(t, parts, found);
             }
         }
-        return null;
+        return found;
+    }
+
+    static void Collect(Transform t, string[] parts, List<GameObject> found)
+    {
+        Transform at = t;
+        int i = parts.Length - 1;
+        while (i >= 0 && at != null && at.name == parts[i])
+        {
+            at = at.parent;
+            i--;
+        }
+        if (i < 0)
+        {
+            found.Add(t.gameObject);
+        }
+        for (int c = 0; c < t.childCount; c++)
+        {
+            Collect(t.GetChild(c), parts, found);
+        }
     }
 }

@@ -2,8 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 /// <summary>
 /// Launches the game as the start does (a fresh engine, the scene table, build index 0) and steps its frames.
@@ -46,6 +49,63 @@ public static class GameRun
             Thread.Sleep(10);
         }
         return false;
+    }
+
+    /// <summary>A server stand-in on a free port that keeps its accounts in dir/accounts.json.</summary>
+    public static GameServer StartServer(string dir)
+    {
+        var server = new GameServer { Logger = line => { } };
+        server.Start(0, Path.Combine(dir, "accounts.json"));
+        return server;
+    }
+
+    /// <summary>The server's stored account (the only one in its file, or the one with that id).</summary>
+    public static JObject StoredAccount(string dir, long id = 0)
+    {
+        JArray accounts = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(dir, "accounts.json")))["accounts"];
+        foreach (JObject account in accounts)
+        {
+            if (id == 0 || (long)account["Id"] == id)
+            {
+                return account;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// A player who has come this far: a first launch makes the account, the stopped server's file takes the
+    /// changes (level, coins...), then the game is launched again into the main menu. Returns the running server.
+    /// </summary>
+    public static GameServer LoginWith(string dir, Action<JObject> change)
+    {
+        GameServer server = StartServer(dir);
+        Launch(dir, server.Port);
+        Assert.True(RunUntil(InMainMenu, 20));
+        StopGame();
+        server.Stop();
+        string file = Path.Combine(dir, "accounts.json");
+        JObject stored = JObject.Parse(File.ReadAllText(file));
+        change((JObject)stored["accounts"][0]);
+        File.WriteAllText(file, stored.ToString());
+        server = StartServer(dir);
+        Launch(dir, server.Port);
+        Assert.True(RunUntil(InMainMenu, 20));
+        return server;
+    }
+
+    /// <summary>The MainMenu scene is up and its top bar has run Start (it shows the account's coins from then on).</summary>
+    public static bool InMainMenu()
+    {
+        if (SceneManager.GetActiveScene().name != "MainMenu" || UpPanel.P == null)
+        {
+            return false;
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            Engine.Step(1f / 30f);
+        }
+        return true;
     }
 
     public static int FreePort()

@@ -61,7 +61,7 @@ public class LaunchTests : IDisposable
     {
         StartServer();
         Launch(server.Port);
-        Assert.True(GameRun.RunUntil(InMainMenu, 20));
+        Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
         JObject account = (JObject)((JArray)JObject.Parse(File.ReadAllText(Accounts))["accounts"]).Single();
         string token = (string)account["Token"];
         Assert.Equal(token, PlayerPrefs.GetString("TOKEN", "NO_TOKEN"));
@@ -80,7 +80,7 @@ public class LaunchTests : IDisposable
         File.WriteAllText(Accounts, file.ToString());
         StartServer();
         Launch(server.Port);
-        Assert.True(GameRun.RunUntil(InMainMenu, 20));
+        Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
         Assert.Equal("Tester", UpPanel.P.userName.text);
         Assert.Equal("1,234,567", UpPanel.P.coin.text);
         Assert.Equal("42", UpPanel.P.gem.text);
@@ -106,27 +106,12 @@ public class LaunchTests : IDisposable
 
     void StartServer()
     {
-        server = new GameServer { Logger = line => { } };
-        server.Start(0, Accounts);
+        server = GameRun.StartServer(dir);
     }
 
     void Launch(int port)
     {
         GameRun.Launch(dir, port);
-    }
-
-    /// <summary>The MainMenu scene is up and its top bar has run Start (it shows the account's coins from then on).</summary>
-    static bool InMainMenu()
-    {
-        if (SceneManager.GetActiveScene().name != "MainMenu" || UpPanel.P == null)
-        {
-            return false;
-        }
-        for (int i = 0; i < 3; i++)
-        {
-            Engine.Step(1f / 30f);
-        }
-        return true;
     }
 
     static string Title(WindowsOpener window) =>

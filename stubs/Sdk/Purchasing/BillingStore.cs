@@ -69,9 +69,16 @@ namespace UnityEngine.Purchasing
                 ["ProductId"] = sku,
             });
             Debug.Log("BillingStore: purchase of " + sku + " paid, transaction " + transactionId);
+            TestReceiptIssued?.Invoke(receipt);
             if (onPaid != null)
                 onPaid(transactionId, receipt);
         }
+
+        /// <summary>
+        /// Test hook: hears each receipt a paid purchase issues (a test hands it to the server stand-in, which
+        /// accepts only the receipts the store issued).
+        /// </summary>
+        public static event Action<string> TestReceiptIssued;
 
         /// <summary>
         /// Test hook: the next purchase of sku is paid (call it n times for n purchases).
