@@ -117,3 +117,26 @@ public static class GameRun
         return port;
     }
 }
+
+/// <summary>
+/// A test that launches the game: its own folder (PlayerPrefs, the server's accounts), and at its end the game
+/// and the server stopped and the folder removed.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    protected GameServer server;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(dir);
+    }
+
+    public void Dispose()
+    {
+        GameRun.StopGame();
+        server?.Stop();
+        PlayerPrefs.FilePath = null;
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+}

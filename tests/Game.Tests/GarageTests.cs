@@ -10,24 +10,8 @@ using Xunit;
 /// prices from the server's curves, the way each price is paid, the levels that allow an upgrade.
 /// </summary>
 [Collection("Scenes")]
-public class GarageTests : IDisposable
+public class GarageTests : GameTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "garage-tests-" + Guid.NewGuid().ToString("N"));
-    GameServer server;
-
-    public GarageTests()
-    {
-        Directory.CreateDirectory(dir);
-    }
-
-    public void Dispose()
-    {
-        GameRun.StopGame();
-        server?.Stop();
-        PlayerPrefs.FilePath = null;
-        try { Directory.Delete(dir, true); } catch (IOException) { }
-    }
-
     [Fact]
     public void ATankBoughtWithCoinsIsUnlockedAndStaysSoOnTheNextLaunch()
     {

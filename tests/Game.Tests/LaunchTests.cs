@@ -22,24 +22,8 @@ public class ScenesCollection
 /// Each launch resets the engine and builds the scenes from the start's scene table.
 /// </summary>
 [Collection("Scenes")]
-public class LaunchTests : IDisposable
+public class LaunchTests : GameTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "launch-tests-" + Guid.NewGuid().ToString("N"));
-    GameServer server;
-
-    public LaunchTests()
-    {
-        Directory.CreateDirectory(dir);
-    }
-
-    public void Dispose()
-    {
-        GameRun.StopGame();
-        server?.Stop();
-        PlayerPrefs.FilePath = null;
-        try { Directory.Delete(dir, true); } catch (IOException) { }
-    }
-
     string Accounts => Path.Combine(dir, "accounts.json");
 
     [Fact]

@@ -10,22 +10,8 @@ using Xunit;
 /// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on.
 /// </summary>
 [Collection("Scenes")]
-public class OfflineMatchTests : IDisposable
+public class OfflineMatchTests : GameTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "offline-tests-" + Guid.NewGuid().ToString("N"));
-
-    public OfflineMatchTests()
-    {
-        Directory.CreateDirectory(dir);
-    }
-
-    public void Dispose()
-    {
-        GameRun.StopGame();
-        PlayerPrefs.FilePath = null;
-        try { Directory.Delete(dir, true); } catch (IOException) { }
-    }
-
     [Fact]
     public void AnOfflineMatchIsAimedByDragPlayedToItsLastTurnAndRematched()
     {

@@ -11,24 +11,8 @@ using Xunit;
 /// here, and the server grants gems only for a receipt the store issued.
 /// </summary>
 [Collection("Scenes")]
-public class ShopTests : IDisposable
+public class ShopTests : GameTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N"));
-    GameServer server;
-
-    public ShopTests()
-    {
-        Directory.CreateDirectory(dir);
-    }
-
-    public void Dispose()
-    {
-        GameRun.StopGame();
-        server?.Stop();
-        PlayerPrefs.FilePath = null;
-        try { Directory.Delete(dir, true); } catch (IOException) { }
-    }
-
     [Fact]
     public void GemsBuyCoinsAtTheServersRateAndAnUnpaidGemPackGivesNoGems()
     {

@@ -9,24 +9,8 @@ using Xunit;
 /// out the wheel shows its video side, and with no ad ready a press there gives nothing.
 /// </summary>
 [Collection("Scenes")]
-public class SpinTests : IDisposable
+public class SpinTests : GameTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "spin-tests-" + Guid.NewGuid().ToString("N"));
-    GameServer server;
-
-    public SpinTests()
-    {
-        Directory.CreateDirectory(dir);
-    }
-
-    public void Dispose()
-    {
-        GameRun.StopGame();
-        server?.Stop();
-        PlayerPrefs.FilePath = null;
-        try { Directory.Delete(dir, true); } catch (IOException) { }
-    }
-
     [Fact]
     public void AFreeSpinPaysItsPrizeOnceAndTheNextPressWaitsForItsTimer()
     {
