@@ -130,13 +130,20 @@ public static partial class MenuScenes
             ButtonLable slot = UI<ButtonLable>("Achievement" + i, profile.achivmentlistContent);
             slot.lableText = UI<Text>("lable", slot.transform);
         }
-        foreach (string element in new[] { "Edit", "SaveChange", "RequestFrind", "RequestMatch", "UnFriend", "Report", "ShareProfile" })
+        // The buttons as the scene wired them: Edit opens the edit panel, its Save button and the avatar list.
+        foreach (string element in new[] { "RequestFrind", "RequestMatch", "UnFriend", "Report", "ShareProfile" })
         {
-            Btn(element, t);
+            Btn(element, t).onClick.AddPersistentListener(profile, element == "UnFriend" ? "RemoveFriend" : element);
         }
+        Button edit = Btn("Edit", t);
+        Btn("SaveChange", t).onClick.AddPersistentListener(profile, "DoneEdit");
         UI<Image>("Flag", t);
 
         ProfileAvatarList avatars = UI<ProfileAvatarList>("AvatarList", t, false);
+        foreach (GameObject shown in new[] { profile.editPanel.gameObject, t.Find("SaveChange").gameObject, avatars.gameObject })
+        {
+            edit.onClick.AddPersistentListener(shown, "SetActive", true);
+        }
         avatars.avatarListScroll = Scroll("avatars", avatars.transform);
         profile.avatarListContent = avatars.avatarListScroll.content;
         AvatarListItem item = UI<AvatarListItem>("AvatarItem", avatars.transform, false);
@@ -145,7 +152,8 @@ public static partial class MenuScenes
         return profile;
     }
 
-    /// <summary>The inbox ("Messages"): the message row template (its buttons leftButton / rightButton) and the list.</summary>
+    /// <summary>The inbox ("Messages"): the message row template (its buttons leftButton / rightButton, its gift's
+    /// giftIcon) and the list.</summary>
     static MessageManager BuildMessages(Transform parent)
     {
         WindowsOpener window = Window("Messages", parent);
@@ -163,6 +171,9 @@ public static partial class MenuScenes
         slot.leftButton = UI<CustomButton>("leftButton", row.transform);
         slot.rightButton = UI<CustomButton>("rightButton", row.transform);
         slot.giftValue = Text("giftValue", row.transform);
+        // An unread gift shows its icon; pressing it collects the gift.
+        slot.giftIcon = UI<Image>("giftIcon", row.transform);
+        slot.giftIcon.gameObject.AddComponent<Button>().onClick.AddPersistentListener(slot, "CollectGift");
         messages.messageSlotRef = slot;
         return messages;
     }

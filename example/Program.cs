@@ -103,6 +103,12 @@ public static class Program
         UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
         if (method == "onClick" && button != null)
         {
+            // A finger presses only a button that is on screen and takes presses.
+            if (!go.activeInHierarchy || !button.interactable)
+            {
+                Debug.LogWarning("Click: " + go.name + " is not on screen or does not take presses");
+                return;
+            }
             button.onClick.Invoke();
             return;
         }
@@ -205,54 +211,63 @@ public static class Program
     }
 
     /// <summary>
-    /// An active object of that name (or path "Parent/Name"), else one under an active root, active or not;
-    /// "Name#n" is the n-th (from 1) of the objects of that name in the hierarchy's order (the rows of a list).
+    /// The object of that name, or path "Parent/Child" (the parent anywhere), active ones first, inactive ones under
+    /// the active roots after them; "Name#n" in a path is the n-th (from 1) object of that name there, in the
+    /// hierarchy's order (the rows of a list).
     /// </summary>
-    static GameObject FindAny(string name)
-    {
-        int hash = name.LastIndexOf('#');
-        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
-        {
-            List<GameObject> rows = FindAll(name.Substring(0, hash));
-            return n >= 1 && n <= rows.Count ? rows[n - 1] : null;
-        }
-        GameObject go = GameObject.Find(name);
-        if (go != null) return go;
-        List<GameObject> found = FindAll(name);
-        return found.Count > 0 ? found[0] : null;
-    }
-
-    /// <summary>The objects under the active roots whose path ends in that one, depth first in sibling order.</summary>
-    static List<GameObject> FindAll(string path)
+    static GameObject FindAny(string path)
     {
         var found = new List<GameObject>();
-        string[] parts = path.Split('/');
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+        string[] segments = path.Split('/');
+        for (int i = 0; i < segments.Length; i++)
         {
-            if (t.parent == null)
+            string segment = segments[i];
+            int hash = segment.LastIndexOf('#');
+            int n = 0;
+            string name = hash > 0 && int.TryParse(segment.Substring(hash + 1), out n) ? segment.Substring(0, hash) : segment;
+            var next = new List<GameObject>();
+            if (i == 0)
             {
-                Collect(t, parts, found);
+                foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                {
+                    if (t.parent == null)
+                    {
+                        Collect(t, name, next);
+                    }
+                }
+            }
+            else
+            {
+                foreach (GameObject parent in found)
+                {
+                    foreach (Transform child in parent.transform)
+                    {
+                        if (child.name == name)
+                        {
+                            next.Add(child.gameObject);
+                        }
+                    }
+                }
+            }
+            found = n > 0 ? (n <= next.Count ? new List<GameObject> { next[n - 1] } : new List<GameObject>()) : next;
+            if (found.Count == 0)
+            {
+                return null;
             }
         }
-        return found;
+        return found.Find(go => go.activeInHierarchy) ?? found[0];
     }
 
-    static void Collect(Transform t, string[] parts, List<GameObject> found)
+    /// <summary>The objects of that name under t, depth first in sibling order.</summary>
+    static void Collect(Transform t, string name, List<GameObject> found)
     {
-        Transform at = t;
-        int i = parts.Length - 1;
-        while (i >= 0 && at != null && at.name == parts[i])
-        {
-            at = at.parent;
-            i--;
-        }
-        if (i < 0)
+        if (t.name == name)
         {
             found.Add(t.gameObject);
         }
         for (int c = 0; c < t.childCount; c++)
         {
-            Collect(t.GetChild(c), parts, found);
+            Collect(t.GetChild(c), name, found);
         }
     }
 }

@@ -141,9 +141,7 @@ public class MainMenu : MonoBehaviour {
         currentMenu.Close();
         currentMenu.DisableChildProccess();
         if (target.returnedMenu) {
-            // The object name is stored but GetMenu matches menuName, so both must agree for the
-            // return to work.
-            MainMenu.lastReturnedMenu = target.name;
+            MainMenu.lastReturnedMenu = target.menuName;
         }
         target.Open();
         currentMenu = target;

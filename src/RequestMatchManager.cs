@@ -173,9 +173,10 @@ public class RequestMatchManager : MonoBehaviour {
         message.nickname = requestData.nickName;
         message.type = Message.MessageType.SimpleMessage;
         message.message = requestData.nickName + " rejected your request .";
+        GameNetwork.AddLocalMessage(message);
         GameNetwork.RemoveBorrowCoins();
-        // During matchmaking a rejection reloads the main menu; in the Upgrade menu it rejects the
-        // stored request and goes home; elsewhere it only releases coins.
+        // The rejection is left in the inbox. During matchmaking it also reloads the main menu; in
+        // the Upgrade menu it rejects the stored request and goes home.
         if (MathThePlayerLevel.P != null) {
             MessageBox.p.Show_CustomButton_Icon(ShareResource.GetSticker("sad"),"Match Fail!", "Your Opponent Dropped Out. Request Another Match!","Okay!",null,()=> {
                 LevelManager.LoadScene("MainMenu",true, true);
@@ -255,6 +256,7 @@ public class RequestMatchData
     }
     public RequestMatchData (DataFrame matchData) {
         this.coins = matchData.GetLong("coins");
+        this.level = matchData.GetInt("level");
         this.accountId = matchData.GetLong("accountId");
         this.isOnline = matchData.GetBoolean("isOnline");
         string leagueName = matchData.GetString("leagueName");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -75,7 +76,8 @@ public static class GameRun
 
     /// <summary>
     /// A player who has come this far: a first launch makes the account, the stopped server's file takes the
-    /// changes (level, coins...), then the game is launched again into the main menu. Returns the running server.
+    /// changes (level, coins...) on each stored account, then the game is launched again into the main menu.
+    /// Returns the running server.
     /// </summary>
     public static GameServer LoginWith(string dir, Action<JObject> change)
     {
@@ -86,7 +88,10 @@ public static class GameRun
         server.Stop();
         string file = Path.Combine(dir, "accounts.json");
         JObject stored = JObject.Parse(File.ReadAllText(file));
-        change((JObject)stored["accounts"][0]);
+        foreach (JObject account in stored["accounts"])
+        {
+            change(account);
+        }
         File.WriteAllText(file, stored.ToString());
         server = StartServer(dir);
         Launch(dir, server.Port);
@@ -126,6 +131,7 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     protected GameServer server;
+    protected OtherPlayer other;
 
     protected GameTest()
     {
@@ -134,9 +140,66 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        other?.Dispose();
         GameRun.StopGame();
         server?.Stop();
         PlayerPrefs.FilePath = null;
         try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+}
+
+/// <summary>
+/// The other player: a second start of the game (example/) in its own process against the same server, played by
+/// lines typed on its console, as a person at a second phone does; the test reads what its console shows.
+/// </summary>
+public sealed class OtherPlayer : IDisposable
+{
+    readonly Process process;
+    readonly List<string> lines = new List<string>();
+
+    public OtherPlayer(string dir, int port)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            WorkingDirectory = dir,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(typeof(Program).Assembly.Location);
+        start.ArgumentList.Add("127.0.0.1:" + port);
+        start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(dir, "other-playerprefs.json");
+        process = Process.Start(start);
+        process.OutputDataReceived += (sender, e) =>
+        {
+            if (e.Data != null)
+            {
+                lock (lines) lines.Add(e.Data);
+            }
+        };
+        process.BeginOutputReadLine();
+    }
+
+    int since;
+
+    /// <summary>A line typed on the other console; WaitFor then looks at what it shows from now on.</summary>
+    public void Type(string line)
+    {
+        lock (lines) since = lines.Count;
+        process.StandardInput.WriteLine(line);
+        process.StandardInput.Flush();
+    }
+
+    /// <summary>Waits, while this process's own frames run, until the other console shows a line holding text
+    /// (since the last line typed there).</summary>
+    public bool WaitFor(string text, double seconds)
+    {
+        return GameRun.RunUntil(() => { lock (lines) return lines.FindIndex(since, l => l.Contains(text)) >= 0; }, seconds);
+    }
+
+    public void Dispose()
+    {
+        try { process.Kill(true); } catch (InvalidOperationException) { }
+        process.Dispose();
     }
 }

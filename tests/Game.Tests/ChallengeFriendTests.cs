@@ -1,0 +1,53 @@
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Job 13: challenging another player from the profile: the other phone rejects (the answer reaches the inbox),
+/// then accepts; both fit their tanks in the garage and meet in one match.
+/// </summary>
+[Collection("Scenes")]
+public class ChallengeFriendTests : GameTest
+{
+    [Fact]
+    public void ARejectedChallengeIsAnsweredInTheInboxAndAnAcceptedOneBringsBothToOneMatch()
+    {
+        // The other player's account first; then both past the training matches (level 3).
+        server = GameRun.StartServer(dir);
+        other = new OtherPlayer(dir, server.Port);
+        Assert.True(other.WaitFor("[menu] MainMenu", 30));
+        other.Dispose();
+        server.Stop();
+        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
+        other = new OtherPlayer(dir, server.Port);
+        Assert.True(other.WaitFor("[menu] MainMenu", 30));
+        string me = GameNetwork.instance.GetNickname(), friend = "Tanker" + (GameNetwork.GetAccounId() - 1);
+
+        Challenge(friend);
+        other.Type("cancelBtn.onClick");
+        Assert.True(GameRun.RunUntil(() => GameNetwork.instance.GetMessages().Exists(m => m.message == friend + " rejected your request ."), 10));
+
+        Challenge(friend);
+        other.Type("okBtn.onClick");
+        Assert.True(other.WaitFor("[menu] Upgrade", 10));
+        Assert.True(GameRun.RunUntil(() => System.Array.Exists(UnityEngine.Object.FindObjectsOfType<NotificationUISlot>(), n => n.desc.text.Contains("is Ready to Battle")), 10));
+        ProfileTests.Click("okBtn.onClick");
+        Assert.Equal("Upgrade", MainMenu.p.currentMenu.menuName);
+        foreach (string line in new[] { "Upgrade.AutoLoad", "PlayMatch.onClick" })
+        {
+            other.Type(line);
+            ProfileTests.Click(line);
+        }
+        Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "level_OldDesert", 30));
+        Assert.Equal(friend, Match.GetOpponentPlayer().playerName);
+        Assert.True(other.WaitFor("PlayerRight/Name: " + me, 30) || other.WaitFor("PlayerLeft/Name: " + me, 1));
+    }
+
+    /// <summary>The friend's profile, its RequestMatch button and the first league; the other phone is asked.</summary>
+    void Challenge(string friend)
+    {
+        ProfileTests.OpenProfile(friend);
+        ProfileTests.Click("RequestMatch.onClick");
+        ProfileTests.Click("Request_League_1.onClick");
+        Assert.True(other.WaitFor("Invites You to Battle", 10));
+    }
+}
