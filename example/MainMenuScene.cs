@@ -157,18 +157,19 @@ public static partial class MenuScenes
     }
 
     /// <summary>
-    /// The leaderboards: a tab per list (named after LeaderBoardUI.ListType, click
-    /// "LeaderBoard.RefreshLeaderBoard 1" for the local one), a "Loading" child, the row template and the
-    /// pinned row of the player.
+    /// The leaderboards: a tab button per list (named after LeaderBoardUI.ListType: "Local.onClick" shows
+    /// the local one), a "Loading" child, the row template and the pinned row of the player.
     /// </summary>
     static void BuildLeaderBoard(Menu menu)
     {
         LeaderBoardUI board = menu.gameObject.AddComponent<LeaderBoardUI>();
         UI("Loading", menu.transform);
         board.tabs = new List<Image>();
-        foreach (string tab in new[] { "Global", "Local", "Friends", "League" })
+        foreach (LeaderBoardUI.ListType tab in new[] { LeaderBoardUI.ListType.Global, LeaderBoardUI.ListType.Local, LeaderBoardUI.ListType.Friends, LeaderBoardUI.ListType.League })
         {
-            board.tabs.Add(UI<Image>(tab, menu.transform));
+            Button button = Btn(tab.ToString(), menu.transform);
+            button.onClick.AddPersistentListener(board, "RefreshLeaderBoard", (int)tab);
+            board.tabs.Add(button.GetComponent<Image>());
         }
         board.contetnList = UI("rows", menu.transform).GetComponent<RectTransform>();
         board.listParetn = board.contetnList;

@@ -191,6 +191,7 @@ public static partial class MenuScenes
         row.progressPersent = Text("progress", row.transform);
         row.rewardValue = Text("reward", row.transform);
         row.collectButton = Btn("collectButton", row.transform);
+        row.collectButton.onClick.AddPersistentListener(row, "Collect");
         row.tick = UI("tick", row.transform, false);
         row.coinIcon = UI("coinIcon", row.transform, false);
         row.gemIcon = UI("gemIcon", row.transform, false);

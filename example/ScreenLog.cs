@@ -8,9 +8,10 @@ using TMPro;
 
 /// <summary>
 /// The start's screen, as console lines (the UI stand-ins draw nothing): each scene that loads, each
-/// window that opens or closes, the menu MainMenu shows, the battle's field (Battle), and each text on
-/// screen when it takes a new value (rich-text tags and trailing dots left out, so animated dots print
-/// once; numbers print once they have held for a moment, so counters and clocks print their settled value).
+/// window that opens or closes, the menu MainMenu shows, the music and sound switches, the battle's
+/// field (Battle), and each text on screen when it takes a new value (rich-text tags and trailing dots
+/// left out, so animated dots print once; numbers print once they have held for a moment, so counters
+/// and clocks print their settled value).
 /// </summary>
 public static class ScreenLog
 {
@@ -24,7 +25,8 @@ public static class ScreenLog
 
     static readonly Dictionary<Component, Seen> texts = new Dictionary<Component, Seen>();
     static readonly HashSet<WindowsOpener> open = new HashSet<WindowsOpener>();
-    static string menu;
+    static string menu, audio;
+    static bool audioRead;
     static Vector3 lastHit;
     static Slot lastSlot;
     static readonly Dictionary<SessionPosition, float> tankAt = new Dictionary<SessionPosition, float>();
@@ -76,6 +78,16 @@ public static class ScreenLog
             Console.WriteLine("[menu] " + current);
         }
         menu = current;
+
+        // What the speaker plays: the settings' music and sound switches, from the frame after the AudioManager
+        // has read them.
+        string nowAudio = "music " + (ShareResource.musicActive ? "on" : "off") + ", sound " + (ShareResource.aduioFxActive ? "on" : "off");
+        if (nowAudio != audio && audioRead)
+        {
+            Console.WriteLine("[audio] " + nowAudio);
+            audio = nowAudio;
+        }
+        audioRead = UnityEngine.Object.FindObjectOfType<AudioManager>() != null;
 
         if (GameReferee.P != null && GameReferee.P.GameRefereeIsStarted())
         {
@@ -158,8 +170,8 @@ public static class ScreenLog
                 seen.printed = null;
             }
         }
-        // Words print at once; numbers (counters, clocks) once they have settled.
-        bool words = Regex.IsMatch(text, "[A-Za-z]");
+        // Words print at once; numbers (counters, clocks, the digits of a countdown) once they have settled.
+        bool words = Regex.IsMatch(text, "[A-Za-z]") && Regex.Replace(text, "[0-9]", "") != Regex.Replace(seen.printed ?? "", "[0-9]", "");
         if (text.Length > 0 && text != seen.printed && (words || Time.unscaledTime - seen.since >= Settle))
         {
             seen.printed = text;

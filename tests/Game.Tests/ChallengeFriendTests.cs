@@ -30,12 +30,12 @@ public class ChallengeFriendTests : GameTest
         other.Type("okBtn.onClick");
         Assert.True(other.WaitFor("[menu] Upgrade", 10));
         Assert.True(GameRun.RunUntil(() => System.Array.Exists(UnityEngine.Object.FindObjectsOfType<NotificationUISlot>(), n => n.desc.text.Contains("is Ready to Battle")), 10));
-        ProfileTests.Click("okBtn.onClick");
+        GameRun.Click("okBtn.onClick");
         Assert.Equal("Upgrade", MainMenu.p.currentMenu.menuName);
         foreach (string line in new[] { "Upgrade.AutoLoad", "PlayMatch.onClick" })
         {
             other.Type(line);
-            ProfileTests.Click(line);
+            GameRun.Click(line);
         }
         Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "level_OldDesert", 30));
         Assert.Equal(friend, Match.GetOpponentPlayer().playerName);
@@ -45,9 +45,9 @@ public class ChallengeFriendTests : GameTest
     /// <summary>The friend's profile, its RequestMatch button and the first league; the other phone is asked.</summary>
     void Challenge(string friend)
     {
-        ProfileTests.OpenProfile(friend);
-        ProfileTests.Click("RequestMatch.onClick");
-        ProfileTests.Click("Request_League_1.onClick");
+        GameRun.OpenProfile(friend);
+        GameRun.Click("RequestMatch.onClick");
+        GameRun.Click("Request_League_1.onClick");
         Assert.True(other.WaitFor("Invites You to Battle", 10));
     }
 }

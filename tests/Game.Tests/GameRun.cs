@@ -76,10 +76,10 @@ public static class GameRun
 
     /// <summary>
     /// A player who has come this far: a first launch makes the account, the stopped server's file takes the
-    /// changes (level, coins...) on each stored account, then the game is launched again into the main menu.
-    /// Returns the running server.
+    /// changes (level, coins...) on each stored account and the other players given, then the game is launched
+    /// again into the main menu. Returns the running server.
     /// </summary>
-    public static GameServer LoginWith(string dir, Action<JObject> change)
+    public static GameServer LoginWith(string dir, Action<JObject> change, params JObject[] others)
     {
         GameServer server = StartServer(dir);
         Launch(dir, server.Port);
@@ -91,6 +91,10 @@ public static class GameRun
         foreach (JObject account in stored["accounts"])
         {
             change(account);
+        }
+        foreach (JObject account in others)
+        {
+            ((JArray)stored["accounts"]).Add(account);
         }
         File.WriteAllText(file, stored.ToString());
         server = StartServer(dir);
@@ -111,6 +115,24 @@ public static class GameRun
             Engine.Step(1f / 30f);
         }
         return true;
+    }
+
+    /// <summary>A typed line on the start's console (Program.Click), then a moment for what it opens.</summary>
+    public static void Click(string line)
+    {
+        Program.Click(line);
+        RunUntil(() => false, 0.5);
+    }
+
+    /// <summary>The player's way to another profile: the leaderboard's row of that nickname, its profile button.</summary>
+    public static void OpenProfile(string nickname)
+    {
+        Click("MainMenu.OpenMenu LeaderBoard");
+        Assert.True(RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<LeaderBoardUISlot>(), r => r.nameText.text == nickname), 5));
+        LeaderBoardUISlot[] rows = LeaderBoardUI.instance.contetnList.GetComponentsInChildren<LeaderBoardUISlot>();
+        int row = Array.FindIndex(rows, r => r.nameText.text == nickname) + 1;
+        Click("row(Clone)#" + row + "/profileButton.onClick");
+        Assert.True(RunUntil(() => ProfileUI.p.userInfo.userName.text == nickname, 5));
     }
 
     public static int FreePort()

@@ -17,15 +17,15 @@ public class GarageTests : GameTest
     {
         server = GameRun.LoginWith(dir, account => { account["Level"] = 3; account["Coins"] = 3000; });
         OpenGarage();
-        Click("Upgrade.NextTank");
+        GameRun.Click("Upgrade.NextTank");
         TankProperties tank = UIGameTanks.p.GetCurrentTank().GetComponent<TankProperties>();
         Assert.Equal(1, tank.tankId);
         Assert.False(tank.IsUnlock());
 
         // Tank 1 costs the server's buyTankCost curve at 2: 2,500 coins.
-        Click("BuyTank.onClick");
+        GameRun.Click("BuyTank.onClick");
         Assert.Equal("2,500", Value(UpgradeMessageBox.p.buyBtn));
-        Click("UpgradeBuy.onClick");
+        GameRun.Click("UpgradeBuy.onClick");
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 500, 5));
         Assert.Equal("500", UpPanel.P.coin.text);
         Assert.True(tank.IsUnlock());
@@ -45,31 +45,31 @@ public class GarageTests : GameTest
 
         // Up to the video price (100 coins) coins or a video (no ad is ready here, so coins only); between 10,000
         // and 30,000 coins or gems; power-ups gems only.
-        Click("Upgrade.UpgradeSelectedTank");
+        GameRun.Click("Upgrade.UpgradeSelectedTank");
         Assert.Equal("100", Value(box.buyBtn));
         Assert.True(box.buyBtn.gameObject.activeSelf);
         Assert.False(box.buyGemBtn.gameObject.activeSelf);
         Assert.False(box.videoBtn.gameObject.activeSelf);
-        Click("Upgrade.NextTank");
-        Click("Upgrade.NextTank");
-        Click("BuyTank.onClick");
+        GameRun.Click("Upgrade.NextTank");
+        GameRun.Click("Upgrade.NextTank");
+        GameRun.Click("BuyTank.onClick");
         Assert.Equal("15,000", Value(box.buyBtn));
         Assert.Equal("150", Value(box.buyGemBtn));
         Assert.True(box.buyBtn.gameObject.activeSelf && box.buyGemBtn.gameObject.activeSelf);
-        Click("PowerUp3/btn.onClick");
+        GameRun.Click("PowerUp3/btn.onClick");
         Assert.False(box.buyBtn.gameObject.activeSelf);
         Assert.True(box.buyGemBtn.gameObject.activeSelf);
 
         // No gems for the shields: the gem shop opens and nothing is taken or given.
         int shields = AmmoManager.GetAmmo("Shield").count;
-        Click("UpgradeBuyGem.onClick");
+        GameRun.Click("UpgradeBuyGem.onClick");
         Assert.True(Shop.instance.window.isOpen);
         Assert.Equal(shields, AmmoManager.GetAmmo("Shield").count);
         Shop.instance.window.Hide();
 
         // 200 coins do not pay the first armour (250): the coin shop opens, the coins and the armour stay.
-        Click("Upgrade.UpgradeArmor");
-        Click("UpgradeBuy.onClick");
+        GameRun.Click("Upgrade.UpgradeArmor");
+        GameRun.Click("UpgradeBuy.onClick");
         Assert.True(Shop.instance.window.isOpen);
         Assert.Equal(0, GameNetwork.GetArmor());
         Assert.Equal(200, (long)GameRun.StoredAccount(dir)["Coins"]);
@@ -83,20 +83,20 @@ public class GarageTests : GameTest
 
         // BEP: upgradeBulletCost at level+1 times its BEP_Cost (1.0): 150 coins, then 300.
         Ammo bep = AmmoManager.GetAmmo("BEP");
-        Click("Light Item/upgradeBtn.onClick");
+        GameRun.Click("Light Item/upgradeBtn.onClick");
         Assert.Equal("150", Value(UpgradeMessageBox.p.buyBtn));
-        Click("UpgradeBuy.onClick");
+        GameRun.Click("UpgradeBuy.onClick");
         Assert.Equal(1, bep.upgradeLevel);
         Assert.Equal(300, bep.GetUpgradePrice());
 
         // Armour 1 is allowed from level 1 and costs tankArmoryCost(1), 250; armour 2 waits for level 3.
-        Click("Upgrade.UpgradeArmor");
+        GameRun.Click("Upgrade.UpgradeArmor");
         Assert.Equal("250", Value(UpgradeMessageBox.p.buyBtn));
-        Click("UpgradeBuy.onClick");
+        GameRun.Click("UpgradeBuy.onClick");
         Assert.Equal(1, GameNetwork.GetArmor());
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 600 && (int)GameRun.StoredAccount(dir)["ArmorLevel"] == 1, 5));
         Assert.Equal("1/3", Upgrade.p.armorUpgradeProgress.sliderLable.text);
-        Click("Upgrade.UpgradeArmor");
+        GameRun.Click("Upgrade.UpgradeArmor");
         Assert.False(UpgradeMessageBox.p.upgradeWindow.isOpen);
         Assert.Equal(1, GameNetwork.GetArmor());
         Assert.Equal(600, GameNetwork.GetOnlineCoins(true));
@@ -105,16 +105,9 @@ public class GarageTests : GameTest
     /// <summary>The league button as the player presses it: the league's entry is checked and the garage opens.</summary>
     static void OpenGarage()
     {
-        Click("MainMenu.SetLeague League_1");
+        GameRun.Click("MainMenu.SetLeague League_1");
         Assert.True(GameRun.RunUntil(() => MainMenu.p.currentMenu.menuName == "Upgrade" && Upgrade.p.isActiveAndEnabled, 5));
         GameRun.RunUntil(() => false, 1);
-    }
-
-    /// <summary>A typed click, then a moment for the dialog it opens.</summary>
-    static void Click(string line)
-    {
-        Program.Click(line);
-        GameRun.RunUntil(() => false, 0.5);
     }
 
     /// <summary>The price a pay button shows, without its coin or gem sprite.</summary>

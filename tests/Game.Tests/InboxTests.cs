@@ -23,9 +23,9 @@ public class InboxTests : GameTest
         other.Type("RequestFrind.onClick");
         Assert.True(GameRun.RunUntil(() => UpPanel.P.messageBadge.numberText.text == "1", 10));
 
-        ProfileTests.Click("UpPanel.OpenMessages");
+        GameRun.Click("UpPanel.OpenMessages");
         Assert.Equal("Wants to be your friend!", MessageManager.p.messageScroll.content.GetComponentsInChildren<MessageUISlot>()[0].message.text);
-        ProfileTests.Click("MessageRow(Clone)#1/rightButton.onClick");
+        GameRun.Click("MessageRow(Clone)#1/rightButton.onClick");
         Assert.True(GameRun.RunUntil(() => (bool)GameRun.StoredAccount(dir, me)["Messages"].Last()["Read"], 5));
         Assert.Empty(GameRun.StoredAccount(dir, me)["Friends"]);
         Assert.Empty(GameRun.StoredAccount(dir, me + 1)["FriendRequests"]);
@@ -39,16 +39,16 @@ public class InboxTests : GameTest
         Assert.Empty(GameNetwork.instance.GetMessages());
 
         // An upgrade of 150 coins leaves 450, under 500: the inbox gets a gift of 500 coins.
-        ProfileTests.Click("MainMenu.SetLeague League_1");
-        ProfileTests.Click("Light Item/upgradeBtn.onClick");
-        ProfileTests.Click("UpgradeBuy.onClick");
+        GameRun.Click("MainMenu.SetLeague League_1");
+        GameRun.Click("Light Item/upgradeBtn.onClick");
+        GameRun.Click("UpgradeBuy.onClick");
         Assert.Equal(450, GameNetwork.GetOnlineCoins(true));
         Assert.Single(GameNetwork.instance.GetMessages());
 
-        ProfileTests.Click("UpPanel.OpenMessages");
-        ProfileTests.Click("MessageRow(Clone)#1/giftIcon.onClick");
+        GameRun.Click("UpPanel.OpenMessages");
+        GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 950, 5));
-        ProfileTests.Click("MessageRow(Clone)#1/giftIcon.onClick");
+        GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
         Assert.Equal(950, GameNetwork.GetOnlineCoins(true));
         Assert.Single(GameNetwork.instance.GetMessages());
     }

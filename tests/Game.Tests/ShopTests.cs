@@ -17,18 +17,18 @@ public class ShopTests : GameTest
     public void GemsBuyCoinsAtTheServersRateAndAnUnpaidGemPackGivesNoGems()
     {
         server = GameRun.LoginWith(dir, account => { });
-        Click("GemShopButton.onClick");
+        GameRun.Click("GemShopButton.onClick");
         Assert.True(Shop.instance.window.isOpen);
 
         // ShopItem4: 10 gems for 1,000 coins, after the exchange dialog's "Do IT!".
-        Click("ShopItem4.onClick");
-        Click("okButton.onClick");
+        GameRun.Click("ShopItem4.onClick");
+        GameRun.Click("okButton.onClick");
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 2000, 5));
         Assert.Equal(10, (long)GameRun.StoredAccount(dir)["Gems"]);
         Assert.Equal("2,000", UpPanel.P.coin.text);
         Assert.Equal("10", UpPanel.P.gem.text);
 
-        Click("ShopItem0.onClick");
+        GameRun.Click("ShopItem0.onClick");
         Assert.Equal("Payment declined: the purchase was not paid", LastShortMessage());
         Assert.Equal("10", UpPanel.P.gem.text);
         Assert.Equal(10, (long)GameRun.StoredAccount(dir)["Gems"]);
@@ -38,11 +38,11 @@ public class ShopTests : GameTest
     public void APaidGemPackIsGrantedOnlyForTheReceiptTheStoreIssued()
     {
         server = GameRun.LoginWith(dir, account => { });
-        Click("GemShopButton.onClick");
+        GameRun.Click("GemShopButton.onClick");
 
         // Paid, but the server never heard of the receipt: refused.
         BillingStore.TestPayNext("gems_100");
-        Click("ShopItem0.onClick");
+        GameRun.Click("ShopItem0.onClick");
         Assert.Equal("you cheat!", LastShortMessage());
         Assert.Equal(20, GameNetwork.GetGem());
 
@@ -51,7 +51,7 @@ public class ShopTests : GameTest
         try
         {
             BillingStore.TestPayNext("gems_100");
-            Click("ShopItem0.onClick");
+            GameRun.Click("ShopItem0.onClick");
             Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Gems"] == 120, 5));
             Assert.Equal(120, GameNetwork.GetGem());
         }
@@ -59,12 +59,6 @@ public class ShopTests : GameTest
         {
             BillingStore.TestReceiptIssued -= issued;
         }
-    }
-
-    static void Click(string line)
-    {
-        Program.Click(line);
-        GameRun.RunUntil(() => false, 0.5);
     }
 
     static string LastShortMessage()
