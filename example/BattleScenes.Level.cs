@@ -259,7 +259,8 @@ public static partial class BattleScenes
         new TutorialItem.TutorialPart { name = name, targetRect = target, intractType = type };
 
     /// <summary>The ammo wheel: slot i sits at i × 45 degrees (light 0, free 1, drill 2, shield 3, drone 4, air
-    /// force 5, heavy 6, medium 7); a turn snaps with a small overshoot. The garage shows the same wheel.</summary>
+    /// force 5, heavy 6, medium 7); a turn snaps with a small overshoot; the open slot's Fire button fires a
+    /// power-up ("Slot3/Fire.onClick" fires the shield). The garage shows the same wheel.</summary>
     public static Revolver Revolver(Transform parent)
     {
         GameObject go = Ui("Revolver", parent);
@@ -274,7 +275,10 @@ public static partial class BattleScenes
             slot.image = slot.gameObject.AddComponent<Image>();
             slot.lable = Ui<Text>("Lable", slot.transform);
             slot.gameObject.AddComponent<Button>().targetGraphic = slot.image;
-            Ui("Fire", slot.transform).SetActive(false);
+            // An open slot shows its Fire button: a power-up is fired from its slot (Slot.Fire).
+            Button fire = Button("Fire", slot.transform);
+            fire.onClick.AddPersistentListener(slot, "Fire");
+            fire.gameObject.SetActive(false);
             slot.amount = 3;
             revolver.slots[i] = slot;
         }

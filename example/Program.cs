@@ -86,13 +86,15 @@ public static class Program
         {
             foreach (MethodInfo info in script.GetType().GetMethods(flags))
             {
+                // The typed argument fills the first parameter; the ones after it must have defaults.
                 ParameterInfo[] ps = info.GetParameters();
-                if (info.Name != method || ps.Length != (argument == null ? 0 : 1))
+                int given = argument == null ? 0 : 1;
+                if (info.Name != method || ps.Length < given || Array.Exists(ps, p => p.Position >= given && !p.HasDefaultValue))
                 {
                     continue;
                 }
-                object[] args = argument == null ? null : new[] { Convert(argument, ps[0].ParameterType) };
-                if (args != null && args[0] == null && ps[0].ParameterType != typeof(string))
+                object[] args = Array.ConvertAll(ps, p => p.Position < given ? Convert(argument, p.ParameterType) : p.DefaultValue);
+                if (given == 1 && args[0] == null && ps[0].ParameterType != typeof(string))
                 {
                     continue;
                 }

@@ -29,6 +29,9 @@ public static class ScreenLog
     static bool audioRead;
     static Vector3 lastHit;
     static Slot lastSlot;
+    static readonly HashSet<FireWayPreview> shownPaths = new HashSet<FireWayPreview>();
+    static string ownPath, ownPrinted, lastTurn, lastField = "";
+    static float ownSince;
     static readonly Dictionary<SessionPosition, float> tankAt = new Dictionary<SessionPosition, float>();
 
     public static void Start()
@@ -112,10 +115,16 @@ public static class ScreenLog
         }
     }
 
-    /// <summary>The battle's field: where the last shell burst, where each tank stands once it stops, the ammo the wheel
-    /// has selected.</summary>
+    /// <summary>The battle's field: whose turn it is, where the last shell burst, where each tank stands once it
+    /// stops, the aim curves, the power-ups and sky objects in play, the ammo the wheel has selected.</summary>
     static void Battle()
     {
+        string turn = GameReferee.P.turn + (GameReferee.P.IsOwnerTurn() ? " (yours)" : "");
+        if (turn != lastTurn)
+        {
+            Console.WriteLine("[turn] " + turn);
+            lastTurn = turn;
+        }
         if (GameReferee.P.lastBulletPos != lastHit)
         {
             lastHit = GameReferee.P.lastBulletPos;
@@ -130,6 +139,44 @@ public static class ScreenLog
                 Console.WriteLine("[tank] " + tank.sessionPosition + " at x " + Number(tank.GetXPos()));
             }
         }
+        // The aim curves: the player's own while aiming (once it has held still for a moment), and a tutorial's
+        // dotted path to aim along.
+        string own = FireController.P.IsWorking() || FireController.ForceShow ? Path(FireController.P.shooting) : null;
+        if (own != ownPath)
+        {
+            ownPath = own;
+            ownSince = Time.unscaledTime;
+        }
+        else if (own != null && own != ownPrinted && Time.unscaledTime - ownSince > 0.3f)
+        {
+            ownPrinted = own;
+            Console.WriteLine("[aim] your path: " + own);
+        }
+        foreach (FireWayPreview preview in UnityEngine.Object.FindObjectsOfType<FireWayPreview>())
+        {
+            if (preview.shooting != null && preview.shooting != FireController.P.shooting && shownPaths.Add(preview))
+            {
+                Console.WriteLine("[aim] the dotted path: " + Path(preview.shooting));
+            }
+        }
+        // The power-ups and sky objects on the field.
+        var things = new List<string>();
+        foreach (TankController controller in new[] { GameReferee.P.GetLeftTank(), GameReferee.P.GetRightTank() })
+        {
+            if (controller.GetTank().IsActiveShield()) things.Add(controller.GetTank().sessionPosition + " shield");
+        }
+        if (Drone.currentDrone != null) things.Add("drone");
+        if (UnityEngine.Object.FindObjectOfType<AirForce>() != null) things.Add("air force");
+        if (GameReferee.P.currentBalloon != null) things.Add("balloon");
+        if (GameReferee.P.currentHelicopter != null) things.Add("helicopter with " + GameReferee.P.currentHelicopter.GetCurrentGift().type);
+        if (GameReferee.P.gCoins.Count > 0) things.Add(GameReferee.P.gCoins.Count + " coins on the ground");
+        string field = string.Join(", ", things);
+        if (field != lastField)
+        {
+            Console.WriteLine("[field] " + (field.Length > 0 ? field : "clear"));
+            lastField = field;
+        }
+
         Slot slot = Revolver.instance != null ? Revolver.instance.GetCurrentSlot() : null;
         if (slot != lastSlot && slot != null && slot.ammo != null)
         {
@@ -139,6 +186,10 @@ public static class ScreenLog
     }
 
     static string Number(float value) => value.ToString("0.0", CultureInfo.InvariantCulture);
+
+    /// <summary>A shell's path as its direction on screen (degrees from the right) and its power.</summary>
+    static string Path(Shooting shooting) =>
+        "angle " + Number(shooting.transform.eulerAngles.z) + ", power " + Number(shooting.speed / GameManager.P.maxBulletSpeed * 100f) + "%";
 
     static bool Under(Transform t, Transform parent)
     {

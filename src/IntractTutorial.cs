@@ -26,6 +26,7 @@ public class IntractTutorial : MonoBehaviour
     Vector2 firstTuchPosition = Vector2.zero;
     private void Awake()
     {
+        p = this;
         gameObject.SetActive(false);
     }
 

@@ -224,6 +224,9 @@ public class MainMenu : MonoBehaviour {
             GameStaticData.data.gameMode = GameMode.OnllineTowPlayer;
             GameStaticData.data.onlineMode = GameOnlineMode.League;
             GameStaticData.data.selectedLeague = ol;
+            // The stake is held from here and paid when an opponent is found (MathThePlayerLevel.OnMatched).
+            GameNetwork.RemoveBorrowCoins();
+            GameNetwork.BorrowingCoins(ol.GetCoin());
             OpenMenu(GetMenu("Upgrade"));
             
         }

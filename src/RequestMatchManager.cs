@@ -213,8 +213,9 @@ public class RequestMatchManager : MonoBehaviour {
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.Event.RejectMatchRequest, requestData.GetLeague().name);
     }
     public static void RejectMatchRequest () {
-        // Rejects whatever request the current match holds.
-        RejectMatchRequest(Match.GetRequestMatchData());
+        // Rejects whatever request the current match holds; a league match holds none.
+        if (Match.GetRequestMatchData() != null)
+            RejectMatchRequest(Match.GetRequestMatchData());
     }
 }
 /// <summary>

@@ -139,6 +139,7 @@ public class TutorialManager : MonoBehaviour
     private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
     {
         Hide(true);
+        OnLoadLevel();
     }
 
     public static void ShowActor(string dialog , TutorialPosition actorPosition, TutorialActor actor)

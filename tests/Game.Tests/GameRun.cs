@@ -52,10 +52,14 @@ public static class GameRun
         return false;
     }
 
-    /// <summary>A server stand-in on a free port that keeps its accounts in dir/accounts.json.</summary>
+    /// <summary>
+    /// A server stand-in on a free port that keeps its accounts in dir/accounts.json; its game data is
+    /// dir/gamedata.json where a test wrote one (Matches), else the stand-in's own.
+    /// </summary>
     public static GameServer StartServer(string dir)
     {
-        var server = new GameServer { Logger = line => { } };
+        string data = Path.Combine(dir, "gamedata.json");
+        var server = new GameServer(File.Exists(data) ? data : null) { Logger = line => { } };
         server.Start(0, Path.Combine(dir, "accounts.json"));
         return server;
     }
@@ -117,11 +121,28 @@ public static class GameRun
         return true;
     }
 
+    /// <summary>The stand-in's game data with shorter matches (turns each), written for StartServer; bots come at once.</summary>
+    public static void Matches(string dir, int turns)
+    {
+        JObject data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamedata.json")));
+        data["match"]["turns"] = 2 * turns;
+        data["match"]["fastTurns"] = 0;
+        data["match"]["botWaitSeconds"] = 0;
+        File.WriteAllText(Path.Combine(dir, "gamedata.json"), data.ToString());
+    }
+
     /// <summary>A typed line on the start's console (Program.Click), then a moment for what it opens.</summary>
     public static void Click(string line)
     {
         Program.Click(line);
         RunUntil(() => false, 0.5);
+    }
+
+    /// <summary>The player's drag from a tank (the start's typed line); the two tanks may share a name, left first.</summary>
+    public static void DragTank(TankController tank, float dx, float dy)
+    {
+        int n = tank == GameReferee.P.GetRightTank() && GameReferee.P.GetLeftTank().name == tank.name ? 2 : 1;
+        Click(FormattableString.Invariant($"drag {tank.name}#{n} {dx} {dy}"));
     }
 
     /// <summary>The player's way to another profile: the leaderboard's row of that nickname, its profile button.</summary>

@@ -27,7 +27,8 @@ public class GarageTests : GameTest
         Assert.Equal("2,500", Value(UpgradeMessageBox.p.buyBtn));
         GameRun.Click("UpgradeBuy.onClick");
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 500, 5));
-        Assert.Equal("500", UpPanel.P.coin.text);
+        // The top bar leaves out the league's stake (50), held until an opponent is found.
+        Assert.Equal("450", UpPanel.P.coin.text);
         Assert.True(tank.IsUnlock());
 
         GameRun.StopGame();
@@ -99,7 +100,7 @@ public class GarageTests : GameTest
         GameRun.Click("Upgrade.UpgradeArmor");
         Assert.False(UpgradeMessageBox.p.upgradeWindow.isOpen);
         Assert.Equal(1, GameNetwork.GetArmor());
-        Assert.Equal(600, GameNetwork.GetOnlineCoins(true));
+        Assert.Equal(600, GameNetwork.GetOnlineCoins(false));
     }
 
     /// <summary>The league button as the player presses it: the league's entry is checked and the garage opens.</summary>

@@ -42,14 +42,14 @@ public class InboxTests : GameTest
         GameRun.Click("MainMenu.SetLeague League_1");
         GameRun.Click("Light Item/upgradeBtn.onClick");
         GameRun.Click("UpgradeBuy.onClick");
-        Assert.Equal(450, GameNetwork.GetOnlineCoins(true));
+        Assert.Equal(450, GameNetwork.GetOnlineCoins(false));
         Assert.Single(GameNetwork.instance.GetMessages());
 
         GameRun.Click("UpPanel.OpenMessages");
         GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 950, 5));
         GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
-        Assert.Equal(950, GameNetwork.GetOnlineCoins(true));
+        Assert.Equal(950, GameNetwork.GetOnlineCoins(false));
         Assert.Single(GameNetwork.instance.GetMessages());
     }
 }
