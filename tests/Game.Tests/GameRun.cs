@@ -145,6 +145,26 @@ public static class GameRun
         Click(FormattableString.Invariant($"drag {tank.name}#{n} {dx} {dy}"));
     }
 
+    /// <summary>The league button, the garage's auto load and play; the server's bot is found and the battle starts.</summary>
+    public static void StartLeagueMatch(string league = "League_1")
+    {
+        Click("MainMenu.SetLeague " + league);
+        Click("Upgrade.AutoLoad");
+        Click("PlayMatch.onClick");
+        Assert.True(RunUntil(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 40));
+    }
+
+    /// <summary>The player's turn by typed lines: the heavy shell, a drag toward the other tank, fire.</summary>
+    public static void PlayTurn()
+    {
+        TankController tank = GameReferee.P.GetOwnerTank().controller;
+        Click("Revolver.GoToSlot 6");
+        DragTank(tank, 120f, 90f);
+        SessionPosition turn = GameReferee.P.turn;
+        Click("FireButton.onClick");
+        RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
+    }
+
     /// <summary>The player's way to another profile: the leaderboard's row of that nickname, its profile button.</summary>
     public static void OpenProfile(string nickname)
     {

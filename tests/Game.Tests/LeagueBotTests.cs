@@ -16,7 +16,7 @@ public class LeagueBotTests : GameTest
     {
         GameRun.Matches(dir, 2);
         server = GameRun.LoginWith(dir, account => account["Level"] = 3);
-        StartLeagueMatch();
+        GameRun.StartLeagueMatch();
         Assert.True(Match.GetOpponentPlayer().isBot);
         Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 950, 5));
         int experience = GameNetwork.GetExperience();
@@ -27,7 +27,7 @@ public class LeagueBotTests : GameTest
         {
             if (GameReferee.P.GameRefereeIsStarted() && GameReferee.P.IsOwnerTurn() && GameManager.P.canUse && !GameReferee.P.endGame)
             {
-                PlayTurn();
+                GameRun.PlayTurn();
             }
             else if (!GameReferee.P.IsOwnerTurn() && GameReferee.P.GetBulletsCount() > 0)
             {
@@ -63,7 +63,7 @@ public class LeagueBotTests : GameTest
         server = GameRun.LoginWith(dir, account => account["Level"] = 3);
 
         // Won: the bot is left with less health than a heavy shell takes.
-        StartLeagueMatch();
+        GameRun.StartLeagueMatch();
         int experience = GameNetwork.GetExperience();
         Finish(GameReferee.P.GetOpponentTank().controller);
         Assert.True(Match.IsMyWinner());
@@ -80,7 +80,7 @@ public class LeagueBotTests : GameTest
         long coins = GameNetwork.GetOnlineCoins(false);
         GameRun.Click("Result.GoToLeague");
         Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
-        StartLeagueMatch();
+        GameRun.StartLeagueMatch();
         experience = GameNetwork.GetExperience();
         Finish(GameReferee.P.GetOwnerTank().controller);
         Assert.False(Match.IsMyWinner());
@@ -92,43 +92,44 @@ public class LeagueBotTests : GameTest
     }
 
     [Fact]
-    public void ABotLowOnHealthSpendsItsDroneBeforeAnyShot()
+    public void LeavingTheMatchmakingScreenCancelsTheSearchAndGivesTheStakeBack()
     {
-        GameRun.Matches(dir, 3);
-        server = GameRun.LoginWith(dir, account => account["Level"] = 5);
-        StartLeagueMatch();
-        TankController bot = GameReferee.P.GetOpponentTank().controller;
-        // Its drone and no air force (the two weigh alike), and under 30% of its stake (50) left.
-        bot.ai.drone_exist = true;
-        bot.ai.airforce_exist = false;
-        bot.GetTank().health = 10f;
-        if (GameReferee.P.IsOwnerTurn())
-        {
-            PlayTurn();
-        }
-        Assert.True(GameRun.RunUntil(() => !GameReferee.P.IsOwnerTurn() && (Drone.currentDrone != null || GameReferee.P.GetBulletsCount() > 0), 40));
-        Assert.NotNull(Drone.currentDrone);
-        Assert.False(bot.ai.drone_exist);
-    }
-
-    /// <summary>The league button, the garage's auto load and play; the server's bot is found and the battle starts.</summary>
-    static void StartLeagueMatch()
-    {
+        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
+        server.BotWaitSeconds = 60;
         GameRun.Click("MainMenu.SetLeague League_1");
         GameRun.Click("Upgrade.AutoLoad");
         GameRun.Click("PlayMatch.onClick");
-        Assert.True(GameRun.RunUntil(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 40));
+        Assert.True(GameRun.RunUntil(() => MathThePlayerLevel.P != null && MathThePlayerLevel.P.leaveBtn.gameObject.activeInHierarchy, 20));
+        GameRun.Click("LeaveButton.onClick");
+        GameRun.Click("cancelButton.onClick");
+        Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
+        Assert.Equal("1,000", UpPanel.P.coin.text);
+        Assert.Equal(1000, (long)GameRun.StoredAccount(dir)["Coins"]);
+        GameRun.RunUntil(() => false, 2);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
-    /// <summary>The player's turn by typed lines: the heavy shell, a drag toward the other tank, fire.</summary>
-    static void PlayTurn()
+    [Fact]
+    public void ABotLowOnHealthSpendsItsDroneBeforeAnyShot()
     {
-        TankController tank = GameReferee.P.GetOwnerTank().controller;
-        GameRun.Click("Revolver.GoToSlot 6");
-        GameRun.DragTank(tank, 120f, 90f);
-        SessionPosition turn = GameReferee.P.turn;
-        GameRun.Click("FireButton.onClick");
-        GameRun.RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
+        GameRun.Matches(dir, 3);
+        // Level 3 against a bot of 2 to 4: the helicopter, whose bullet gift weighs more, never comes under level 5.
+        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
+        GameRun.StartLeagueMatch();
+        TankController bot = GameReferee.P.GetOpponentTank().controller;
+        if (GameReferee.P.IsOwnerTurn())
+        {
+            GameRun.PlayTurn();
+        }
+        // On its turn: its drone and no air force (the two weigh alike), under 30% of its stake (50) left, empty banks.
+        bot.ai.drone_exist = true;
+        bot.ai.airforce_exist = false;
+        bot.GetTank().health = 10f;
+        GameReferee.P.smallBank.coins = 0f;
+        GameReferee.P.bigBank.coins = 0f;
+        Assert.True(GameRun.RunUntil(() => !GameReferee.P.IsOwnerTurn() && (Drone.currentDrone != null || GameReferee.P.GetBulletsCount() > 0), 40));
+        Assert.NotNull(Drone.currentDrone);
+        Assert.False(bot.ai.drone_exist);
     }
 
     /// <summary>

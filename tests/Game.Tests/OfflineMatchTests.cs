@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// Job 2: the offline two-player match on one device, from the try-again window's offline button: aim by drag,
-/// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on.
+/// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on, the banks' with them.
 /// </summary>
 [Collection("Scenes")]
 public class OfflineMatchTests : GameTest
@@ -107,6 +107,20 @@ public class OfflineMatchTests : GameTest
         Play(() => false, 2);
         Program.Click("cancelButton.onClick");
         Assert.True(Play(() => SceneManager.GetActiveScene().name == "AutoLogin", 10));
+    }
+
+    [Fact]
+    public void AShellOnTheBigBankPaysTheShooterItsCoinsAndTheShotsCostBack()
+    {
+        StartOfflineMatch();
+        TankController shooter = GameReferee.P.GetCurrentTank();
+        GameReferee.P.AddToBigBank(60f);
+        float health = shooter.GetTank().health;
+        SessionPosition turn = GameReferee.P.turn;
+        shooter.Fire(GameReferee.P.bigBank.transform.position + Vector3.up * 3f, Quaternion.Euler(0f, 0f, -90f), 0f, "BEP", 0);
+        Assert.True(Play(() => GameReferee.P.turn != turn, 25));
+        Assert.Equal(health + 60f, shooter.GetTank().health);
+        Assert.Equal(0f, GameReferee.P.bigBank.coins);
     }
 
     [Fact]
