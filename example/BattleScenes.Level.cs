@@ -298,12 +298,16 @@ public static partial class BattleScenes
         chat.inGame = inGame;
         chat.radio_Btn = Button("radio", go.transform);
         chat.radio_Btn.gameObject.AddComponent<Animator>();
+        chat.radio_Btn.onClick.AddPersistentListener(chat, "ToggleChatWindow");
         chat.record_Button = Button("record", go.transform);
+        SceneKit.Trigger(chat.record_Button.gameObject, EventTriggerType.PointerDown, chat, "OnPressRecord");
+        SceneKit.Trigger(chat.record_Button.gameObject, EventTriggerType.PointerUp, chat, "OnrReleaseRecord");
         chat.record_Button_Area = Ui<Image>("recordArea", go.transform);
         chat.recordTimer_Slider = Ui<Slider>("recordTimer", go.transform);
         chat.radioLed = Ui<Image>("led", go.transform);
         chat.recordLable = Ui<Text>("recordLable", go.transform);
         chat.muteButton = Button("mute", go.transform);
+        chat.muteButton.onClick.AddPersistentListener(chat, "ToggleMute");
         chat.contentList = Ui("content", go.transform).transform;
         Button sample = Button("chatSample", chat.contentList);
         Text("Text", sample.transform);

@@ -121,18 +121,20 @@ public static class Program
     const int DragFrames = 12;
 
     /// <summary>
-    /// "drag ObjectName dx dy": the finger presses at the object's point on screen (a UI object's own position, a
-    /// world object's through the game's camera), moves dx, dy pixels over a few frames and lets go. A UI object's
+    /// "drag ObjectName dx dy [seconds]": the finger presses at the object's point on screen (a UI object's own position, a
+    /// world object's through the game's camera), moves dx, dy pixels over a few frames (or the seconds held) and lets go. A UI object's
     /// pointer handlers hear it (PointerEvents).
     /// </summary>
     public static void Drag(string line)
     {
         string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        GameObject go = parts.Length == 4 ? FindAny(parts[1]) : null;
+        GameObject go = parts.Length == 4 || parts.Length == 5 ? FindAny(parts[1]) : null;
+        float seconds = 0f;
         if (go == null || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
-            || !float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+            || !float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)
+            || (parts.Length == 5 && !float.TryParse(parts[4], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
         {
-            Debug.LogWarning("Drag: use drag ObjectName dx dy (" + line + ")");
+            Debug.LogWarning("Drag: use drag ObjectName dx dy [seconds held] (" + line + ")");
             return;
         }
         Vector3 at = go.transform.position;
@@ -147,7 +149,7 @@ public static class Program
             Camera cam = GameCamera.P != null ? GameCamera.P.mainCam : UnityEngine.Object.FindObjectOfType<Camera>();
             at = cam.WorldToScreenPoint(at);
         }
-        Input.Drag(at, new Vector2(dx, dy), DragFrames, events);
+        Input.Drag(at, new Vector2(dx, dy), Math.Max(DragFrames, (int)(seconds * 60f)), events);
     }
 
     /// <summary>

@@ -165,7 +165,8 @@ public class GameManager : MonoBehaviour
     public bool IsOnlineGame()
     {
 		return GameStaticData.data.gameMode ==GameMode.OnlineSinglePlayer
-			|| GameStaticData.data.gameMode ==GameMode.OnlineBot;
+			|| GameStaticData.data.gameMode ==GameMode.OnlineBot
+			|| GameStaticData.data.gameMode ==GameMode.OnllineTowPlayer;
     }
 
 	public bool IsOnlineBot()

@@ -11,15 +11,7 @@ public class ChallengeFriendTests : GameTest
     [Fact]
     public void ARejectedChallengeIsAnsweredInTheInboxAndAnAcceptedOneBringsBothToOneMatch()
     {
-        // The other player's account first; then both past the training matches (level 3).
-        server = GameRun.StartServer(dir);
-        other = new OtherPlayer(dir, server.Port);
-        Assert.True(other.WaitFor("[menu] MainMenu", 30));
-        other.Dispose();
-        server.Stop();
-        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
-        other = new OtherPlayer(dir, server.Port);
-        Assert.True(other.WaitFor("[menu] MainMenu", 30));
+        TwoPlayersPastTraining();
         string me = GameNetwork.instance.GetNickname(), friend = "Tanker" + (GameNetwork.GetAccounId() - 1);
 
         Challenge(friend);

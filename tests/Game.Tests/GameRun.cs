@@ -201,6 +201,19 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dir);
     }
 
+    /// <summary>The other player's account first (its start), then both past the training matches (level 3) in the main menu.</summary>
+    protected void TwoPlayersPastTraining()
+    {
+        server = GameRun.StartServer(dir);
+        other = new OtherPlayer(dir, server.Port);
+        Assert.True(other.WaitFor("[menu] MainMenu", 30));
+        other.Dispose();
+        server.Stop();
+        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
+        other = new OtherPlayer(dir, server.Port);
+        Assert.True(other.WaitFor("[menu] MainMenu", 30));
+    }
+
     public void Dispose()
     {
         other?.Dispose();
@@ -251,6 +264,18 @@ public sealed class OtherPlayer : IDisposable
         lock (lines) since = lines.Count;
         process.StandardInput.WriteLine(line);
         process.StandardInput.Flush();
+    }
+
+    /// <summary>WaitFor looks at what the other console shows from now on.</summary>
+    public void FromNow()
+    {
+        lock (lines) since = lines.Count;
+    }
+
+    /// <summary>The last line the other console has shown holding text, or null.</summary>
+    public string LastLine(string text)
+    {
+        lock (lines) return lines.FindLast(l => l.Contains(text));
     }
 
     /// <summary>Waits, while this process's own frames run, until the other console shows a line holding text

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Job 4: a league match between two people through the server: this start and a second one (the other phone), both
+/// at level 3 in League_1; the server pairs them and passes each one's moves, shots, chat, voice and leaving on.
+/// </summary>
+[Collection("Scenes")]
+public class TwoPlayerTests : GameTest
+{
+    [Fact]
+    public void BothPlayTheMatchToItsEndSeeingTheSameShotsAndHealthAndARematchStartsAnother()
+    {
+        GameRun.Matches(dir, 2);
+        TwoPlayersPastTraining();
+        StartMatchWithOther();
+        for (int turn = 0; turn < 4; turn++)
+        {
+            other.FromNow();
+            if (GameReferee.P.IsOwnerTurn())
+            {
+                GameRun.PlayTurn();
+                Assert.True(other.WaitFor("[hit]", 20));
+            }
+            else
+            {
+                Assert.True(OtherPlaysTurn());
+            }
+            if (turn < 3)
+            {
+                // Each console shows its own tank's health on the left.
+                Assert.True(GameRun.RunUntil(() => other.LastLine("PlayerRight/Coin:") == "[text] PlayerRight/Coin: " + UIManager.P.player_left.coin.text
+                    && other.LastLine("PlayerLeft/Coin:") == "[text] PlayerLeft/Coin: " + UIManager.P.Player_right.coin.text, 10));
+            }
+        }
+        Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "Result", 20));
+        Assert.True(other.WaitFor("[scene] Result", 20));
+        long me = GameNetwork.GetAccounId();
+        bool won = Match.IsMyWinner();
+        Assert.True(GameRun.RunUntil(() => (int)GameRun.StoredAccount(dir, me)["TotalPlay"] == 1, 10));
+        Assert.Equal(won ? 1 : 0, (int)GameRun.StoredAccount(dir, me)["TotalWon"]);
+        Assert.Equal(won ? 0 : 1, (int)GameRun.StoredAccount(dir, me - 1)["TotalWon"]);
+
+        other.FromNow();
+        GameRun.Click("RematchButton.onClick");
+        Assert.True(other.WaitFor("I want to play again", 10));
+        other.Type("AcceptRematchButton.onClick");
+        Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "level_OldDesert" && GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 30));
+        Assert.True(other.WaitFor("[scene] level_OldDesert", 20));
+    }
+
+    [Fact]
+    public void AChatStickerAndAVoiceClipReachTheOtherOnceAndLeavingGivesTheOtherTheWin()
+    {
+        TwoPlayersPastTraining();
+        var frames = new List<string>();
+        server.Logger = line => { lock (frames) frames.Add(line); };
+        StartMatchWithOther();
+
+        GameRun.Click("radio.onClick");
+        GameObject sticker = GameObject.Find("NewItem");
+        string words = sticker.transform.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text;
+        other.FromNow();
+        GameRun.Click("NewItem.onClick");
+        Assert.True(other.WaitFor("MessageBox/Message: " + words.TrimEnd('.'), 10));
+
+        // Held for two seconds: the blank clip goes up to the server's voice side, the other downloads and plays it.
+        GameRun.Click("radio.onClick");
+        GameRun.Click("drag record 0 0 2");
+        Assert.True(GameRun.RunUntil(() => { lock (frames) return frames.Exists(l => l.StartsWith("voice GET /voice/")); }, 20));
+        Assert.True(other.WaitFor("DownloadFromServer", 10));
+        lock (frames)
+        {
+            Assert.Single(frames.FindAll(l => l.EndsWith("MATCH_ACTION/CHAT_MESSAGE")));
+            Assert.Single(frames.FindAll(l => l.EndsWith("MATCH_ACTION/VOICE")));
+        }
+
+        Assert.True(GameRun.RunUntil(() => ControlPanel.p.leaveBtn.interactable, 40));
+        GameRun.Click("LeaveButton.onClick");
+        Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
+        Assert.True(other.WaitFor("Opponent left!", 10));
+        Assert.True(other.WaitFor("[scene] Result", 10));
+    }
+
+    /// <summary>Both at the league's garage, auto load and play; the server pairs the two (no bot) and both battles start.</summary>
+    void StartMatchWithOther()
+    {
+        server.BotWaitSeconds = 120;
+        foreach (string line in new[] { "MainMenu.SetLeague League_1", "Upgrade.AutoLoad", "PlayMatch.onClick" })
+        {
+            other.Type(line);
+            GameRun.Click(line);
+        }
+        Assert.True(GameRun.RunUntil(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 40));
+        Assert.False(Match.GetOpponentPlayer().isBot);
+        Assert.True(other.WaitFor("[turn]", 20));
+    }
+
+    /// <summary>The other player's turn typed on its console: the heavy shell, a drag from its tank, fire; its shell lands here.</summary>
+    bool OtherPlaysTurn()
+    {
+        TankController tank = GameReferee.P.GetOpponentTank().controller;
+        int n = tank == GameReferee.P.GetRightTank() && GameReferee.P.GetLeftTank().name == tank.name ? 2 : 1;
+        other.Type("Revolver.GoToSlot 6");
+        other.WaitFor("[ammo]", 5);
+        other.Type($"drag {tank.name}#{n} 120 90");
+        other.WaitFor("local/power", 5);
+        SessionPosition turn = GameReferee.P.turn;
+        other.Type("FireButton.onClick");
+        bool landed = GameRun.RunUntil(() => GameReferee.P.GetBulletsCount() > 0, 15);
+        GameRun.RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
+        return landed;
+    }
+}
