@@ -162,6 +162,7 @@ public class AutoLogin_Scene : MonoBehaviour {
     
 
     public void PlayOffline() {//UI
+        GameStaticData.data.gameMode = GameMode.OfflineTowPlayer;
         Match.MakeOffline();
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.Button , AnalyticsManager.Event.PracticeOffline_Connection);
         LevelManager.LoadScene("level_OldDesert" , fade: true  , loadingText: true);

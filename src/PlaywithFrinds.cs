@@ -61,6 +61,7 @@ public class PlaywithFrinds : MonoBehaviour
 
     public void PlayOffline()
     {
+        GameStaticData.data.gameMode = GameMode.OfflineTowPlayer;
         Match.MakeOffline();
 
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.Button, AnalyticsManager.Event.PracticeOffline_Menu);

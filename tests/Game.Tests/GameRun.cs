@@ -36,18 +36,21 @@ public static class GameRun
         Engine.Reset();
     }
 
-    /// <summary>Steps frames of 1/30 s, a little faster than real time (the network runs on threads), until done or the timeout.</summary>
+    /// <summary>Frames of 1/60 s in about real time, as a second start's are (a match between two starts).</summary>
+    public static bool RealTime;
+
+    /// <summary>Steps frames of 1/30 s, faster than real time unless RealTime (the network runs on threads), until done or the timeout.</summary>
     public static bool RunUntil(Func<bool> done, double timeoutSeconds)
     {
         var clock = Stopwatch.StartNew();
         while (clock.Elapsed.TotalSeconds < timeoutSeconds)
         {
-            Engine.Step(1f / 30f);
+            Engine.Step(RealTime ? 1f / 60f : 1f / 30f);
             if (done())
             {
                 return true;
             }
-            Thread.Sleep(10);
+            Thread.Sleep(RealTime ? 14 : 10);
         }
         return false;
     }
@@ -154,11 +157,11 @@ public static class GameRun
         Assert.True(RunUntil(() => GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 40));
     }
 
-    /// <summary>The player's turn by typed lines: the heavy shell, a drag toward the other tank, fire.</summary>
-    public static void PlayTurn()
+    /// <summary>The player's turn by typed lines: the heavy shell (or the slot's ammo), a drag toward the other tank, fire.</summary>
+    public static void PlayTurn(int slot = 6)
     {
         TankController tank = GameReferee.P.GetOwnerTank().controller;
-        Click("Revolver.GoToSlot 6");
+        Click("Revolver.GoToSlot " + slot);
         DragTank(tank, 120f, 90f);
         SessionPosition turn = GameReferee.P.turn;
         Click("FireButton.onClick");
@@ -217,6 +220,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         other?.Dispose();
+        GameRun.RealTime = false;
         GameRun.StopGame();
         server?.Stop();
         PlayerPrefs.FilePath = null;

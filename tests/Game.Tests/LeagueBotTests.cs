@@ -117,10 +117,9 @@ public class LeagueBotTests : GameTest
         server = GameRun.LoginWith(dir, account => account["Level"] = 3);
         GameRun.StartLeagueMatch();
         TankController bot = GameReferee.P.GetOpponentTank().controller;
-        if (GameReferee.P.IsOwnerTurn())
-        {
-            GameRun.PlayTurn();
-        }
+        // A turn of the bot's before (when it begins) is over, and the player's turn is played.
+        Assert.True(GameRun.RunUntil(() => GameReferee.P.IsOwnerTurn() && GameManager.P.canUse, 60));
+        GameRun.PlayTurn();
         // On its turn: its drone and no air force (the two weigh alike), under 30% of its stake (50) left, empty banks.
         bot.ai.drone_exist = true;
         bot.ai.airforce_exist = false;

@@ -13,15 +13,17 @@ public class TwoPlayerTests : GameTest
     [Fact]
     public void BothPlayTheMatchToItsEndSeeingTheSameShotsAndHealthAndARematchStartsAnother()
     {
+        // Single shells (slot 0): a watermelon's seeds can leave the two games a few coins apart (see the README).
         GameRun.Matches(dir, 2);
         TwoPlayersPastTraining();
         StartMatchWithOther();
         for (int turn = 0; turn < 4; turn++)
         {
             other.FromNow();
+            Assert.True(GameRun.RunUntil(() => GameManager.P.canUse || !GameReferee.P.IsOwnerTurn(), 10));
             if (GameReferee.P.IsOwnerTurn())
             {
-                GameRun.PlayTurn();
+                GameRun.PlayTurn(0);
                 Assert.True(other.WaitFor("[hit]", 20));
             }
             else
@@ -87,6 +89,7 @@ public class TwoPlayerTests : GameTest
     /// <summary>Both at the league's garage, auto load and play; the server pairs the two (no bot) and both battles start.</summary>
     void StartMatchWithOther()
     {
+        GameRun.RealTime = true;
         server.BotWaitSeconds = 120;
         foreach (string line in new[] { "MainMenu.SetLeague League_1", "Upgrade.AutoLoad", "PlayMatch.onClick" })
         {
@@ -98,18 +101,23 @@ public class TwoPlayerTests : GameTest
         Assert.True(other.WaitFor("[turn]", 20));
     }
 
-    /// <summary>The other player's turn typed on its console: the heavy shell, a drag from its tank, fire; its shell lands here.</summary>
+    /// <summary>The other player's turn typed on its console: the first slot's shell, a drag from its tank, fire; its shell lands here.</summary>
     bool OtherPlaysTurn()
     {
         TankController tank = GameReferee.P.GetOpponentTank().controller;
         int n = tank == GameReferee.P.GetRightTank() && GameReferee.P.GetLeftTank().name == tank.name ? 2 : 1;
-        other.Type("Revolver.GoToSlot 6");
-        other.WaitFor("[ammo]", 5);
-        other.Type($"drag {tank.name}#{n} 120 90");
-        other.WaitFor("local/power", 5);
         SessionPosition turn = GameReferee.P.turn;
-        other.Type("FireButton.onClick");
-        bool landed = GameRun.RunUntil(() => GameReferee.P.GetBulletsCount() > 0, 15);
+        bool landed = false;
+        // Typed again if its fire button did not take the press yet (the turn still starting there).
+        for (int i = 0; i < 4 && !landed && GameReferee.P.turn == turn && !GameReferee.P.endGame; i++)
+        {
+            other.Type("Revolver.GoToSlot 0");
+            other.WaitFor("[ammo]", 2);
+            other.Type($"drag {tank.name}#{n} 120 90");
+            other.WaitFor("local/power", 2);
+            other.Type("FireButton.onClick");
+            landed = GameRun.RunUntil(() => GameReferee.P.GetBulletsCount() > 0, 5);
+        }
         GameRun.RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
         return landed;
     }
