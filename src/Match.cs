@@ -81,6 +81,7 @@ public class Match
 		instance.league = new OnlineLeague(1000);
 		instance.league.name = "OfflineLeague";
 		instance.startDistance = UnityEngine.Random.Range(20, 30f);
+		instance.myOnlineSessionPosition = SessionPosition.Left;
 		instance.myPlayer = instance.leftPlayer;
 		instance.firstTurn = SessionPosition.Left;
 		Inventory.SetOfflineDefault();

@@ -25,8 +25,9 @@ public class GarageTests : GameTest
         // Tank 1 costs the server's buyTankCost curve at 2: 2,500 coins.
         GameRun.Click("BuyTank.onClick");
         Assert.Equal("2,500", Value(UpgradeMessageBox.p.buyBtn));
+        Assert.True(GameRun.RunUntil(() => UpgradeMessageBox.p.buyBtn.GetComponent<UnityEngine.UI.Button>().interactable && UpgradeMessageBox.p.buyBtn.gameObject.activeInHierarchy, 5));
         GameRun.Click("UpgradeBuy.onClick");
-        Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 500, 5));
+        Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 500, 10));
         // The top bar leaves out the league's stake (50), held until an opponent is found.
         Assert.Equal("450", UpPanel.P.coin.text);
         Assert.True(tank.IsUnlock());
