@@ -18,6 +18,9 @@ public static class GameRun
     public static void Launch(string dir, int port)
     {
         Engine.Reset();
+        // A launch is a new process: the game's static match data starts over too.
+        GameStaticData.data = new GameStaticDataStruct();
+        typeof(Match).GetField("__instanceTemp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         PlayerPrefs.FilePath = Path.Combine(dir, "playerprefs.json");
         SceneTable.serverAddress = "127.0.0.1";
         SceneTable.serverPort = port;
