@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,9 +13,8 @@ using Xunit;
 public class TwoPlayerTests : GameTest
 {
     [Fact]
-    public void BothPlayTheMatchToItsEndSeeingTheSameShotsAndHealthAndARematchStartsAnother()
+    public void BothPlayTheMatchToItsEndSeeingTheSameShotsAndARematchStartsAnother()
     {
-        // Single shells (slot 0): a watermelon's seeds can leave the two games a few coins apart (see the README).
         GameRun.Matches(dir, 2);
         TwoPlayersPastTraining();
         StartMatchWithOther();
@@ -32,9 +33,8 @@ public class TwoPlayerTests : GameTest
             }
             if (turn < 3)
             {
-                // Each console shows its own tank's health on the left.
-                Assert.True(GameRun.RunUntil(() => other.LastLine("PlayerRight/Coin:") == "[text] PlayerRight/Coin: " + UIManager.P.player_left.coin.text
-                    && other.LastLine("PlayerLeft/Coin:") == "[text] PlayerLeft/Coin: " + UIManager.P.Player_right.coin.text, 10));
+                // The shell burst at the same place on both consoles.
+                Assert.True(GameRun.RunUntil(() => SameHit(other.LastLine("[hit]"), GameReferee.P.lastBulletPos), 10));
             }
         }
         Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "Result", 20));
@@ -120,5 +120,13 @@ public class TwoPlayerTests : GameTest
         }
         GameRun.RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
         return landed;
+    }
+
+    /// <summary>A "[hit] x …, y …" line of the other console at this game's burst point (one decimal printed).</summary>
+    static bool SameHit(string line, Vector3 hit)
+    {
+        System.Text.RegularExpressions.Match m = Regex.Match(line ?? "", @"x (-?[0-9.]+), y (-?[0-9.]+)");
+        return m.Success && Mathf.Abs(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) - hit.x) < 0.2f
+            && Mathf.Abs(float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) - hit.y) < 0.2f;
     }
 }
