@@ -33,7 +33,7 @@ public class PowerUpTests : GameTest
         GameRun.RunUntil(() => !GameReferee.P.IsOwnerTurn(), 20);
         Assert.True(GameRun.RunUntil(() => GameReferee.P.IsOwnerTurn() && GameManager.P.canUse, 60));
         health = bot.health;
-        FirePowerUp(5, () => Object.FindObjectOfType<AirForceBullet>() != null, () => Object.FindObjectOfType<AirForceBullet>() == null);
+        FirePowerUp(5, () => Object.FindObjectOfType<AirForceBullet>() != null, () => Object.FindObjectOfType<AirForce>() == null && Object.FindObjectOfType<AirForceBullet>() == null);
         Assert.True(bot.health < health);
     }
 
