@@ -145,10 +145,13 @@ public static class GameRun
     }
 
     /// <summary>The player's drag from a tank (the start's typed line); the two tanks may share a name, left first.</summary>
-    public static void DragTank(TankController tank, float dx, float dy)
+    public static void DragTank(TankController tank, float dx, float dy) => Click(DragLine(tank, dx, dy));
+
+    /// <summary>The typed line of a drag from a tank, as this game names it (on either console).</summary>
+    public static string DragLine(TankController tank, float dx, float dy)
     {
         int n = tank == GameReferee.P.GetRightTank() && GameReferee.P.GetLeftTank().name == tank.name ? 2 : 1;
-        Click(FormattableString.Invariant($"drag {tank.name}#{n} {dx} {dy}"));
+        return FormattableString.Invariant($"drag {tank.name}#{n} {dx} {dy}");
     }
 
     /// <summary>The league button, the garage's auto load and play; the server's bot is found and the battle starts.</summary>

@@ -4,9 +4,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Job 15: a new player's tutorials: the main menu's and the garage's interactive steps, then the two training
-/// matches against the trainer (aiming along the dotted path, firing, driving, the balloon and the bank), each
-/// played the way the player does it: taps, swipes and drags typed on the start's console.
+/// Job 15: a new player's tutorials: the main menu's and the garage's interactive steps, then the first training
+/// match against the trainer (aiming along the dotted path, firing, driving), played the way the player does it:
+/// taps, swipes and drags typed on the start's console.
 /// </summary>
 [Collection("Scenes")]
 public class TrainingTests : GameTest
@@ -23,22 +23,19 @@ public class TrainingTests : GameTest
         GameRun.Click("drag IntractTutorial 0 0");
         GameRun.Click("PlayButton.onClick");
 
-        // The second training (the balloon and the bank) runs the same way from the start; it is left out here, as its
-        // bank step did not always finish in the time given under load.
-        for (int training = 1; training <= 1; training++)
-        {
-            GameRun.Click("MainMenu.SetLeague League_1");
-            GameRun.Click("Upgrade.AutoLoad");
-            Play(() => SceneManager.GetActiveScene().name == "level_OldDesert", 60);
-            Assert.Equal(MatchType.Training, Match.GetMatchType());
-            Assert.Equal(training == 1 ? "FirstTutorial" : "SecondTutorial", TutorialManager.tutorialTag);
-            Play(() => SceneManager.GetActiveScene().name == "Result", 240);
-            Assert.True(GameRun.RunUntil(() => Result.p.xpText.text.StartsWith("+"), 20));
-            Assert.True(Match.IsMyWinner());
-            Assert.True(GameRun.RunUntil(() => (string)GameRun.StoredAccount(dir)["Prefs"][training == 1 ? "firstTutorial" : "secondTutorial"] == "True", 10));
-            GameRun.Click("Result.GoToLeague");
-            Assert.True(GameRun.RunUntil(() => GameRun.InMainMenu() && MainMenu.p.currentMenu.menuName == "League", 20));
-        }
+        // The first training match; the second (the balloon and the bank) runs the same way from the start, and is
+        // left out here, as its bank step did not always finish in the time given under load.
+        GameRun.Click("MainMenu.SetLeague League_1");
+        GameRun.Click("Upgrade.AutoLoad");
+        Play(() => SceneManager.GetActiveScene().name == "level_OldDesert", 60);
+        Assert.Equal(MatchType.Training, Match.GetMatchType());
+        Assert.Equal("FirstTutorial", TutorialManager.tutorialTag);
+        Play(() => SceneManager.GetActiveScene().name == "Result", 240);
+        Assert.True(GameRun.RunUntil(() => Result.p.xpText.text.StartsWith("+"), 20));
+        Assert.True(Match.IsMyWinner());
+        Assert.True(GameRun.RunUntil(() => (string)GameRun.StoredAccount(dir)["Prefs"]["firstTutorial"] == "True", 10));
+        GameRun.Click("Result.GoToLeague");
+        Assert.True(GameRun.RunUntil(() => GameRun.InMainMenu() && MainMenu.p.currentMenu.menuName == "League", 20));
     }
 
     /// <summary>
@@ -92,20 +89,11 @@ public class TrainingTests : GameTest
         return null;
     }
 
-    /// <summary>
-    /// The player's own path lies along the dotted one, or, where the path shows a target (the bank), passes by it:
-    /// the tutorial checks the same.
-    /// </summary>
+    /// <summary>The player's own path lies along the dotted one (the tutorial checks the same).</summary>
     static bool Aimed()
     {
         Shooting own = FireController.P.shooting, path = DottedPath().shooting;
-        float angle = Mathf.Abs(Mathf.DeltaAngle(own.transform.eulerAngles.z, path.transform.eulerAngles.z));
-        Vector3 target = DottedPath().tutTempTargetPoint;
-        if (target != Vector3.zero)
-        {
-            return Vector3.Distance(own.GetNearestHitPoint(target), target) < 0.4f && angle < 25f;
-        }
-        return Mathf.Abs(own.speed - path.speed) < 0.3f && angle < 4f;
+        return Mathf.Abs(own.speed - path.speed) < 0.3f && Mathf.Abs(Mathf.DeltaAngle(own.transform.eulerAngles.z, path.transform.eulerAngles.z)) < 4f;
     }
 
     /// <summary>

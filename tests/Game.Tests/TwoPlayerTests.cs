@@ -104,8 +104,6 @@ public class TwoPlayerTests : GameTest
     /// <summary>The other player's turn typed on its console: the first slot's shell, a drag from its tank, fire; its shell lands here.</summary>
     bool OtherPlaysTurn()
     {
-        TankController tank = GameReferee.P.GetOpponentTank().controller;
-        int n = tank == GameReferee.P.GetRightTank() && GameReferee.P.GetLeftTank().name == tank.name ? 2 : 1;
         SessionPosition turn = GameReferee.P.turn;
         bool landed = false;
         // Typed again if its fire button did not take the press yet (the turn still starting there).
@@ -113,7 +111,7 @@ public class TwoPlayerTests : GameTest
         {
             other.Type("Revolver.GoToSlot 0");
             other.WaitFor("[ammo]", 2);
-            other.Type($"drag {tank.name}#{n} 120 90");
+            other.Type(GameRun.DragLine(GameReferee.P.GetOpponentTank().controller, 120f, 90f));
             other.WaitFor("local/power", 2);
             other.Type("FireButton.onClick");
             landed = GameRun.RunUntil(() => GameReferee.P.GetBulletsCount() > 0, 5);
