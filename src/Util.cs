@@ -22,7 +22,8 @@ public static class Util
     }
 
     /// <summary>
-    /// One step of a damped spring: acceleration is spring * (target - current) - damp * velocity.
+    /// One step of a damped spring: velocity is pulled toward spring * (target - current) at the
+    /// rate damp, so acceleration is damp * (spring * (target - current) - velocity).
     /// The step is solved implicitly, so it settles on the target for any step length. velocity
     /// keeps the motion between calls; set it to 0 to stop the spring.
     /// </summary>
@@ -121,6 +122,6 @@ public static class Util
     static float StepVelocity(float velocity, float error, float damp, float spring)
     {
         float dt = Time.deltaTime;
-        return (velocity + spring * error * dt) / (1f + damp * dt + spring * dt * dt);
+        return (velocity + damp * spring * error * dt) / (1f + damp * dt + damp * spring * dt * dt);
     }
 }
