@@ -24,7 +24,7 @@ public class TwoPlayerTests : GameTest
             Assert.True(GameRun.RunUntil(() => GameManager.P.canUse || !GameReferee.P.IsOwnerTurn(), 10));
             if (GameReferee.P.IsOwnerTurn())
             {
-                GameRun.PlayTurn(0);
+                GameRun.PlayTurn();
                 Assert.True(other.WaitFor("[hit]", 20));
             }
             else
@@ -33,8 +33,9 @@ public class TwoPlayerTests : GameTest
             }
             if (turn < 3)
             {
-                // The shell burst at the same place on both consoles.
+                // The shell burst at the same place on both consoles, and both count the same coins for each tank.
                 Assert.True(GameRun.RunUntil(() => SameHit(other.LastLine("[hit]"), GameReferee.P.lastBulletPos), 10));
+                Assert.True(GameRun.RunUntil(SameCoins, 10));
             }
         }
         Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "Result", 20));
@@ -101,7 +102,7 @@ public class TwoPlayerTests : GameTest
         Assert.True(other.WaitFor("[turn]", 20));
     }
 
-    /// <summary>The other player's turn typed on its console: the first slot's shell, a drag from its tank, fire; its shell lands here.</summary>
+    /// <summary>The other player's turn typed on its console: slot 6's shell, a drag from its tank, fire; its shell lands here.</summary>
     bool OtherPlaysTurn()
     {
         SessionPosition turn = GameReferee.P.turn;
@@ -109,7 +110,7 @@ public class TwoPlayerTests : GameTest
         // Typed again if its fire button did not take the press yet (the turn still starting there).
         for (int i = 0; i < 4 && !landed && GameReferee.P.turn == turn && !GameReferee.P.endGame; i++)
         {
-            other.Type("Revolver.GoToSlot 0");
+            other.Type("Revolver.GoToSlot 6");
             other.WaitFor("[ammo]", 2);
             other.Type(GameRun.DragLine(GameReferee.P.GetOpponentTank().controller, 120f, 90f));
             other.WaitFor("local/power", 2);
@@ -118,6 +119,13 @@ public class TwoPlayerTests : GameTest
         }
         GameRun.RunUntil(() => GameReferee.P == null || GameReferee.P.turn != turn || GameReferee.P.endGame, 30);
         return landed;
+    }
+
+    /// <summary>The other console's coins (its own tank on the left) as this game counts them.</summary>
+    bool SameCoins()
+    {
+        return other.LastLine("PlayerLeft/Coin: ") == "[text] PlayerLeft/Coin: " + (int)Mathf.Max(GameReferee.P.GetOpponentTank().health, 0)
+            && other.LastLine("PlayerRight/Coin: ") == "[text] PlayerRight/Coin: " + (int)Mathf.Max(GameReferee.P.GetOwnerTank().health, 0);
     }
 
     /// <summary>A "[hit] x …, y …" line of the other console at this game's burst point (one decimal printed).</summary>
