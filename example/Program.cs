@@ -121,9 +121,9 @@ public static class Program
     const int DragFrames = 12;
 
     /// <summary>
-    /// "drag ObjectName dx dy [seconds]": the finger presses at the object's point on screen (a UI object's own position, a
-    /// world object's through the game's camera), moves dx, dy pixels over a few frames (or the seconds held) and lets go. A UI object's
-    /// pointer handlers hear it (PointerEvents).
+    /// "drag ObjectName dx dy [seconds]": the finger presses at the object's point on screen (a UI object's own
+    /// position, a world object's through the game's camera), moves dx, dy pixels over a few frames (or the seconds
+    /// held) and lets go. A UI object's pointer handlers hear it (PointerEvents).
     /// </summary>
     public static void Drag(string line)
     {
