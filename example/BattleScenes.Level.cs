@@ -218,7 +218,12 @@ public static partial class BattleScenes
         panel.radioBtn.gameObject.AddComponent<Animator>();
         panel.leaveBtn = Button("LeaveButton", panelGo.transform);
         panel.leaveBtn.onClick.AddListener(ui.Leave);
+        // Over the panel while it is closed (the other's turn): it takes the finger from the panel's controls.
         panel.disableScreen = Ui("DisableScreen", panelGo.transform);
+        panel.disableScreen.AddComponent<Image>();
+        RectTransform cover = panel.disableScreen.GetComponent<RectTransform>();
+        cover.anchorMin = Vector2.zero;
+        cover.anchorMax = Vector2.one;
         ui.controlPanel = panel;
         ui.moveSlider = panel.moveSlider;
 

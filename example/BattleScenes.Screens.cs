@@ -109,8 +109,17 @@ public static partial class BattleScenes
         result.xpRoot = Ui("Xp", go.transform);
         result.xpText = Text("XpText", result.xpRoot.transform);
         result.fadeElements = Ui<CanvasGroup>("FadeElements", go.transform);
-        GameObject panel = Ui("IntractElements", go.transform);
-        result.intractElementsPanel = panel.AddComponent<Animator>();
+        // The buttons come on screen with the panel's Show clip, once the count is over, and go with Hide.
+        GameObject panelRoot = Ui("IntractElements", go.transform);
+        result.intractElementsPanel = panelRoot.AddComponent<Animator>();
+        foreach (string state in new[] { "Hidden", "Show", "Hide" })
+        {
+            result.intractElementsPanel.AddState(state, 0f);
+            result.intractElementsPanel.AddTrigger(state, state);
+            result.intractElementsPanel.AddActive(state, "Buttons", state == "Show");
+        }
+        GameObject panel = Ui("Buttons", panelRoot.transform);
+        panel.SetActive(false);
         result.rematchBtn = Button("RematchButton", panel.transform);
         result.rematchBtn.onClick.AddListener(result.AskForReMatch);
         result.acceptRematchBtn = Button("AcceptRematchButton", panel.transform);

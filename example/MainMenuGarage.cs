@@ -9,7 +9,7 @@ using static SceneKit;
 /// asset, the three power-up cards, the ammo wheel, the armour / defence / paint bars, the tank
 /// buttons, the play button (MainMenu.StartMatch) and the garage tutorials by level. Clicks:
 /// "Upgrade.UpgradeArmor", "Upgrade.UpgradeDefence", "Upgrade.BuyTank", "Upgrade.AutoLoad",
-/// "Upgrade.NextTank", "PlayMatch.onClick"; an ammo card's buttons are "btn" and "upgradeBtn".
+/// "Upgrade.NextTank", "PlayMatch.onClick"; an ammo card is a button, with "upgradeBtn" on it.
 /// </summary>
 public static partial class MenuScenes
 {
@@ -39,9 +39,20 @@ public static partial class MenuScenes
         garage.themeList = Scroll("ThemeList", go.transform);
         garage.themeSlot_ref = UI<ThemeSlotUI>("ThemeSlot", go.transform);
         garage.themeSlot_ref.gameObject.AddComponent<Button>();
-        garage.buyBtn = Btn("BuyTank", go.transform, garage.BuyTank).gameObject;
-        garage.upgradeBtn = Btn("UpgradeTank", go.transform, garage.UpgradeSelectedTank).gameObject;
-        garage.unlockBtn = UI<ButtonLable>("UnlockTank", go.transform);
+        // The tank's control panel: its animator's state (Buy, Lock, Upgrade, ThemeSelect) shows that state's button.
+        Transform panel = UI("ControllPanel", go.transform).transform;
+        garage.controllPanelAnimator = panel.gameObject.AddComponent<Animator>();
+        garage.buyBtn = Btn("BuyTank", panel, garage.BuyTank).gameObject;
+        garage.upgradeBtn = Btn("UpgradeTank", panel, garage.UpgradeSelectedTank).gameObject;
+        garage.unlockBtn = UI<ButtonLable>("UnlockTank", panel);
+        foreach (string state in new[] { "Clear", "Buy", "Lock", "Upgrade", "ThemeSelect" })
+        {
+            garage.controllPanelAnimator.AddState(state, 0f);
+            garage.controllPanelAnimator.AddTrigger(state, state);
+            garage.controllPanelAnimator.AddActive(state, "BuyTank", state == "Buy");
+            garage.controllPanelAnimator.AddActive(state, "UnlockTank", state == "Lock");
+            garage.controllPanelAnimator.AddActive(state, "UpgradeTank", state == "Upgrade");
+        }
         garage.unlockBtn.lable_txt = Text("lable", garage.unlockBtn.transform);
         garage.tankView = UI<RawImage>("TankView", go.transform);
         garage.armorUpgradeProgress = UpgradeBar("Armor", go.transform);
@@ -80,7 +91,9 @@ public static partial class MenuScenes
         card.value = Text("value", t);
         card.upgradeSlider = UpgradeBar("upgradeSlider", UI("UpgradePanel", t).transform);
         card.upgradeBtn = Btn("upgradeBtn", t);
-        card.btn = Btn("btn", t);
+        // The card itself is its button (the gun list's items and the tutorial's targets are the cards).
+        card.btn = card.gameObject.AddComponent<Button>();
+        card.btn.targetGraphic = card.gameObject.AddComponent<Image>();
         card.buyPanel = UI("buyPanel", t).GetComponent<RectTransform>();
         card.backGroundImg = UI<Image>("backGround", t);
         card.commingSon = UI("commingSoon", t, false);
@@ -92,6 +105,8 @@ public static partial class MenuScenes
     {
         UpgradeProgress bar = UI<UpgradeProgress>(name, parent);
         bar.slider = UI<Slider>("slider", bar.transform);
+        // The scene's bars span the game's largest upgrade (defence, 20) until the garage sets each bar's own maximum.
+        bar.slider.maxValue = 20;
         bar.slider.fillRect = UI<Image>("fill", bar.slider.transform).rectTransform;
         bar.sliderLable = Text("lable", bar.transform);
         bar.availableBadge = UI("availableBadge", bar.transform, false);

@@ -44,7 +44,6 @@ public static partial class MenuScenes
         first.closeable = false;
         Menu league = AddMenu(menus, "League", false);
         Menu garage = AddMenu(menus, "Upgrade", false);
-        garage.returnedMenu = true;
         Menu offline = AddMenu(menus, "OfflinePlay", false);
         Menu friends = AddMenu(menus, "PlayWithFriends", false);
         Menu leaderBoard = AddMenu(menus, "LeaderBoard", false);

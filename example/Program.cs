@@ -105,8 +105,8 @@ public static class Program
         UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
         if (method == "onClick" && button != null)
         {
-            // A finger presses only a button that is on screen and takes presses.
-            if (!go.activeInHierarchy || !button.interactable)
+            // A finger presses only a button that is on screen, not covered, and takes presses.
+            if (!button.isActiveAndEnabled || !button.interactable || Covered(go))
             {
                 Debug.LogWarning("Click: " + go.name + " is not on screen or does not take presses");
                 return;
@@ -123,7 +123,8 @@ public static class Program
     /// <summary>
     /// "drag ObjectName dx dy [seconds]": the finger presses at the object's point on screen (a UI object's own
     /// position, a world object's through the game's camera), moves dx, dy pixels over a few frames (or the seconds
-    /// held) and lets go. A UI object's pointer handlers hear it (PointerEvents).
+    /// held) and lets go. A UI object's pointer handlers hear it (PointerEvents). An object off screen, covered, or
+    /// whose graphic takes no raycasts is not reached.
     /// </summary>
     public static void Drag(string line)
     {
@@ -135,6 +136,12 @@ public static class Program
             || (parts.Length == 5 && !float.TryParse(parts[4], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
         {
             Debug.LogWarning("Drag: use drag ObjectName dx dy [seconds held] (" + line + ")");
+            return;
+        }
+        UnityEngine.UI.Graphic own = go.GetComponent<UnityEngine.UI.Graphic>();
+        if (!go.activeInHierarchy || (own != null && !own.raycastTarget) || Covered(go))
+        {
+            Debug.LogWarning("Drag: " + go.name + " is not on screen");
             return;
         }
         Vector3 at = go.transform.position;
@@ -185,6 +192,29 @@ public static class Program
             }
             foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(handlers)) h.OnPointerUp(data);
         }
+    }
+
+    /// <summary>
+    /// Whether a graphic that takes the finger, stretched over its parent and drawn after the object (a later sibling
+    /// of it or of one of its parents), lies over it, as the control panel's DisableScreen does.
+    /// </summary>
+    static bool Covered(GameObject go)
+    {
+        for (Transform t = go.transform; t.parent != null; t = t.parent)
+        {
+            for (int i = t.GetSiblingIndex() + 1; i < t.parent.childCount; i++)
+            {
+                GameObject cover = t.parent.GetChild(i).gameObject;
+                UnityEngine.UI.Graphic graphic = cover.GetComponent<UnityEngine.UI.Graphic>();
+                RectTransform rect = cover.GetComponent<RectTransform>();
+                if (cover.activeSelf && graphic != null && graphic.enabled && graphic.raycastTarget
+                    && rect.anchorMin == Vector2.zero && rect.anchorMax == Vector2.one)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     static IEnumerable<T> Handlers<T>(Component[] components)

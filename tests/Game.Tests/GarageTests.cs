@@ -15,8 +15,10 @@ public class GarageTests : GameTest
     [Fact]
     public void ATankBoughtWithCoinsIsUnlockedAndStaysSoOnTheNextLaunch()
     {
-        server = GameRun.LoginWith(dir, account => { account["Level"] = 3; account["Coins"] = 3000; });
+        server = GameRun.LoginWith(dir, account => { account["Level"] = 3; account["Coins"] = 3000; account["DefenceLevel"] = 3; });
         OpenGarage();
+        // The first open after a launch shows the defence the server keeps.
+        Assert.Equal("3/20", Upgrade.p.defenceUpgradeProgress.sliderLable.text);
         GameRun.Click("Upgrade.NextTank");
         TankProperties tank = UIGameTanks.p.GetCurrentTank().GetComponent<TankProperties>();
         Assert.Equal(1, tank.tankId);
@@ -41,7 +43,7 @@ public class GarageTests : GameTest
     [Fact]
     public void EachPriceIsPaidAsItsSizeAllowsAndTooLittleOpensTheShopAndTakesNothing()
     {
-        server = GameRun.LoginWith(dir, account => { account["Level"] = 5; account["Coins"] = 200; account["Gems"] = 0; });
+        server = GameRun.LoginWith(dir, account => { account["Level"] = 8; account["Coins"] = 200; account["Gems"] = 0; });
         OpenGarage();
         UpgradeMessageBox box = UpgradeMessageBox.p;
 
@@ -58,7 +60,7 @@ public class GarageTests : GameTest
         Assert.Equal("15,000", Value(box.buyBtn));
         Assert.Equal("150", Value(box.buyGemBtn));
         Assert.True(box.buyBtn.gameObject.activeSelf && box.buyGemBtn.gameObject.activeSelf);
-        GameRun.Click("PowerUp3/btn.onClick");
+        GameRun.Click("PowerUp3.onClick");
         Assert.False(box.buyBtn.gameObject.activeSelf);
         Assert.True(box.buyGemBtn.gameObject.activeSelf);
 
@@ -102,6 +104,11 @@ public class GarageTests : GameTest
         Assert.False(UpgradeMessageBox.p.upgradeWindow.isOpen);
         Assert.Equal(1, GameNetwork.GetArmor());
         Assert.Equal(600, GameNetwork.GetOnlineCoins(false));
+
+        // Tank 1 opens at level 3: its panel shows the lock, and the buy button is not there to press.
+        GameRun.Click("Upgrade.NextTank");
+        GameRun.Click("BuyTank.onClick");
+        Assert.False(UpgradeMessageBox.p.upgradeWindow.isOpen);
     }
 
     /// <summary>The league button as the player presses it: the league's entry is checked and the garage opens.</summary>

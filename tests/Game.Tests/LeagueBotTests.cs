@@ -78,8 +78,10 @@ public class LeagueBotTests : GameTest
 
         // Lost: the player's own shell takes its last health; loseXp at level 3 is 13, and the cups go down.
         long coins = GameNetwork.GetOnlineCoins(false);
-        GameRun.Click("Result.GoToLeague");
+        GameRun.Click("Result.GoToMenu");
         Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
+        // Back at the main menu, not in a garage whose stake was spent: the next match pays its own.
+        Assert.Equal("MainMenu", MainMenu.p.currentMenu.menuName);
         GameRun.StartLeagueMatch();
         experience = GameNetwork.GetExperience();
         Finish(GameReferee.P.GetOwnerTank().controller);

@@ -25,8 +25,8 @@ public class TrainingTests : GameTest
 
         // The first training match; the second (the balloon and the bank) runs the same way from the start, and is
         // left out here, as its bank step did not always finish in the time given under load.
+        // The garage's steps load the light, medium and heavy bullets by taps, and the last one presses Play.
         GameRun.Click("MainMenu.SetLeague League_1");
-        GameRun.Click("Upgrade.AutoLoad");
         Play(() => SceneManager.GetActiveScene().name == "level_OldDesert", 60);
         Assert.Equal(MatchType.Training, Match.GetMatchType());
         Assert.Equal("FirstTutorial", TutorialManager.tutorialTag);

@@ -46,10 +46,21 @@ public class TwoPlayerTests : GameTest
         Assert.Equal(won ? 1 : 0, (int)GameRun.StoredAccount(dir, me)["TotalWon"]);
         Assert.Equal(won ? 0 : 1, (int)GameRun.StoredAccount(dir, me - 1)["TotalWon"]);
 
+        // The Result's buttons come on screen once its count is over; a press before that is refused.
+        Assert.True(GameRun.RunUntil(() => Result.p.rematchBtn.gameObject.activeInHierarchy, 20));
         other.FromNow();
         GameRun.Click("RematchButton.onClick");
         Assert.True(other.WaitFor("I want to play again", 10));
-        other.Type("AcceptRematchButton.onClick");
+        // The other's buttons come on screen once its own count is over: until then its press is refused.
+        for (int i = 0; i < 20; i++)
+        {
+            other.Type("AcceptRematchButton.onClick");
+            if (!other.WaitFor("is not on screen", 2))
+            {
+                break;
+            }
+            GameRun.RunUntil(() => false, 1);
+        }
         Assert.True(GameRun.RunUntil(() => SceneManager.GetActiveScene().name == "level_OldDesert" && GameReferee.P != null && GameReferee.P.GameRefereeIsStarted(), 30));
         Assert.True(other.WaitFor("[scene] level_OldDesert", 20));
     }
@@ -80,7 +91,7 @@ public class TwoPlayerTests : GameTest
             Assert.Single(frames.FindAll(l => l.EndsWith("MATCH_ACTION/VOICE")));
         }
 
-        Assert.True(GameRun.RunUntil(() => ControlPanel.p.leaveBtn.interactable, 40));
+        Assert.True(GameRun.RunUntil(() => ControlPanel.p.leaveBtn.interactable && !ControlPanel.p.disableScreen.activeSelf, 40));
         GameRun.Click("LeaveButton.onClick");
         Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
         Assert.True(other.WaitFor("Opponent left!", 10));

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Animator: a small state machine the scene table configures (states with clip lengths,
-// end events and next states, triggers and bools); it advances with the frame loop and draws nothing.
+// end events, next states and the child objects they hold on or off; triggers and bools); it advances with the frame
+// loop and draws nothing.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +18,7 @@ namespace UnityEngine
         internal readonly Dictionary<string, State> m_States = new Dictionary<string, State>();
         internal readonly Dictionary<string, string> m_Triggers = new Dictionary<string, string>();
         internal readonly Dictionary<(string, bool), string> m_Bools = new Dictionary<(string, bool), string>();
+        internal readonly Dictionary<string, List<(string path, bool active)>> m_Actives = new Dictionary<string, List<(string, bool)>>();
         internal string m_Default;
     }
 
@@ -68,6 +70,14 @@ namespace UnityEngine
 
         /// <summary>SetBool(parameter, value), when it changes the parameter to value, plays state.</summary>
         public void AddBool(string parameter, bool value, string state) => Controller.m_Bools[(parameter, value)] = state;
+
+        /// <summary>While state plays, the object at path (under the animator's object) is active or not, as a clip's
+        /// IsActive curve holds it.</summary>
+        public void AddActive(string state, string path, bool active)
+        {
+            if (!Controller.m_Actives.TryGetValue(state, out var list)) Controller.m_Actives[state] = list = new List<(string, bool)>();
+            list.Add((path, active));
+        }
 
         // ---- the game's API ----
 
@@ -127,6 +137,17 @@ namespace UnityEngine
             m_State = state;
             m_StateTime = time;
             m_EndSent = false;
+            ApplyActives();
+        }
+
+        void ApplyActives()
+        {
+            if (m_State == null || m_Controller == null || !m_Controller.m_Actives.TryGetValue(m_State, out var list)) return;
+            foreach ((string path, bool active) in list)
+            {
+                Transform t = transform.Find(path);
+                if (t != null && t.gameObject.activeSelf != active) t.gameObject.SetActive(active);
+            }
         }
 
         /// <summary>Enabled again (or first time): back to the default state with the parameters cleared, as Unity rebinds.</summary>
@@ -141,6 +162,7 @@ namespace UnityEngine
         internal void Advance(float deltaTime)
         {
             if (m_State == null) return;
+            ApplyActives();
             m_StateTime += deltaTime * m_Speed;
             for (int guard = 0; guard < 16 && m_EnabledState && !m_EndSent; guard++)
             {
