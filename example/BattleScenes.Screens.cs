@@ -111,6 +111,7 @@ public static partial class BattleScenes
         result.fadeElements = Ui<CanvasGroup>("FadeElements", go.transform);
         // The buttons come on screen with the panel's Show clip, once the count is over, and go with Hide.
         GameObject panelRoot = Ui("IntractElements", go.transform);
+        GameObject panel = Ui("Buttons", panelRoot.transform);
         result.intractElementsPanel = panelRoot.AddComponent<Animator>();
         foreach (string state in new[] { "Hidden", "Show", "Hide" })
         {
@@ -118,8 +119,6 @@ public static partial class BattleScenes
             result.intractElementsPanel.AddTrigger(state, state);
             result.intractElementsPanel.AddActive(state, "Buttons", state == "Show");
         }
-        GameObject panel = Ui("Buttons", panelRoot.transform);
-        panel.SetActive(false);
         result.rematchBtn = Button("RematchButton", panel.transform);
         result.rematchBtn.onClick.AddListener(result.AskForReMatch);
         result.acceptRematchBtn = Button("AcceptRematchButton", panel.transform);

@@ -77,6 +77,7 @@ namespace UnityEngine
         {
             if (!Controller.m_Actives.TryGetValue(state, out var list)) Controller.m_Actives[state] = list = new List<(string, bool)>();
             list.Add((path, active));
+            if (m_State == state) ApplyActives();
         }
 
         // ---- the game's API ----
