@@ -28,7 +28,7 @@ public class AmmoItem : MonoBehaviour {
     }
 
 	void Start () {
-        if (!item) {
+        if (item) {
 	        RefreshUI(true);    
         }			
 	}
@@ -155,7 +155,7 @@ public class AmmoItem : MonoBehaviour {
                             break;
                             case GunType.Drone:
                             UpgradeMessageBox.p.Show("Congratulations!",
-                             "Airforce Power Unlocked." +
+                             "Drone Power Unlocked." +
                              "\n<size=90%><color=#FFD800ff>Have the first pack for free!</color></size>" +
                              "\n Go in for a kill with this powerful toy!",
                              item.GetIcon().GetSprite(),

@@ -126,12 +126,13 @@ public static class GameEventHandler
 
     /// <summary>
     /// Queues a local 500-coin gift whenever online plus borrowed coins fall under 500. It is
-    /// checked on every coin change, so repeated changes while below the threshold each add another
-    /// gift message.
+    /// checked on every coin change; while an earlier free gift is still uncollected no other one
+    /// is added.
     /// </summary>
     public static void ChekForFreeGift()
     {
-        if (GameNetwork.GetOnlineCoins(true) + GameNetwork.GetBorrowCoins() < 500)
+        if (GameNetwork.GetOnlineCoins(true) + GameNetwork.GetBorrowCoins() < 500 &&
+            !GameNetwork.instance.GetMessages().Exists(m => m.type == Message.MessageType.Gift && m.accountId == 0 && !m.IsReaded()))
         {
             Gift gift = new Gift(GiftType.Coin, "500");
             Message m = new Message(Message.MessageType.Gift, gift, "Free Gift", "you got free Coins from Commander", "Commander",

@@ -40,10 +40,10 @@ public class Menu : MonoBehaviour {
 
         // Called by hand because the first OnEnable runs before mainMenu is assigned and so skips
         // updating currentState.
+        mainMenu = MainMenu.p;
         OnEnable();
 
         scrolls = GetComponentsInChildren<ScrollRectSnap>();
-        mainMenu = MainMenu.p;
 
     }
 

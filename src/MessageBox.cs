@@ -74,10 +74,11 @@ public class MessageBox : MonoBehaviour
     }
     /// <summary>
     /// A duration of 0 keeps the dialog open until OK is pressed. Any other value also schedules
-    /// Close.
+    /// the close: FadeOut, as Invoke reaches only instance methods and Close is static.
     /// </summary>
     public void Show(string lable, float duration = 0)
     {
+        CancelInvoke("FadeOut");
         ResetElements();
         if (lable != null)
         {
@@ -89,7 +90,7 @@ public class MessageBox : MonoBehaviour
         ForceOpen();
         if (duration != 0)
         {
-            Invoke("Close", duration);
+            Invoke("FadeOut", duration);
         }
     }
     public void Show_AutoHide(string lable)
@@ -101,7 +102,7 @@ public class MessageBox : MonoBehaviour
         }
         Open();
         // Fixed 2 second delay. No button is shown, because ResetElements hid both.
-        Invoke("Close", 2);
+        Invoke("FadeOut", 2);
     }
     public void Show_AutoHide(string lable, float duration)
     {
@@ -111,7 +112,7 @@ public class MessageBox : MonoBehaviour
             lableText.text = lable;
         }
         Open();
-        Invoke("Close", duration);
+        Invoke("FadeOut", duration);
     }
     /// <summary>
     /// When force is true, the dialog snaps open without the fade.
@@ -131,7 +132,7 @@ public class MessageBox : MonoBehaviour
         {
             Open();
         }
-        Invoke("Close", duration);
+        Invoke("FadeOut", duration);
     }
     public static void Show_OkCancel(string lable, Action OnOk, Action onCancel)
     {
@@ -144,7 +145,7 @@ public class MessageBox : MonoBehaviour
     public void Show_OkCancel(string title, string lable, Action OnOk, Action onCancel, Action OnClose)
     {
         // Cancels a pending timed Close from an earlier auto-hide, so it cannot shut this dialog.
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
         ResetElements();
         okButton.Show();
         if (titleText != null)
@@ -164,7 +165,7 @@ public class MessageBox : MonoBehaviour
     }
     public void Show_CustomButton(string lable, string buttonName, Action OnOk, Action onClose = null)
     {
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
         ResetElements();
         if (lable != null)
         {
@@ -178,7 +179,7 @@ public class MessageBox : MonoBehaviour
     }
     public void Show_CustomButton(string title, string lable, string buttonName, Action OnOk)
     {
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
         ResetElements();
         if (lable != null)
         {
@@ -209,7 +210,7 @@ public class MessageBox : MonoBehaviour
         Open();
         // Placing CancelInvoke after Open has the same effect, since an Invoke never runs within
         // the current call.
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
     }
     public void Show_CustomButton(string title, string lable, string btn_one, string btn_tow, Action OnOk, Action onCancel, Action OnClose = null)
     {
@@ -236,7 +237,7 @@ public class MessageBox : MonoBehaviour
         OnSelectOk = OnOk;
         OnSelectClose = OnClose;
         Open();
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
     }
     public void Show_CustomButton_Icon(Sprite iconSprite, string title, string lable, ButtonConfig btn_one, ButtonConfig btn_tow = null, Action OnOk = null, Action OnCancel = null)
     {
@@ -261,7 +262,7 @@ public class MessageBox : MonoBehaviour
         OnSelectOk = OnOk;
         OnSelectClose = null;
         Open();
-        CancelInvoke("Close");
+        CancelInvoke("FadeOut");
 
         // The icon is shown last, after ResetElements has hidden it.
         ShowIcon(iconSprite);

@@ -116,6 +116,7 @@ public class MessageUISlot : MonoBehaviour
                     coinIcon.gameObject.SetActive(true);
 
                 leftButton.Setlable("Collect");
+                leftButton.Show();
 
                 leftButton.GetButton().onClick.AddListener(() =>
                 {

@@ -111,8 +111,8 @@ public class MissionSlotUI : MonoBehaviour
             coinIcon.SetActive( false);
             gemIcon.SetActive( false);
 
-            // Achievement gifts add their prefab under archivmentIcon on every Refresh. Collect
-            // calls Refresh again, which adds a second copy.
+            // Achievement gifts add their prefab under archivmentIcon on every Refresh, in place of
+            // the copy an earlier Refresh added (Collect calls Refresh again).
             foreach (Gift gift in missionItem.gifts)
             {
                 int id;
@@ -125,6 +125,8 @@ public class MissionSlotUI : MonoBehaviour
                     {
                         if (a.ui_perfab != null)
                         {
+                            foreach (Transform old in archivmentIcon.transform)
+                                Destroy(old.gameObject);
                             GameObject ui = GameObject.Instantiate(a.ui_perfab);
                             ui.transform.parent = archivmentIcon.transform;
                             RectTransform uiRec = ui.GetComponent<RectTransform>();
@@ -179,9 +181,10 @@ public class MissionSlotUI : MonoBehaviour
                     }
 
 
-                    // With more than one gift, the label ends up showing only the last gift's
-                    // amount.
-                    rewardValue.text = gift.GetData();
+                    // An achievement gift's data is its id, not an amount. With more than one other
+                    // gift, the label ends up showing only the last one's amount.
+                    if (gift.type != GiftType.Achievement)
+                        rewardValue.text = gift.GetData();
                 }
             }
             else

@@ -38,7 +38,8 @@ public class ProfileStatus : MonoBehaviour
         else
         {
             // The slider value is the win ratio in the range 0..1.
-            diagram.value = totalWon_n / totlaPlay_n;
+            if (diagram != null)
+                diagram.value = totalWon_n / totlaPlay_n;
 
             // Maps the win ratio onto a half turn: 0 wins gives 0 rad, all wins gives PI.
             float v = ((totalWon_n / totlaPlay_n)) * Mathf.PI;

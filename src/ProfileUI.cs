@@ -247,6 +247,7 @@ public class ProfileUI : MonoBehaviour
         elements.GetElement("Edit").SetActive(false);
         elements.GetElement("RequestFrind").SetActive(false);
         elements.GetElement("RequestMatch").SetActive(false);
+        elements.GetElement("UnFriend").SetActive(false);
         elements.GetElement("ShareProfile").SetActive(false);
         userInfo.platformIcon.gameObject.SetActive(false);
         userInfo.GetElement("TankFrame").SetActive(false);
@@ -403,7 +404,7 @@ public class ProfileUI : MonoBehaviour
                 if (index < achivments.Count)
                 {
                     AchivmentDataClass achivment = ShareResource.GetAchivmentWithId((int)achivments[index]);
-                    if (achivment != null || (achivment != null && achivment.ui_perfab != null))
+                    if (achivment != null && achivment.ui_perfab != null)
                     {
                         if (lableText != null)
                         {

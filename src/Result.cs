@@ -60,6 +60,7 @@ public class Result : MonoBehaviour {
 	SInt bonusCoins = new SInt();
 	public SInt matchRound = new SInt();
 	SInt cupCoin = new SInt();
+	bool xpGiven;
 
 	public TutorialItem GoToLeague_Tutorial;
 
@@ -434,8 +435,8 @@ public class Result : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sends 23 coins in four waves with a shrinking spread and slower pacing, then grants XP and
-	/// cups and plays the closing effect. XP and cups are set only when this runs.
+	/// Sends 23 coins in four waves with a shrinking spread and slower pacing, then grants XP (on the
+	/// first run only) and cups and plays the closing effect. XP and cups are set only when this runs.
 	/// </summary>
 	IEnumerator MakeCoins(){
 		coinLoopAudioSource.Play();
@@ -467,7 +468,11 @@ public class Result : MonoBehaviour {
 		
 		coinLoopAudioSource.Stop();
 
-		SetXP();
+		// The intro clip and every extra coin effect fly coins, but the XP is granted once.
+		if(!xpGiven){
+			xpGiven = true;
+			SetXP();
+		}
 		SetCup();
 
 		effectAnimator.gameObject.SetActive(true);

@@ -354,11 +354,11 @@ public class ShareResource : MonoBehaviour
     public static bool DefenceUpgradeAvalable()
     {
         var level = 0;
-        // Looks up the level needed for the next defence step; -1 (no key) is always <= the player
-        // level, so it counts as available.
+        // Looks up the level needed for the next defence step; -1 (no key: past the last step)
+        // is never available.
         level = GetDefenceOpenLevel(GameNetwork.GetDefenceLevel() + 1);
 
-        if (level <= GameNetwork.GetLevel())
+        if (level >= 0 && level <= GameNetwork.GetLevel())
         {
             return true;
         }

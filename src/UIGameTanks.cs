@@ -146,7 +146,7 @@ public class UIGameTanks : MonoBehaviour {
         }
        
         // Assumes a middle tank exists, which HasNext guarantees when reached through Next.
-        OnChangeTank(midTank.gameObject, data);
+        OnChangeTank(midTank.gameObject, tanks [ currentIndex ]);
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ public class UIGameTanks : MonoBehaviour {
             StartCoroutine ( CustomTankDestroy ( temp ) );
         }
         
-        OnChangeTank(midTank.gameObject, data);
+        OnChangeTank(midTank.gameObject, tanks [ currentIndex ]);
     }
 
     /// <summary>

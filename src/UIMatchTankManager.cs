@@ -63,7 +63,7 @@ public class UIMatchTankManager : MonoBehaviour {
     public IEnumerator ShowMyTank () {
         GameObject myTank = TankManager.instance.GetMyTank ();
 
-        GameObject go = Instantiate ( myTank , new Vector3(12,4,0) , Quaternion.identity );
+        GameObject go = Instantiate ( myTank , leftSpawn.position , Quaternion.identity );
         TankProperties tankP = go.GetComponent<TankProperties> ();
         Tank tank = tankP.tank;
         TankController tankC = tankP.tankController;

@@ -74,11 +74,11 @@ public class UIProfileTankManager : MonoBehaviour
     TankController tc = go.GetComponent<TankController>();
     TankProperties tp = go.GetComponent<TankProperties>();
 
-    // A negative upgrade, the default, goes to the custom-properties path; zero or more loads the
-    // saved properties.
-    if (upgrade < 0)
+    // A negative upgrade, the default, loads the saved properties; zero or more shows the saved
+    // theme at that upgrade.
+    if (upgrade >= 0)
     {
-        tp.LoadCustomProperties(upgrade, 1);
+        tp.LoadCustomProperties(-1, upgrade);
     }
     else
     {

@@ -90,9 +90,8 @@ public class Upgrade : MonoBehaviour
 
         ammoItem_ref.gameObject.SetActive(false);
 
-        // The tutorials are keyed to player level; the level 1 garage tutorial plays without a
-        // completion check, so it starts on every Start at level 1.
-        if (GameNetwork.GetLevel() == 1) 
+        // The tutorials are keyed to player level and each plays until it is completed.
+        if (GameNetwork.GetLevel() == 1 && !garageTutorial.IsCompleted())
         {
             garageTutorial.Play();
         }

@@ -30,9 +30,8 @@ public class UpgradeItem : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        // Runs only when a button is already assigned, and then replaces it with the child named
-        // Buy.
-        if (buyBtn != null)
+        // Runs only when no button is assigned, and then takes the child named Buy.
+        if (buyBtn == null)
         {
             buyBtn = transform.Find("Buy").GetComponent<Button>();
         }

@@ -230,8 +230,8 @@ public class UserInfo : MonoBehaviour
         while (coins != targetCoins)
         {
             // Counts at a speed of one league coin amount per second, rounded to whole coins each
-            // frame.
-            coins = Mathf.RoundToInt(Mathf.MoveTowards(coins, targetCoins, Time.deltaTime * Match.GetLeague().GetCoin()));
+            // frame, and by at least one coin a frame so a small step still reaches the target.
+            coins = Mathf.RoundToInt(Mathf.MoveTowards(coins, targetCoins, Mathf.Max(1f, Time.deltaTime * Match.GetLeague().GetCoin())));
             if (coin != null)
             {
                 coin.text = coins.ToString();

@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Job 11: the inbox: a friend request from another player, denied; the free gift that comes when the coins run
-/// low, collected once.
+/// low, one at a time, collected once.
 /// </summary>
 [Collection("Scenes")]
 public class InboxTests : GameTest
@@ -44,12 +44,25 @@ public class InboxTests : GameTest
         GameRun.Click("UpgradeBuy.onClick");
         Assert.Equal(450, GameNetwork.GetOnlineCoins(false));
         Assert.Single(GameNetwork.instance.GetMessages());
+        // Another spend while the gift waits uncollected brings no second one.
+        GameNetwork.UseCoins(50);
+        Assert.Single(GameNetwork.instance.GetMessages());
 
         GameRun.Click("UpPanel.OpenMessages");
         GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
-        Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 950, 5));
+        Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 900, 5));
         GameRun.Click("MessageRow(Clone)#1/giftIcon.onClick");
-        Assert.Equal(950, GameNetwork.GetOnlineCoins(false));
+        Assert.Equal(900, GameNetwork.GetOnlineCoins(false));
         Assert.Single(GameNetwork.instance.GetMessages());
+
+        // Collected, the next fall under 500 brings a new gift, whose row's Collect button collects it.
+        GameNetwork.UseCoins(500);
+        Assert.Equal(2, GameNetwork.instance.GetMessages().Count);
+        GameRun.Click("Messages.Hide");
+        GameRun.Click("UpPanel.OpenMessages");
+        MessageUISlot[] rows = MessageManager.p.messageScroll.content.GetComponentsInChildren<MessageUISlot>();
+        int unread = System.Array.FindIndex(rows, r => r.giftIcon.gameObject.activeSelf) + 1;
+        GameRun.Click("MessageRow(Clone)#" + unread + "/leftButton.onClick");
+        Assert.True(GameRun.RunUntil(() => (long)GameRun.StoredAccount(dir)["Coins"] == 900, 5));
     }
 }

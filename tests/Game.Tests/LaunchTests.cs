@@ -38,6 +38,16 @@ public class LaunchTests : GameTest
         WindowsOpener tryAgain = AutoLogin_Scene.P.tryAgainWindow;
         Assert.True(GameRun.RunUntil(() => tryAgain.isOpen, 10));
         Assert.Contains(Title(tryAgain), new[] { "Connection Faild! Please Try Again", "Check Your Internet Connection" });
+
+        // An auto-hiding message closes in its time; a dialog that waits for OK stays up past the close an earlier
+        // auto-hiding message had set.
+        MessageBox.p.Show_AutoHide("Not enough coins!", 0.5f);
+        Assert.True(GameRun.RunUntil(() => !MessageBox.p.UIParent.activeSelf, 10));
+        MessageBox.p.Show_AutoHide("Not enough coins!", 0.5f);
+        MessageBox.p.Show("Check Your Internet Connection");
+        float until = Time.time + 1.5f;
+        GameRun.RunUntil(() => Time.time > until, 10);
+        Assert.True(MessageBox.p.UIParent.activeSelf);
     }
 
     [Fact]

@@ -75,6 +75,11 @@ public class LeagueBotTests : GameTest
         // Win XP: winXp at level 3 (41.1) times 0.8..1.2; league 1 adds nothing, a bot with more cups a tenth of it.
         int winXp = GameNetwork.GetExperience() - experience;
         Assert.InRange(winXp, 32, 53);
+        // An extra coin effect (extra coins over a tenth of the pot, a series bonus) flies its coins, but no more XP.
+        Result.p.extraCoins_Txt.text = "";
+        Result.p.StartCoroutine(Result.p.ExtraCoinEffect(100, "Extra Coins"));
+        Assert.True(GameRun.RunUntil(() => Result.p.extraCoins_Txt.text == "0", 10));
+        Assert.Equal(experience + winXp, GameNetwork.GetExperience());
 
         // Lost: the player's own shell takes its last health; loseXp at level 3 is 13, and the cups go down.
         long coins = GameNetwork.GetOnlineCoins(false);

@@ -139,6 +139,18 @@ public class OfflineMatchTests : GameTest
         Assert.True(GameReferee.GetLeftTurn() < turnsLeft);
     }
 
+    [Fact]
+    public void ACardCountsItsCoinsToTheNewHealthAtASmallStake()
+    {
+        StartOfflineMatch();
+        // At 60 frames a second a stake of 20 makes the count's step a third of a coin a frame.
+        Match.GetLeague().SetCoin(20);
+        Tank left = GameReferee.P.GetLeftTank().GetTank();
+        left.health -= 5;
+        string health = ((int)left.health).ToString();
+        Assert.True(Play(() => UIManager.P.player_left.coin.text == health, 3));
+    }
+
     /// <summary>Launches with no server and starts an offline match from the try-again window, as the player does.</summary>
     void StartOfflineMatch(int defenceLevel = 0)
     {

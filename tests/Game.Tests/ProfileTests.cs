@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 9: the profile: a new nickname and an avatar bought with coins, kept by the server; another player's
+/// Job 9: the profile: the player's own tank and achievements, a new nickname and an avatar bought with coins, kept
+/// by the server; another player's
 /// profile (from the leaderboard) takes a friend request, which that player accepts on a second phone (a second
 /// start of the game); the friend can be removed again.
 /// </summary>
@@ -13,8 +14,15 @@ public class ProfileTests : GameTest
     [Fact]
     public void ANewNicknameAndAnAvatarBoughtWithCoinsAreKeptByTheServer()
     {
-        server = GameRun.LoginWith(dir, account => { });
+        server = GameRun.LoginWith(dir, account => account["Achievements"] = new Newtonsoft.Json.Linq.JArray(1));
+        // The player's tank preview shows the saved tank: a new account's first tank, not pimped.
+        UIProfileTankManager.p.ShowMyTank();
+        Assert.Equal(0, UIProfileTankManager.p.GetComponentInChildren<TankProperties>().tankUpgrade.currentUpgrade);
+
+        // An achievement whose definition has no UI prefab keeps its gray slot; the rest of the profile fills.
+        ShareResource.GetAchivmentWithId(1).ui_perfab = null;
         GameRun.Click("UpPanel.ShowProfile");
+        Assert.True(GameRun.RunUntil(() => !ProfileUI.p.LoadScreen.activeSelf, 5));
         GameRun.Click("Edit.onClick");
         GameRun.Click("NewNickName.set_text Alice");
         GameRun.Click("SaveChange.onClick");
@@ -50,9 +58,14 @@ public class ProfileTests : GameTest
         Assert.Contains(friend, GameRun.StoredAccount(dir, me)["Friends"].Values<long>());
         Assert.Contains(me, GameRun.StoredAccount(dir, friend)["Friends"].Values<long>());
 
-        // Opened again, the profile shows the friend's Unfriend button.
+        // Opened again, the profile shows the friend's Unfriend button; an opponent's in a match does not.
         GameRun.Click("Profile.Hide");
         GameRun.OpenProfile("Tanker" + friend);
+        Assert.True(ProfileUI.p.elements.GetElement("UnFriend").activeSelf);
+        ProfileUI.p.ShowUserProfile(new MatchPlayer("Opponent") { id = friend + 1 });
+        Assert.False(ProfileUI.p.elements.GetElement("UnFriend").activeSelf);
+        ProfileUI.p.ShowUserProfile(friend);
+        Assert.True(GameRun.RunUntil(() => !ProfileUI.p.LoadScreen.activeSelf, 5));
         GameRun.Click("UnFriend.onClick");
         Assert.True(GameRun.RunUntil(() => !GameRun.StoredAccount(dir, friend)["Friends"].Values<long>().Contains(me), 5));
         Assert.Empty(GameRun.StoredAccount(dir, me)["Friends"]);
