@@ -109,6 +109,13 @@ public class GarageTests : GameTest
         GameRun.Click("Upgrade.NextTank");
         GameRun.Click("BuyTank.onClick");
         Assert.False(UpgradeMessageBox.p.upgradeWindow.isOpen);
+
+        // A card placed with its ammo already set draws that ammo's icon when it starts.
+        AmmoItem card = UnityEngine.Object.Instantiate(Upgrade.p.ammoItem_ref, Upgrade.p.ammoItem_ref.transform.parent);
+        card.item = bep;
+        card.gameObject.SetActive(true);
+        GameRun.RunUntil(() => false, 0.2);
+        Assert.NotNull(card.icon.GetComponentInChildren<UIAmmoIcon>());
     }
 
     /// <summary>The league button as the player presses it: the league's entry is checked and the garage opens.</summary>
