@@ -28,7 +28,7 @@ public class AnimTools_Tree : MonoBehaviour {
 		if(i >= 2) {
 			if(body != null) {
 				// fPos.x shifts the phase, so trees at different x positions do not sway in step.
-				body.transform.eulerAngles =rot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + fPos.x) * Mathf.Cos(Time.time * speed * 1.2324f) * power);
+				body.transform.localEulerAngles =rot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + fPos.x) * Mathf.Cos(Time.time * speed * 1.2324f) * power);
 			}
 			if(head != null) {
 				head.localEulerAngles =  fHeadrot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + 0.3f + fPos.x) * Mathf.Sin(Time.time * speed * 1.2324f) * power);

@@ -146,7 +146,8 @@ public class AudioManager : MonoBehaviour
             // The step is 1/duration per second, so a full 0 to 1 change takes duration seconds;
             // smaller changes finish sooner.
             v = Mathf.MoveTowards(v, volume, (1.0f / duration) * Time.deltaTime);
-            SetMasterVolume(v);
+            // Set directly: SetMasterVolume would stop this fade.
+            AudioListener.volume = Mathf.Clamp01(v);
             yield return null;
         }
 

@@ -13,9 +13,9 @@ public class CommandControll : MonoBehaviour
 
 	public void Animator_SetBool(string parameter, bool value, float delay = 0f)
 	{
-		// Stopping by name only affects coroutines started by name. This one is started through an
-		// IEnumerator, so an earlier delayed set is not cancelled.
-		StopCoroutine("Animator_SetBool_Delay");
+		// A newer set cancels an earlier delayed set, the only coroutine this component starts (stopping by
+		// name would miss it: it is started through an IEnumerator).
+		StopAllCoroutines();
 		if (delay > 0f)
 		{
 			StartCoroutine(Animator_SetBool_Delay(parameter, value, delay));

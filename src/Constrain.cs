@@ -16,6 +16,9 @@ public class Constrain : MonoBehaviour {
 			if(pos) {
 				transform.position = parentTransform.position;
 			}
+			if(rot) {
+				transform.rotation = parentTransform.rotation;
+			}
 		}
 	}
 }

@@ -77,7 +77,7 @@ public class GameCamera : MonoBehaviour
 
 			// Keeps the last offset toward the point so the camera keeps drifting the same way
 			// after the point is cleared.
-			_velocity = Vector3.Lerp(_velocity, posTemp, Time.fixedDeltaTime * 10);
+			_velocity = Vector3.Lerp(_velocity, posTemp, Time.deltaTime * 10);
 
 			_rotVelosity = new Vector3
 			{
@@ -90,7 +90,7 @@ public class GameCamera : MonoBehaviour
 			targetRot += rotTemp_VECTOR * GetLerpValue();
 			targetFov += tempFov * GetLerpValue();
 			
-			bindPointTime+=Time.fixedDeltaTime;
+			bindPointTime+=Time.deltaTime;
 		}
 		else 
 		{
@@ -152,13 +152,12 @@ public class GameCamera : MonoBehaviour
 
 		shakeTransform.localPosition = temp_shakePos;
 
-		// Below 0.001 the roll is set to zero instead; once power is exactly 0 the rotation is
-		// left untouched.
+		// At or below 0.001, and once power is exactly 0, the roll is set to zero instead.
 		if(_shakePower > 0.001f)
 		{
 			shakeTransform.localRotation = Quaternion.Euler(temp_shakeRot);
 		}
-		else if(_shakePower != 0)
+		else
 		{
 			shakeTransform.localRotation = Quaternion.Euler(Vector3.zero);
 		}

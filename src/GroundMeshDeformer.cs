@@ -70,8 +70,8 @@ public class GroundMeshDeformer : MonoBehaviour
         if (c == null)
         {
             c = gameObject.AddComponent<MeshCollider>();
-            c.sharedMesh = meshFilter.mesh;
         }
+        c.sharedMesh = meshFilter.mesh;
     }
 
     void DeformUpdate()

@@ -19,9 +19,9 @@ public class ParticleScaler : MonoBehaviour
         // A negative lossy x scale means a parent mirrors this object.
         if (transform.lossyScale.x < 0)
         { //if <0 then it is mirroring
-            // This multiplies local x and y by 5 on every render while the object stays mirrored,
-            // so the growth compounds.
-            transform.localScale = new Vector3(transform.localScale.x * 5, transform.localScale.y * 5, transform.localScale.z);
+            // Flips local x against the mirroring and scales x and y by 5, once: the object is no
+            // longer mirrored afterwards.
+            transform.localScale = new Vector3(transform.localScale.x * -5, transform.localScale.y * 5, transform.localScale.z);
         }
     }
 }

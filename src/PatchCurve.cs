@@ -57,9 +57,9 @@ public class PatchCurve : MonoBehaviour
                 zCurve.AddKey(currentKeyTime, nodePos.z);
                 if (i < nodes.Count - 1)
                 {
-                    // Despite the flag name, true uses full 3D distance and false uses only the x
-                    // gap. Nodes 0, 3 and 7 on x give key times 0, 3 and 7.
-                    if (by_x_distance)
+                    // True uses only the x gap and false the full 3D distance. Nodes 0, 3 and 7 on x
+                    // give key times 0, 3 and 7.
+                    if (!by_x_distance)
                     {
                         currentKeyTime += Vector3.Distance(nodePos, nodes[i + 1].transform.position);
                     }
@@ -270,6 +270,11 @@ public class PatchCurve : MonoBehaviour
                 {
                     inv_v = s;
                     inv_d = t;
+                }
+                // A curve of length 0 (one node) steps by 0: its one sample is all there is.
+                if (jump_t == 0)
+                {
+                    break;
                 }
             }
             min = inv_d - jump_t;

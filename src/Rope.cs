@@ -96,11 +96,11 @@ public class Rope : MonoBehaviour {
 		for(dt=0f;dt<1f;dt+=v) {
             Vector3 r = vetrs[i];
             if(arc) {
-                r += arcCurve.Evaluate(dt) * myRight * anim_power * Mathf.Sin(time * anim_speed + arcCurve.Evaluate(dt) * anim_wave + anim_seed);
+                r += arcCurve.Evaluate(dt) * myRight * anim_power * Mathf.Sin(time + arcCurve.Evaluate(dt) * anim_wave + anim_seed);
             } else {
                 // Offset grows with dt, so the rope's root at dt 0 stays fixed and the tip swings
                 // the most.
-                r += (dt) * myRight * anim_power * Mathf.Sin(time * anim_speed + (dt) * anim_wave + anim_seed);
+                r += (dt) * myRight * anim_power * Mathf.Sin(time + (dt) * anim_wave + anim_seed);
             }
 			lineRenderer.SetPosition(i , r);
 			i++;

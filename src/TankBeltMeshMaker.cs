@@ -187,8 +187,8 @@ public class TankBeltMeshMaker : MonoBehaviour
 
                 vects_belt.Add(BeltRenderer.transform.InverseTransformPoint(v1_1));
                 vects_belt.Add(BeltRenderer.transform.InverseTransformPoint(v2_1));
-                uvs_belt.Add(new Vector2((i * uvSize) + timer, 0));
-                uvs_belt.Add(new Vector2((i * uvSize) + timer, 1));
+                uvs_belt.Add(new Vector2((i + timer) * uvSize, 0));
+                uvs_belt.Add(new Vector2((i + timer) * uvSize, 1));
             }
 
             if (DebugMode)

@@ -46,9 +46,9 @@ public class Tank_Wheel : MonoBehaviour
     {
         Vector3 pos = myTransform.position;
 
-        // Work only happens when the wheel moved more than 0.001, so a resting wheel costs
-        // nothing.
-        if (Vector3.Distance(pos, lastPos) > 0.001f)
+        // Work only happens when the wheel moved more than 0.001 or a tap spins it, so a resting
+        // wheel costs nothing.
+        if (Vector3.Distance(pos, lastPos) > 0.001f || (eTank && tank.GetVelocityP() != 0))
         {
             if (grounded)
             {

@@ -13,7 +13,7 @@ public class WaterfallAnim : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Steps _Cutoff every 0.2 s. 0.24 is replaced at once by 0.1 because no wait follows it.
+	/// Steps _Cutoff every 0.2 s through four values.
 	/// </summary>
 	IEnumerator Process()
 	{
@@ -26,6 +26,7 @@ public class WaterfallAnim : MonoBehaviour {
 			GetComponent<Renderer>().material.SetFloat("_Cutoff", 0.21f);
 			yield return new WaitForSeconds(0.2f);
 			GetComponent<Renderer>().material.SetFloat("_Cutoff", 0.24f);
+			yield return new WaitForSeconds(0.2f);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using Xunit;
 /// <summary>
 /// Jobs 12 and 14: a mission reached as the player plays is collected once, and a match's turns count toward
 /// theirs; the settings' music and sound switches are kept across launches (each under its own key), and the
-/// Google link fails here.
+/// Google link fails here; the master volume fades to its target.
 /// </summary>
 [Collection("Scenes")]
 public class MissionAndSettingTests : GameTest
@@ -60,5 +60,14 @@ public class MissionAndSettingTests : GameTest
         Assert.True(GameRun.RunUntil(GameRun.InMainMenu, 20));
         Assert.False(ShareResource.musicActive);
         Assert.True(ShareResource.aduioFxActive);
+    }
+
+    [Fact]
+    public void TheMasterVolumeFadesAllTheWayToItsTarget()
+    {
+        GameRun.Launch(dir, GameRun.FreePort());
+        AudioManager.FadeMasterVolume(0f, 0.5f);
+        Assert.True(GameRun.RunUntil(() => AudioManager.GetMasterVolume() == 0f, 3));
+        AudioManager.SetMasterVolume(1f);
     }
 }

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
 /// Job 2: the offline two-player match on one device, from the try-again window's offline button: aim by drag,
-/// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on, the banks' with them.
+/// pick ammo, fire, damage, turns, the end and the rematch; then the rules the match rests on, the banks' with them,
+/// the ground's pieces and ways, and the parts that sway, follow or mirror with their parents.
 /// </summary>
 [Collection("Scenes")]
 public class OfflineMatchTests : GameTest
@@ -137,6 +139,71 @@ public class OfflineMatchTests : GameTest
         Assert.Equal(health, GameReferee.P.GetTankByPosition(turn).GetTank().health);
         Assert.Equal(0, GameReferee.P.GetBulletsCount());
         Assert.True(GameReferee.GetLeftTurn() < turnsLeft);
+    }
+
+    [Fact]
+    public void AGroundPieceCollidesWithItsDeformedMeshAndAOneNodeWayIsSearchedAtOnce()
+    {
+        StartOfflineMatch();
+
+        // A ground piece that comes with its own collider on the shared mesh: the collider takes the deformed copy.
+        var piece = new GameObject("piece");
+        piece.SetActive(false);
+        var mesh = new Mesh();
+        mesh.SetVertices(new List<Vector3> { new Vector3(-1f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, -1f) });
+        mesh.SetTriangles(new List<int> { 0, 1, 2 }, 0);
+        piece.AddComponent<MeshFilter>().sharedMesh = mesh;
+        piece.AddComponent<MeshCollider>().sharedMesh = mesh;
+        piece.AddComponent<GroundMeshDeformer>().gnerateCollider = true;
+        piece.SetActive(true);
+        Assert.Same(piece.GetComponent<MeshFilter>().mesh, piece.GetComponent<MeshCollider>().sharedMesh);
+
+        // A way of one node has length 0: the search by x ends on that node.
+        var way = new GameObject("way");
+        new GameObject("node").AddComponent<PatchNode>().transform.parent = way.transform;
+        PatchCurve curve = way.AddComponent<PatchCurve>();
+        Assert.True(Task.Run(() => curve.Pos_ToTime3D_BY_X(5f)).Wait(2000));
+    }
+
+    [Fact]
+    public void SwayingFollowingMirroredAndAnimatedPartsKeepToTheirParentsAndTheLastSet()
+    {
+        Engine.Reset();
+        // A swaying tree's body keeps its place under a parent turned about y.
+        var tree = new GameObject("tree");
+        tree.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        var sway = tree.AddComponent<AnimTools_Tree>();
+        sway.body = new GameObject("body").transform;
+        sway.body.SetParent(tree.transform, false);
+        sway.power = 5f;
+        sway.speed = 1f;
+
+        // A constrained part copies its parent's rotation when asked to.
+        var follower = new GameObject("follower").AddComponent<Constrain>();
+        follower.parentTransform = tree.transform;
+        follower.rot = true;
+
+        // A delayed set is cancelled by a later one.
+        var actor = new GameObject("actor");
+        Animator animator = actor.AddComponent<Animator>();
+        var command = actor.AddComponent<CommandControll>();
+        command.Animator_SetBool("open", true, 1f);
+        Play(() => false, 0.5f);
+        command.Animator_SetBool("open", false);
+        Play(() => false, 1f);
+        Assert.False(animator.GetBool("open"));
+        Assert.Equal(0f, Mathf.DeltaAngle(sway.body.localEulerAngles.y, 0f), 2);
+        Assert.Equal(0f, Quaternion.Angle(tree.transform.rotation, follower.transform.rotation), 2);
+
+        // A particle under a mirrored parent is scaled once, not on every render.
+        var mirror = new GameObject("mirror");
+        mirror.transform.localScale = new Vector3(-1f, 1f, 1f);
+        var particle = new GameObject("particle").AddComponent<ParticleScaler>();
+        particle.transform.SetParent(mirror.transform, false);
+        particle.OnWillRenderObject();
+        Vector3 scale = particle.transform.localScale;
+        particle.OnWillRenderObject();
+        Assert.Equal(scale, particle.transform.localScale);
     }
 
     /// <summary>Launches with no server and starts an offline match from the try-again window, as the player does.</summary>
