@@ -241,10 +241,11 @@ public static partial class BattleScenes
         return box;
     }
 
-    /// <summary>A path through points (x, y pairs), its PatchNodes children in order.</summary>
+    /// <summary>A path through points (x, y pairs), its PatchNodes children in order, keyed by their x gaps.</summary>
     static PatchCurve Way(string name, Transform parent, params float[] xy)
     {
         PatchCurve way = Add<PatchCurve>(name, parent);
+        way.by_x_distance = true;
         for (int i = 0; i + 1 < xy.Length; i += 2) Add<PatchNode>("node" + i / 2, way.transform, xy[i], xy[i + 1]);
         return way;
     }
