@@ -32,9 +32,8 @@ public class HUD : MonoBehaviour
     {
         RevolverAngle = Revolver.eulerAngles;
         EndRotate = RevolverAngle;
-        // EndRotate.z holds the index of a 45° step, not degrees; a start angle of 100° gives
-        // round(2.22) = 2.
-        EndRotate.z = Mathf.Round(RevolverAngle.z / 45f);
+        // EndRotate.z is the nearest 45° step; a start angle of 100° gives round(2.22) * 45 = 90.
+        EndRotate.z = Mathf.Round(RevolverAngle.z / 45f) * 45f;
     }
 
     public void Revolver_Drag()

@@ -315,9 +315,10 @@ public class Revolver : MonoBehaviour
             revolverChanged = true;
         }
 
-        // Eases toward the target while more than 1.5 degrees off and still rolling; after that
-        // endTimer plays the curve for up to one second.
-        var distanceToTarget = Mathf.Abs(current - target) > 1.5f;
+        // Eases toward the target while more than 1.5 degrees off (the short way round, so a target
+        // past 360 is reached too) and still rolling; after that endTimer plays the curve for up
+        // to one second.
+        var distanceToTarget = Mathf.Abs(Mathf.DeltaAngle(current, target)) > 1.5f;
 
         if (distanceToTarget && rollDelta != 0)
         {
@@ -350,13 +351,13 @@ public class Revolver : MonoBehaviour
     }
     public Slot GetSlotFromAngel(float angle)
     {
-        // Integer step: 45 for eight slots. Rounding up to Length wraps to 0, e.g. 350 degrees
-        // gives 8, then 0.
+        // Integer step: 45 for eight slots. Indices of Length or more wrap round, e.g. 350 degrees
+        // gives 8, then 0, and 405 gives 9, then 1.
         int slotAngle = 360 / slots.Length;
 
         var closetIndex = Mathf.RoundToInt(angle / slotAngle);
         if (closetIndex >= slots.Length)
-            closetIndex = 0;
+            closetIndex %= slots.Length;
                 
         closetIndex = calculatIndexOffset(closetIndex, slots.Length);
 

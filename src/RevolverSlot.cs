@@ -79,7 +79,7 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var textCompenant = slot.Find("Lable").GetComponent<Text>();
+                var textCompenant = lable;
 
                 if (textCompenant)
                     textCompenant.text = value;

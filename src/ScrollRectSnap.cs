@@ -467,7 +467,7 @@ public class ScrollRectSnap : MonoBehaviour
     }
     public RectTransform GetCurrentContetn()
     {
-        return GetContetnItem(currentIndex).GetRect();
+        return GetContetnItem(GetContetnCount() - 1 - currentIndex).GetRect();
     }
     public void GoToContetn(RectTransform target)
     {
@@ -483,9 +483,8 @@ public class ScrollRectSnap : MonoBehaviour
 
                 LerpV = true;
                 LerpH = true;
-                // currentIndex stores the direct index here, whereas GoToPoint stores the mirrored
-                // one.
-                currentIndex = i;
+                // currentIndex stores the mirrored index, as GoToPoint does.
+                currentIndex = index;
                 break;
 
             }

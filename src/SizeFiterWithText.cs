@@ -39,11 +39,11 @@ public class SizeFiterWithText : MonoBehaviour
         {
             rectTransform.sizeDelta = new Vector2(refrenceText.preferredWidth, rectTransform.sizeDelta.y) + padding;
         }
-        // A zero maxSize means no limit; otherwise each axis is clamped, so preferred width 500
-        // with padding 100 and maxSize.x 400 gives 400.
+        // A zero axis of maxSize means no limit on that axis; otherwise it is clamped, so preferred
+        // width 500 with padding 100 and maxSize.x 400 gives 400.
         if (maxSize != Vector2.zero)
         {
-            rectTransform.sizeDelta = Vector3.Min(rectTransform.sizeDelta, maxSize);
+            rectTransform.sizeDelta = Vector3.Min(rectTransform.sizeDelta, new Vector2(maxSize.x == 0 ? Mathf.Infinity : maxSize.x, maxSize.y == 0 ? Mathf.Infinity : maxSize.y));
         }
     }
 

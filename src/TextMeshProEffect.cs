@@ -18,15 +18,13 @@ public class TextMeshProEffect : MonoBehaviour
         SetEffects();
     }
     /// <summary>
-    /// When text is not cached yet, this call only looks it up and returns without touching the
-    /// material.
+    /// Looks the text up on the first call, then applies the effects to its material.
     /// </summary>
     public void SetEffects()
     {
         if (text == null)
         {
             text = GetComponent<TextMeshProUGUI>();
-            return;
         }
         // In TextMeshPro, fontMaterial returns a per-text instance. A customMaterial is shared, so
         // edits to it reach every text that uses it.

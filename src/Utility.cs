@@ -89,8 +89,8 @@ public static class Utility
             {
                 T comp = tmp.GetComponent<T>();
                 // Exact type match only, so a subclass of T is not accepted; a missing component
-                // would fail on GetType.
-                if (comp.GetType() == typeof(T))
+                // leaves res as it is.
+                if (comp != null && comp.GetType() == typeof(T))
                 {
                     res = comp;
 
@@ -118,7 +118,7 @@ public static class Utility
         if (tmp != null)
         {
             T comp = tmp.GetComponent<T>();
-            if (comp.GetType() == typeof(T))
+            if (comp != null && comp.GetType() == typeof(T))
             {
                 res = comp;
 

@@ -19,6 +19,12 @@ public class GarageTests : GameTest
         OpenGarage();
         // The first open after a launch shows the defence the server keeps.
         Assert.Equal("3/20", Upgrade.p.defenceUpgradeProgress.sliderLable.text);
+        // The card the list is sent to (as a tap on a card out of focus does) is its focused and current item.
+        ScrollRectSnap list = Upgrade.p.gunList;
+        RectTransform heavy = Array.Find(list.GetAllContetnRectTransform(), card => card.name == "Heavy Item");
+        list.GoToContetn(heavy);
+        Assert.Same(heavy, list.GetFocusedItem());
+        Assert.Same(heavy, list.GetCurrentContetn());
         GameRun.Click("Upgrade.NextTank");
         TankProperties tank = UIGameTanks.p.GetCurrentTank().GetComponent<TankProperties>();
         Assert.Equal(1, tank.tankId);

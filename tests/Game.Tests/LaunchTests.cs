@@ -88,6 +88,34 @@ public class LaunchTests : GameTest
         Assert.False(GameNetwork.IsLogin());
     }
 
+    [Fact]
+    public void TextWidgetsAddedToAScreenTakeTheirSettingsFromTheStart()
+    {
+        Launch(GameRun.FreePort());
+        GameRun.RunUntil(() => false, 0.2);
+
+        // An outline set on the text's effect is on its material once the effect has started.
+        var title = new GameObject("Title", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+        title.text = "Commander";
+        title.gameObject.AddComponent<TextMeshProEffect>().enableOutLine = true;
+        GameRun.RunUntil(() => false, 0.2);
+        Assert.Equal(0.25f, title.fontMaterial.GetFloat(ShaderUtilities.ID_OutlineWidth));
+
+        // A fitter with only a maximum width keeps the height it was given.
+        var badge = new GameObject("Badge", typeof(RectTransform));
+        badge.SetActive(false);
+        badge.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, 60f);
+        var fitter = badge.AddComponent<SizeFiterWithText>();
+        fitter.refreshTextMesh = title;
+        fitter.maxSize = new Vector2(400f, 0f);
+        badge.SetActive(true);
+        Assert.Equal(60f, badge.GetComponent<RectTransform>().sizeDelta.y);
+
+        // Looking a component up by the object's name: an object without it gives none.
+        Assert.Same(title, Utility.Find<TextMeshProUGUI>("Title"));
+        Assert.Null(Utility.Find<UnityEngine.UI.Button>("Title"));
+    }
+
     void StartServer()
     {
         server = GameRun.StartServer(dir);

@@ -139,6 +139,43 @@ public class OfflineMatchTests : GameTest
         Assert.True(GameReferee.GetLeftTurn() < turnsLeft);
     }
 
+    [Fact]
+    public void TheAmmoWheelComesToRestOnTheSlotItShowsAcrossAFullTurn()
+    {
+        StartOfflineMatch();
+        Revolver wheel = Revolver.instance;
+        RectTransform rect = wheel.GetComponent<RectTransform>();
+
+        // From slot 7 the short way to slot 0 goes up to 360: the wheel comes to rest there.
+        Program.Click("Revolver.GoToSlot 7");
+        Play(() => wheel.state == Revolver.RevolverState.Stop, 3);
+        Program.Click("Revolver.GoToSlot 0");
+        Assert.True(Play(() => wheel.state == Revolver.RevolverState.Stop, 3));
+        Assert.Same(wheel.slots[0], wheel.GetCurrentSlot());
+
+        // Let go just short of a full turn, rolling forward: it snaps on to 405, slot 1, and selects that slot.
+        rect.eulerAngles = new Vector3(0f, 0f, 359.5f);
+        wheel.OnDragBegin();
+        wheel.OnDrag();
+        wheel.OnDragEnd();
+        Assert.True(Play(() => wheel.state == Revolver.RevolverState.Stop, 3));
+        Assert.InRange(Mathf.DeltaAngle(rect.eulerAngles.z, 45f), -1.5f, 1.5f);
+        Assert.Same(wheel.slots[1], wheel.GetCurrentSlot());
+
+        // A slot without a label takes its text all the same.
+        var slot = new RevolverSlot { slot = new GameObject("Slot", typeof(RectTransform)).GetComponent<RectTransform>() };
+        slot.lableText = "BEP";
+        Assert.Equal("BEP", slot.lableText);
+
+        // The HUD's wheel eases from 100 degrees toward the nearest 45 degree step, 90.
+        HUD hud = UnityEngine.Object.FindObjectOfType<HUD>();
+        hud.Revolver = new GameObject("HudWheel", typeof(RectTransform)).GetComponent<RectTransform>();
+        hud.Revolver.eulerAngles = new Vector3(0f, 0f, 100f);
+        hud.Revolver_BeginDrag();
+        Play(() => false, 4);
+        Assert.InRange(hud.Revolver.eulerAngles.z, 89f, 91f);
+    }
+
     /// <summary>Launches with no server and starts an offline match from the try-again window, as the player does.</summary>
     void StartOfflineMatch(int defenceLevel = 0)
     {
