@@ -19,6 +19,7 @@ public class IntractTutorial : MonoBehaviour
     TutorialItem.TutorialPart currentTutorial;
     bool inShow;
     Action onTapOutOfArea;
+    Coroutine showProcess;
 
     RectTransform viewParent;
     Vector3 targetOffset = Vector2.zero;
@@ -160,8 +161,10 @@ public class IntractTutorial : MonoBehaviour
         onTapOutOfArea = null;
         StopAllCoroutines();
         // Hosted on the manager because this object stays inactive until the delay ends, and an
-        // inactive object cannot run a coroutine.
-        TutorialManager.instance.StartCoroutine(ShowTutorialProcess());
+        // inactive object cannot run a coroutine; so the previous part's one is stopped there.
+        if (showProcess != null)
+            TutorialManager.instance.StopCoroutine(showProcess);
+        showProcess = TutorialManager.instance.StartCoroutine(ShowTutorialProcess());
     }
 
     public void SetHandRotationAndScale()

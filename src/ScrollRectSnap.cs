@@ -396,7 +396,7 @@ public class ScrollRectSnap : MonoBehaviour
                     {
                         // With onlyFocusItemWork set, the item's own button is disabled while out
                         // of focus and the overlay button recenters it instead.
-                        item.OnDeFocus(onlyFocusItemWork);
+                        item.OnDeFocus(!onlyFocusItemWork);
 
                     }
                 }

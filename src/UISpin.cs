@@ -667,6 +667,8 @@ public class UISpin : MonoBehaviour {
 
     public void Show()
     {
+        // A hide's pending HideFreeAndPrim must not turn the free layers off after this show.
+        CancelInvoke("HideFreeAndPrim");
         // Opens on the free side when a free spin or an ad is available, else on the premium side.
         if (AdsManager.ReadyAdsCount(Zone.Spin) > 0 || ExistFreeSpin())
         {
