@@ -85,7 +85,7 @@ public class AdsManager : MonoBehaviour
 
     bool _ShowAds(System.Action<AdsShowResult> resultCallBack, Zone zone)
     {
-        if (Advertisement.IsReady())
+        if (Advertisement.IsReady("rewardedVideo"))
         {
             // Only one caller is remembered; a second show request before the first result arrives
             // replaces the earlier callback.

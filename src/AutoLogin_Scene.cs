@@ -75,7 +75,7 @@ public class AutoLogin_Scene : MonoBehaviour {
     /// </summary>
     public static void OnLoginToServer() {
         float cVersion;
-        if(float.TryParse(Application.version , out cVersion)) {
+        if(float.TryParse(Application.version , System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cVersion)) {
             if(GameNetwork.lastVersion > cVersion) {
                 P.UpdateWindow.Open();
             } else {

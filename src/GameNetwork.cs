@@ -133,6 +133,7 @@ public class GameNetwork : MonoBehaviour
 
 
     bool readingWait = false;
+    Thread parseThread;
     static bool isEditor { get; set; }
     public static float lastVersion { get; private set; }
 
@@ -227,10 +228,15 @@ public class GameNetwork : MonoBehaviour
                                         byte[] receivedFormat = payloadBytesMaker.ToArray();
                                         payloadBytesMaker.Clear();
                                         readingWait = true;
-                                        new Thread(new ThreadStart(() =>
+                                        Thread previousParse = parseThread;
+                                        (parseThread = new Thread(new ThreadStart(() =>
                                         {
                                             try
                                             {
+                                                // One read can complete two packets: each thread waits for the one before,
+                                                // so packets are handled one at a time and in the order they came.
+                                                if (previousParse != null)
+                                                    previousParse.Join();
                                                 GroupFrame groupFrame = GroupFrame.Parse(Encoding.UTF8.GetString(Decompress(receivedFormat)));
                                                 if (groupFrame.id != -1)
                                                 {                                                 
@@ -283,7 +289,7 @@ public class GameNetwork : MonoBehaviour
                                         }))
                                         {
                                             Priority = System.Threading.ThreadPriority.Highest
-                                        }.Start();
+                                        }).Start();
 
                                         headerCounter = 0;
                                     }
@@ -489,6 +495,7 @@ public class GameNetwork : MonoBehaviour
         
     }
     static int packetId = 0;
+    static readonly object sendLock = new object();
 
 
     public static void ForceSendFrame(DataFrame dFrame, bool setId = true)
@@ -508,9 +515,12 @@ public class GameNetwork : MonoBehaviour
             sentBytes.AddRange(payload);
             byte[] bytes = sentBytes.ToArray();
 
-            instance.networkStream.Write(bytes, 0, bytes.Length);
-            if (flush)
-                instance.networkStream.Flush();
+            lock (sendLock)
+            {
+                instance.networkStream.Write(bytes, 0, bytes.Length);
+                if (flush)
+                    instance.networkStream.Flush();
+            }
             instance.sentBytes += bytes.Length;
         }
         catch (System.Exception e)
@@ -527,8 +537,7 @@ public class GameNetwork : MonoBehaviour
         {
             if (setId)
             {
-                packetId++;
-                gF.id = packetId;
+                gF.id = Interlocked.Increment(ref packetId);
                 lock (instance.notDeliverPakcets_sentBuffer)
                 {
                     instance.notDeliverPakcets_sentBuffer.Add(gF.id, gF);
@@ -560,8 +569,7 @@ public class GameNetwork : MonoBehaviour
             {
                 if (setId)
                 {
-                    packetId++;
-                    gF.id = packetId;
+                    gF.id = Interlocked.Increment(ref packetId);
                     lock (instance.notDeliverPakcets_sentBuffer)
                     {
                         instance.notDeliverPakcets_sentBuffer.Add(gF.id, gF);
@@ -1178,7 +1186,7 @@ public class GameNetwork : MonoBehaviour
     {
         if (instance.remoteKeyValue.ContainsKey(key))
         {
-            return float.Parse(instance.remoteKeyValue[key]);
+            return float.Parse(instance.remoteKeyValue[key], System.Globalization.CultureInfo.InvariantCulture);
         }
         throw new System.Exception("RemoteKeyValueFloat not found : " + key);
     }
@@ -2225,7 +2233,8 @@ public class GameNetwork : MonoBehaviour
                     List<byte> sentBytes = new List<byte>();
                     sentBytes.AddRange(System.BitConverter.GetBytes((uint)0));
                     int length = sentBytes.Count;
-                    instance.networkStream.Write(sentBytes.ToArray(), 0, length);
+                    lock (sendLock)
+                        instance.networkStream.Write(sentBytes.ToArray(), 0, length);
                     instance.sentBytes += length;
                 }
                 catch (System.Exception e)
@@ -2307,15 +2316,9 @@ public class GameNetwork : MonoBehaviour
     static readonly List<Action> actionInvoke = new List<Action>();
 
 
-    static bool _threadingCustomFlag;
-
     void ActionProcessUpdate()
     {
-        while (_threadingCustomFlag)
-        {
-        }
-
-        _threadingCustomFlag = true;
+        Monitor.Enter(actionInvoke);
         try
         {
             if (actionInvoke.Count > 0)
@@ -2329,8 +2332,16 @@ public class GameNetwork : MonoBehaviour
                 actionInvoke.Clear();
                 foreach (Action ac in list)
                 {
-                    if (ac != null)
-                        ac.Invoke();
+                    // An action that throws is logged; the rest of the batch still runs.
+                    try
+                    {
+                        if (ac != null)
+                            ac.Invoke();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError(e);
+                    }
                 }
             }
 
@@ -2342,7 +2353,7 @@ public class GameNetwork : MonoBehaviour
         }
         finally
         {
-            _threadingCustomFlag = false;
+            Monitor.Exit(actionInvoke);
         }
     }
 
@@ -2374,14 +2385,8 @@ public class GameNetwork : MonoBehaviour
 
     public static void UnityAction(Action action)
     {
-        while (_threadingCustomFlag)
-        {
-        }
-
-        _threadingCustomFlag = true;
- 
-        actionInvoke.Add(action);
-        _threadingCustomFlag = false;
+        lock (actionInvoke)
+            actionInvoke.Add(action);
     }
 
 

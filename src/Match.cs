@@ -615,7 +615,7 @@ public class Match
 	public static void SendFrame(DataFrame frame) {
 		// Nothing is sent while the match has no session id, so calls made after Leave, EndMatch
 		// or Clear are silently dropped.
-		if(instance.id != string.Empty) {
+		if(!string.IsNullOrEmpty(instance.id)) {
 			frame.packetType = "MATCH_ACTION";
 			frame.SetValue("sessionId", instance.id);
 			if (GameNetwork.instance !=null)

@@ -146,7 +146,8 @@ public class RequestMatchManager : MonoBehaviour {
     }
     public static void OnMatchRequestAccept (RequestMatchData requestData) {
         MessageBox.CloseAllNotifcation();
-        p.requestMenu.Hide();
+        if(p != null)
+            p.requestMenu.Hide();
         AudioManager.PlayAudioFx(ShareResource.instance.matchRequestAudioFx, 1f, 1f,false,0.2f);
         NotificationMessage notif = new NotificationMessage(requestData.nickName, " is Ready to Battle", NotificationMessage.MessageType.MatchRequest,requestData.avatar.GetSprite());
         MessageBox.Show_Notification(notif, 0f, 

@@ -664,8 +664,8 @@ public class SocialAccountManager : MonoBehaviour
         Authenticate_GooglePlayService(() =>
         {
             GameNetwork.GoogleAccout.SetToServer();
-            // OnSuccess defaults to null, but this calls Invoke without a check.
-            OnSuccess.Invoke();
+            // OnSuccess defaults to null, so it is called only when given.
+            OnSuccess?.Invoke();
         }, OnFaild);
     }
 
@@ -674,7 +674,7 @@ public class SocialAccountManager : MonoBehaviour
         Authenticate_AppleGameCenter(() =>
         {
             GameNetwork.GameCenterAccount.SetToServer();
-            OnSuccess.Invoke();
+            OnSuccess?.Invoke();
         }, OnFaild);
     }
 

@@ -162,8 +162,9 @@ public class WalkieTalkie : MonoBehaviour
 		Debug.Log(www.text);
 
 		Debug.Log("On send voice to server " + www.text);
-        //Server returns the file name
-        Match.SendVoice(www.text, sampleRate);
+        //Server returns the file name; a failed upload has none, so nothing is sent
+        if (www.error == null)
+            Match.SendVoice(www.text, sampleRate);
         www.Dispose();
     }
 
@@ -184,7 +185,7 @@ public class WalkieTalkie : MonoBehaviour
                     break;
             }
 
-            this.progressbar = www.uploadProgress;
+            this.progressbar = www.progress;
             yield return true;
         }
 

@@ -85,10 +85,17 @@ public class TwoPlayerTests : GameTest
         GameRun.Click("drag record 0 0 2");
         Assert.True(GameRun.RunUntil(() => { lock (frames) return frames.Exists(l => l.StartsWith("voice GET /voice/")); }, 20));
         Assert.True(other.WaitFor("DownloadFromServer", 10));
+        // A clip whose upload fails (the voice side out of reach) is not sent on.
+        typeof(GameNetwork).GetProperty("voiceLink").SetValue(GameNetwork.instance, "http://127.0.0.1:" + GameRun.FreePort() + "/");
+        WalkieTalkie.P.Record();
+        GameRun.RunUntil(() => false, 1.5);
+        WalkieTalkie.P.Stop();
+        GameRun.RunUntil(() => false, 2);
         lock (frames)
         {
             Assert.Single(frames.FindAll(l => l.EndsWith("MATCH_ACTION/CHAT_MESSAGE")));
             Assert.Single(frames.FindAll(l => l.EndsWith("MATCH_ACTION/VOICE")));
+            Assert.Equal(2, frames.FindAll(l => l.EndsWith("MATCH_ACTION/SPEAKING")).Count);
         }
 
         Assert.True(GameRun.RunUntil(() => ControlPanel.p.leaveBtn.interactable && !ControlPanel.p.disableScreen.activeSelf, 40));

@@ -54,6 +54,8 @@ namespace UnityEngine
         /// Null while running and after a success; the failure's text otherwise.
         public string error => m_Error;
         public float uploadProgress => m_UploadProgress;
+        /// The download's progress: 1 once the response is in.
+        public float progress => m_IsDone ? 1f : 0f;
         /// The response body ("" until done).
         public byte[] bytes => m_IsDone ? m_Bytes : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
