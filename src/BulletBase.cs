@@ -395,9 +395,8 @@ public class BulletBase : Ammo
                 OnHit(_hitPoint, shootingCurve.TimeToDir(time) * GetVelocity().magnitude);
             }
 
-        // This compares curve time against a value stamped with mainTimer, two different clocks.
-        // drillTimer only grows while the two happen to be close.
-        if (time - lastDrillTime < 0.3f)
+        // drillTimer grows while the shot drills: within 0.3 s of the last hill contact.
+        if (mainTimer - lastDrillTime < 0.3f)
         {
             drillTimer += Time.fixedDeltaTime;
         }
@@ -1109,7 +1108,7 @@ public class BulletBase : Ammo
                         {
                             obstaclePos = GameManager.P.mainWay.NearestPoint3D(hitPoint);
                         }
-                        Obstacle obstacle = Instantiate(makeObstaclePerfabWhenHit, obstaclePos, physicsTransform.rotation);
+                        Obstacle obstacle = Instantiate(makeObstaclePerfabWhenHit, obstaclePos, (hasRoot ? physicsTransform : transform).rotation);
                         obstacle.owner = Owner;
                         obstacle.SetUpgrade(upgrade);
                     }
@@ -1138,7 +1137,7 @@ public class BulletBase : Ammo
                     // The follow-up shot inherits owner, peak height, gift mode and upgrade, so
                     // mission checks and payouts work the same way for it. It is not marked
                     // isChild by this code.
-                    BulletBase bullet = (Instantiate(makeBulletWhenHitPerfab.gameObject, bulletPos, physicsTransform.rotation) as
+                    BulletBase bullet = (Instantiate(makeBulletWhenHitPerfab.gameObject, bulletPos, (hasRoot ? physicsTransform : transform).rotation) as
                       GameObject).GetComponent<BulletBase>();
                     bullet.Owner = Owner;
                     bullet.maxBulletHeight = maxBulletHeight;

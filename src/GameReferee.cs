@@ -1189,7 +1189,7 @@ public class GameReferee : MonoBehaviour
 			{
 				if (Match.GetMatchType() != MatchType.Offline && Match.GetOpponentPlayer().isBot)
 				{
-					AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.Event.LoseWithBot, Match.GetOpponentPlayer().level.ToString());
+					AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.Event.WinWithBot, Match.GetOpponentPlayer().level.ToString());
 				}
 			}
 			else

@@ -34,9 +34,9 @@ public class KhosheiBullet : BulletBase
 			float firstAngle = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Angle).GetValueUpgrade(properties, upgrade);
 			
 			// Children are spread evenly across the upgraded angle, centred on the flight line,
-			// e.g. 30 degrees with 3 children gives -15, -5, 5.
+			// e.g. 30 degrees with 3 children gives -15, 0, 15.
 			float curAngle = -firstAngle/2;
-			float dAngle = firstAngle/childCount;
+			float dAngle = firstAngle/(childCount - 1);
 			
 			bool side;
 			float inheritance = 0.8f;

@@ -41,9 +41,7 @@ public class SequenceBullet : BulletBase
                     i.e = false;
 
                     GameObject go = Instantiate(i.child_perfab, transform.position, transform.rotation);
-                    // The offset is converted to radians though Rotate takes degrees, so the
-                    // applied turn is small.
-                    go.transform.Rotate(0, 0, i.angleOffset * Mathf.Deg2Rad, Space.Self);
+                    go.transform.Rotate(0, 0, i.angleOffset, Space.Self);
 
                     BulletBase bullet = go.GetComponent<BulletBase>();
                     bullet.maxBulletHeight = maxBulletHeight;

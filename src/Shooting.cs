@@ -167,8 +167,8 @@ public class Shooting : MonoBehaviour {
                     timeT = i;
                 }
             }
-            a = timeT - der * 2;
-            b = timeT + der * 2;
+            a = timeT - der;
+            b = timeT + der;
             der = (b - a) / 4;
             safeCS++;
             if (safeCS > 12) break;

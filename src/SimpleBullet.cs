@@ -71,7 +71,7 @@ public class SimpleBullet : BulletBase
             }
 
             viewTransform.position = shootingCurve.TimeToPos(viewTime);
-            viewTransform.rotation = Quaternion.Euler(0, 0, newAngle);
+            viewTransform.rotation = Quaternion.Euler(0, 0, angle);
         }
         
 	}

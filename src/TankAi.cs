@@ -355,7 +355,7 @@ public class TankAi : AiBase
                 _chat_10_health = true;
             }
 
-            // GetMyHealthWeight divides the enemy tank's health by the league coin count, so this
+            // GetMyHealthWeight divides the bot's own health by the league coin count, so this
             // fires when that ratio passes 1.6, and the flag keeps it to once per match.
             if (AIRandomSucess(14) && !_chat_80_health && GetMyHealthWeight() > 1.6f)
             {
@@ -794,15 +794,15 @@ public class TankAi : AiBase
 
         foreach (AreaBullet i in AreaBullet.instances)
         {
-            // An area bullet wholly to one side narrows the opposite bound of the free interval.
+            // An area bullet wholly to one side narrows the free interval's bound on that side.
             // Bounds start at plus and minus 10000.
             if (base.transform.position.x + tank.circleSize < i.transform.position.x - i.finalSize)
             {
-                area.min = Mathf.Min(area.min, i.transform.position.x - i.finalSize);
+                area.max = Mathf.Min(area.max, i.transform.position.x - i.finalSize);
             }
             else if (base.transform.position.x - tank.circleSize > i.transform.position.x + i.finalSize)
             {
-                area.max = Mathf.Max(area.max, i.transform.position.x + i.finalSize);
+                area.min = Mathf.Max(area.min, i.transform.position.x + i.finalSize);
             }
         }
 
@@ -1339,7 +1339,7 @@ public class TankAi : AiBase
 
     public float GetMyHealthWeight()
     {
-        return GetEnamyTank().health / Match.GetLeagueCoins();
+        return tank.health / Match.GetLeagueCoins();
     }
 
     float GetCoinsToWeight(float coins)

@@ -245,13 +245,13 @@ public class TankController : MonoBehaviour
     public BulletBase Fire()
     {
         Ammo ammo = GetCurrentAmmo();
-        return Fire(gunTube1.gunSpine.position, gunTube1.gunSpine.rotation, tank.GetPower(), ammo.ammoName, ammo.upgradeLevel);
+        return Fire(gunTube1.gunSpine.position, gunTube1.gunSpine.rotation, tank.GetPower(), ammo?.ammoName, ammo?.upgradeLevel ?? 0);
     }
 
     public BulletBase Fire(int upgradeLevel)
     {
         Ammo ammo = GetCurrentAmmo();
-        return Fire(gunTube1.gunSpine.position, gunTube1.gunSpine.rotation, tank.GetPower(), ammo.ammoName, upgradeLevel);
+        return Fire(gunTube1.gunSpine.position, gunTube1.gunSpine.rotation, tank.GetPower(), ammo?.ammoName, upgradeLevel);
     }
     #endregion
     #region networks

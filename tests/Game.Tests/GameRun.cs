@@ -18,8 +18,9 @@ public static class GameRun
     public static void Launch(string dir, int port)
     {
         Engine.Reset();
-        // A launch is a new process: the game's static match data starts over too.
+        // A launch is a new process: the game's static match data and the area bullets' list start over too.
         GameStaticData.data = new GameStaticDataStruct();
+        AreaBullet.instances.Clear();
         typeof(Match).GetField("__instanceTemp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         PlayerPrefs.FilePath = Path.Combine(dir, "playerprefs.json");
         SceneTable.serverAddress = "127.0.0.1";

@@ -133,6 +133,22 @@ public class LeagueBotTests : GameTest
         Assert.False(bot.ai.drone_exist);
     }
 
+    [Fact]
+    public void TheBotDrivesUpToAFireOnTheGroundAndNotIntoIt()
+    {
+        GameRun.Matches(dir, 1);
+        server = GameRun.LoginWith(dir, account => account["Level"] = 3);
+        GameRun.StartLeagueMatch();
+        // A fire of size 3 lies 5 units from the bot toward the hill; the bot asked to drive 7 units stops at its edge.
+        Tank bot = GameReferee.P.GetOpponentTank();
+        float x = bot.transform.position.x, inward = bot.sessionPosition == SessionPosition.Left ? 1f : -1f;
+        BulletBase fire = (BulletBase)AmmoManager.GetAmmo("Fire");
+        UnityEngine.Object.Instantiate(fire.makeAreaBulletPerfabWhenHit, new Vector3(x + 5f * inward, 0f, 0f), Quaternion.identity);
+        GameRun.RunUntil(() => true, 1);
+        bot.controller.ai.AI_MOVE_TO_X_POS(x + 7f * inward).MoveNext();
+        Assert.Equal(x + 2f * inward, bot.controller.xTimePos, 2);
+    }
+
     /// <summary>
     /// On the player's turn the target is left with 5 health and the player's heavy shell is dropped on it, as a shot
     /// from the network comes (position, rotation, power): the match ends by health and the Result loads.

@@ -139,6 +139,62 @@ public class OfflineMatchTests : GameTest
         Assert.True(GameReferee.GetLeftTurn() < turnsLeft);
     }
 
+    [Fact]
+    public void ShellsLeaveWhatTheyCarryDrillOnlyAWhileAndFindTheTopOfTheirPath()
+    {
+        StartOfflineMatch();
+        Tank shooter = GameReferee.P.GetCurrentTank().GetTank();
+        BulletBase bep = (BulletBase)AmmoManager.GetAmmo("BEP"), frozen = (BulletBase)AmmoManager.GetAmmo("Frozen");
+
+        // A shell with no view child lands behind the shooter: its ice block and its follow-up shell come.
+        SimpleBullet bare = Shell<SimpleBullet>(shooter, shooter.GetPosition() + new Vector3(-6f, 3f, 0f), bep, b =>
+        {
+            b.makeObstaclePerfabWhenHit = frozen.makeObstaclePerfabWhenHit;
+            b.makeBulletWhenHitPerfab = bep;
+        });
+        Assert.True(Play(() => GameReferee.P.currentBullet != bare, 5));
+        Assert.Single(GameReferee.P.obstacles);
+        Assert.Equal("Ammo_BEP(Clone)", GameReferee.P.currentBullet.name);
+
+        // A sequence shell's child is turned by its entry's angle offset, in degrees.
+        SequenceBullet sequence = Shell<SequenceBullet>(shooter, new Vector3(-20f, 30f, 0f), bep, b =>
+        {
+            b.type = BulletType.sequenceBullet;
+            b.sequence_bullets = new[] { new sequence_bullet_class { child_perfab = bep.gameObject, speed = 1f, angleOffset = 10f } };
+        });
+        Assert.True(Play(() => GameReferee.P.currentBullet != sequence, 1));
+        Assert.Equal(10f, Mathf.DeltaAngle(-90f, GameReferee.P.currentBullet.transform.eulerAngles.z), 2);
+
+        // A drill shell moved on along its path drills the hill (8.75 high there) for its half second and
+        // bursts inside it, above the ground.
+        Play(() => GameReferee.P.GetBulletsCount() == 0 && !GameReferee.P.IsTurning(), 30);
+        BulletBase drill = GameReferee.P.GetCurrentTank().Fire(new Vector3(2f, 50f, 0f), Quaternion.Euler(0f, 0f, -90f), 0f, "Drill", 0);
+        drill.MoveToNearTime(new Vector3(2f, 12f, 0f));
+        Vector3 landed = GameReferee.P.lastBulletPos;
+        Assert.True(Play(() => GameReferee.P.lastBulletPos != landed, 10));
+        Assert.InRange(GameReferee.P.lastBulletPos.y, 1f, 8.75f);
+
+        // The top of a shell's path: from 45 degrees at speed 2 it is 25/24 units up.
+        Shooting path = new GameObject("Path").AddComponent<Shooting>();
+        path.SetRotation(Quaternion.Euler(0f, 0f, 45f));
+        path.speed = 2f;
+        Assert.Equal(25f / 24f, path.GetHighestPos().y, 3);
+    }
+
+    /// <summary>A shell of owner's built in code, as a prefab without a view child "_" is, with bep's properties.</summary>
+    static T Shell<T>(Tank owner, Vector3 position, BulletBase bep, Action<T> setup) where T : BulletBase
+    {
+        var go = new GameObject("Shell");
+        go.SetActive(false);
+        go.transform.SetPositionAndRotation(position, Quaternion.Euler(0f, 0f, -90f));
+        T shell = go.AddComponent<T>();
+        shell.properties = bep.properties;
+        setup(shell);
+        go.SetActive(true);
+        shell.Owner = owner;
+        return shell;
+    }
+
     /// <summary>Launches with no server and starts an offline match from the try-again window, as the player does.</summary>
     void StartOfflineMatch(int defenceLevel = 0)
     {
