@@ -4,9 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Job 9: the profile: the player's own tank and achievements, a new nickname and an avatar bought with coins, kept
-/// by the server; another player's
-/// profile (from the leaderboard) takes a friend request, which that player accepts on a second phone (a second
-/// start of the game); the friend can be removed again.
+/// by the server; another player's profile (from the leaderboard) takes a friend request, which that player accepts
+/// on a second phone (a second start of the game); the friend can be removed again.
 /// </summary>
 [Collection("Scenes")]
 public class ProfileTests : GameTest
