@@ -36,10 +36,10 @@ public class PatchCurve : MonoBehaviour
             {
                 nodes.Clear();
             }
-            PatchNode[] nds = GetComponentsInChildren<PatchNode>();
-            for (int i = 0; i < nds.Length; i++)
+            PatchNode[] childNodes = GetComponentsInChildren<PatchNode>();
+            for (int i = 0; i < childNodes.Length; i++)
             {
-                nodes.Add(nds[i]);
+                nodes.Add(childNodes[i]);
             }
         }
 
@@ -215,8 +215,8 @@ public class PatchCurve : MonoBehaviour
     {
         float min = 0;
         float max = length;
-        float inv_d = 10000;
-        float inv_v = 10000;
+        float bestTime = 10000;
+        float bestDistance = 10000;
         int jump_v = 3;
         do
         {
@@ -224,20 +224,20 @@ public class PatchCurve : MonoBehaviour
             for (float t = min; t < max; t += jump_t)
             {
                 var s = Vector3.Distance(v, new Vector3(xCurve.Evaluate(t), yCurve.Evaluate(t), zCurve.Evaluate(t)));
-                if (s < inv_v)
+                if (s < bestDistance)
                 {
-                    inv_v = s;
-                    inv_d = t;
+                    bestDistance = s;
+                    bestTime = t;
                 }
             }
             // The window may extend below 0 or past length; Evaluate clamps those times to the end
             // keys.
-            min = inv_d - jump_t;
-            max = inv_d + jump_t;
+            min = bestTime - jump_t;
+            max = bestTime + jump_t;
         }
         while (Mathf.Abs(min - max) >= 0.1f);
 
-        return inv_d;
+        return bestTime;
     }
     Dictionary<float, float> _Pos_ToTime3D_BY_X_cache = new Dictionary<float, float>(200);
     /// <summary>
@@ -255,8 +255,8 @@ public class PatchCurve : MonoBehaviour
         }
         float min = 0;
         float max = length;
-        float inv_d = 10000;
-        float inv_v = 10000;
+        float bestTime = 10000;
+        float bestDistance = 10000;
         int jump_v = 3;
         do
         {
@@ -266,10 +266,10 @@ public class PatchCurve : MonoBehaviour
             for (float t = min; t <=max; t += jump_t)
             {
                 var s = Mathf.Abs(x - TimeToPos(t).x);
-                if (s < inv_v)
+                if (s < bestDistance)
                 {
-                    inv_v = s;
-                    inv_d = t;
+                    bestDistance = s;
+                    bestTime = t;
                 }
                 // A curve of length 0 (one node) steps by 0: its one sample is all there is.
                 if (jump_t == 0)
@@ -277,8 +277,8 @@ public class PatchCurve : MonoBehaviour
                     break;
                 }
             }
-            min = inv_d - jump_t;
-            max = inv_d + jump_t;
+            min = bestTime - jump_t;
+            max = bestTime + jump_t;
         }
         while (Mathf.Abs(min - max) >= 0.1f);
         // Returns the centre of the final window, not the best sample itself.
@@ -303,8 +303,8 @@ public class PatchCurve : MonoBehaviour
         // excluded.
         float min = 0;
         float max = length;
-        float inv_d = 10000;
-        float inv_v = 10000;
+        float bestTime = 10000;
+        float bestDistance = 10000;
         int jump_v = 4;
         do
         {
@@ -312,14 +312,14 @@ public class PatchCurve : MonoBehaviour
             for (float t = min; t < max; t += jump_t)
             {
                 var s = Mathf.Abs(x - TimeToPos(t).x);
-                if (s < inv_v)
+                if (s < bestDistance)
                 {
-                    inv_v = s;
-                    inv_d = t;
+                    bestDistance = s;
+                    bestTime = t;
                 }
             }
-            min = inv_d - jump_t;
-            max = inv_d + jump_t;
+            min = bestTime - jump_t;
+            max = bestTime + jump_t;
         }
         while (Mathf.Abs(min - max) >= 0.1f );
         return ((min + max) / 2);
