@@ -34,8 +34,8 @@ public class GameCamera : MonoBehaviour
 	float fireBackTime;
 	public bool currentPoint_e;
 
-	Vector3 effectPos_v_temp;
-	Vector3 effectRot_v_temp;
+	Vector3 effectPosSpringVelocity;
+	Vector3 effectRotSpringVelocity;
 
 	float _shakePower;
 	float bindPointTime;
@@ -57,38 +57,38 @@ public class GameCamera : MonoBehaviour
 		Vector3 targetRot = transform.eulerAngles;
 		
 		float targetFov = mainCam.fieldOfView;
-		float tempFov = 0;
+		float fovDelta = 0;
 
 		// Refreshed each frame so currentPoint_e reflects whether a point is bound right now.
 		currentPoint_e = currentPoint != null;
 
 		if(currentPoint_e)
 		{
-			Vector3 posTemp = currentPoint.GetPosition() - targetPos;
-			tempFov = currentPoint.GetFov() - mainCam.fieldOfView;
-			Vector3 rotTemp = currentPoint.GetRotation().eulerAngles;
+			Vector3 posDelta = currentPoint.GetPosition() - targetPos;
+			fovDelta = currentPoint.GetFov() - mainCam.fieldOfView;
+			Vector3 pointRot = currentPoint.GetRotation().eulerAngles;
 			
-			Vector3 rotTemp_VECTOR = new Vector3
+			Vector3 rotDelta = new Vector3
 			{
-				x = Mathf.DeltaAngle(targetRot.x, rotTemp.x),
-				y = Mathf.DeltaAngle(targetRot.y, rotTemp.y),
-				z = Mathf.DeltaAngle(targetRot.z, rotTemp.z),
+				x = Mathf.DeltaAngle(targetRot.x, pointRot.x),
+				y = Mathf.DeltaAngle(targetRot.y, pointRot.y),
+				z = Mathf.DeltaAngle(targetRot.z, pointRot.z),
 			};
 
 			// Keeps the last offset toward the point so the camera keeps drifting the same way
 			// after the point is cleared.
-			_velocity = Vector3.Lerp(_velocity, posTemp, Time.deltaTime * 10);
+			_velocity = Vector3.Lerp(_velocity, posDelta, Time.deltaTime * 10);
 
 			_rotVelosity = new Vector3
 			{
-				x = Mathf.LerpAngle(_rotVelosity.x, rotTemp_VECTOR.x, Time.deltaTime * 10),
-				y = Mathf.LerpAngle(_rotVelosity.y, rotTemp_VECTOR.y, Time.deltaTime * 10),
-				z = Mathf.LerpAngle(_rotVelosity.z, rotTemp_VECTOR.z, Time.deltaTime * 10),
+				x = Mathf.LerpAngle(_rotVelosity.x, rotDelta.x, Time.deltaTime * 10),
+				y = Mathf.LerpAngle(_rotVelosity.y, rotDelta.y, Time.deltaTime * 10),
+				z = Mathf.LerpAngle(_rotVelosity.z, rotDelta.z, Time.deltaTime * 10),
 			};
 
-			targetPos += posTemp * GetLerpValue();
-			targetRot += rotTemp_VECTOR * GetLerpValue();
-			targetFov += tempFov * GetLerpValue();
+			targetPos += posDelta * GetLerpValue();
+			targetRot += rotDelta * GetLerpValue();
+			targetFov += fovDelta * GetLerpValue();
 			
 			bindPointTime+=Time.deltaTime;
 		}
@@ -183,24 +183,24 @@ public class GameCamera : MonoBehaviour
 
 		switch (camEffectOffset) {
 		case CameraEffectOffset.Left:
-			effectPos_v = Util.SpringPosition(effectPos_v, ShareResource.instance.camera_effectPos_left, ref effectPos_v_temp, springPositionT, springPositionB);
-			effectRot_v = Util.SpringPosition(effectRot_v, ShareResource.instance.camera_effectRot_left, ref effectRot_v_temp, springRotationT, springRotationB);
+			effectPos_v = Util.SpringPosition(effectPos_v, ShareResource.instance.camera_effectPos_left, ref effectPosSpringVelocity, springPositionT, springPositionB);
+			effectRot_v = Util.SpringPosition(effectRot_v, ShareResource.instance.camera_effectRot_left, ref effectRotSpringVelocity, springRotationT, springRotationB);
 			break;
 		case CameraEffectOffset.Right:
-			effectPos_v = Util.SpringPosition(effectPos_v, ShareResource.instance.camera_effectPos_right, ref effectPos_v_temp, springPositionT, springPositionB);
-			effectRot_v = Util.SpringPosition(effectRot_v, ShareResource.instance.camera_effectRot_right, ref effectRot_v_temp, springRotationT, springRotationB);
+			effectPos_v = Util.SpringPosition(effectPos_v, ShareResource.instance.camera_effectPos_right, ref effectPosSpringVelocity, springPositionT, springPositionB);
+			effectRot_v = Util.SpringPosition(effectRot_v, ShareResource.instance.camera_effectRot_right, ref effectRotSpringVelocity, springRotationT, springRotationB);
 			break;
 		case CameraEffectOffset.DroneZoomBack:
-			effectPos_v = Util.SpringPosition(effectPos_v, (Vector3.forward) * ShareResource.instance.camera_drone_zoomBack, ref effectPos_v_temp, springPositionT, springPositionB);
-			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRot_v_temp, springRotationT, springRotationB);
+			effectPos_v = Util.SpringPosition(effectPos_v, (Vector3.forward) * ShareResource.instance.camera_drone_zoomBack, ref effectPosSpringVelocity, springPositionT, springPositionB);
+			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRotSpringVelocity, springRotationT, springRotationB);
 			break;
 		case CameraEffectOffset.AirforceZoomBack:
-			effectPos_v = Util.SpringPosition(effectPos_v, (Vector3.forward) * ShareResource.instance.camera_airforce_zoomBack, ref effectPos_v_temp, springPositionT, springPositionB);
-			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRot_v_temp, springRotationT, springRotationB);
+			effectPos_v = Util.SpringPosition(effectPos_v, (Vector3.forward) * ShareResource.instance.camera_airforce_zoomBack, ref effectPosSpringVelocity, springPositionT, springPositionB);
+			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRotSpringVelocity, springRotationT, springRotationB);
 			break;
 		case CameraEffectOffset.Normal:
-			effectPos_v = Util.SpringPosition(effectPos_v, Vector3.zero, ref effectPos_v_temp, springPositionT, springPositionB);
-			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRot_v_temp, springRotationT, springRotationB);
+			effectPos_v = Util.SpringPosition(effectPos_v, Vector3.zero, ref effectPosSpringVelocity, springPositionT, springPositionB);
+			effectRot_v = Util.SpringPosition(effectRot_v, Vector3.zero, ref effectRotSpringVelocity, springRotationT, springRotationB);
 			break;
 		}
 	}
@@ -257,10 +257,10 @@ public class GameCamera : MonoBehaviour
 
 	public Vector2 GetCameraSize()
 	{
-		Vector3 a = mainCam.ScreenToWorldPoint(new Vector3(0, 0, CenterGame.position.z - mainCam.transform.position.z));
-		Vector3 b = mainCam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, CenterGame.position.z - mainCam.transform.position.z));
+		Vector3 bottomLeft = mainCam.ScreenToWorldPoint(new Vector3(0, 0, CenterGame.position.z - mainCam.transform.position.z));
+		Vector3 topRight = mainCam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, CenterGame.position.z - mainCam.transform.position.z));
 		
-		return new Vector2(b.x-a.x, b.y-a.y);
+		return new Vector2(topRight.x-bottomLeft.x, topRight.y-bottomLeft.y);
 	}
 
 	public Vector3 GetWorldToScreen(Vector3 pos)
@@ -281,10 +281,10 @@ public class GameCamera : MonoBehaviour
 
 	public Vector2 GetCameraSize(Camera cam, float z)
 	{
-		Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, z));
-		Vector3 b = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, z)); 
+		Vector3 bottomLeft = cam.ScreenToWorldPoint(new Vector3(0, 0, z));
+		Vector3 topRight = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, z)); 
 		
-		return new Vector2(b.x-a.x, b.y-a.y);
+		return new Vector2(topRight.x-bottomLeft.x, topRight.y-bottomLeft.y);
 	}
 
 	/// <summary>
@@ -293,20 +293,18 @@ public class GameCamera : MonoBehaviour
 	/// </summary>
 	public float SideDistanceToDepth(float distance)
 	{
-		float df = mainCam.fieldOfView / 2;
+		float halfFov = mainCam.fieldOfView / 2;
 		// Perspective Math :)
-		float hh = Screen.width * Mathf.Tan(df * Mathf.Deg2Rad) / Screen.height;
-		float i = distance / 2 / hh;
-		return i;
+		float hh = Screen.width * Mathf.Tan(halfFov * Mathf.Deg2Rad) / Screen.height;
+		return distance / 2 / hh;
 	}
 
 	public float SideDistanceToDepth(float distance, Camera cam)
 	{
-		float df = cam.fieldOfView / 2;
+		float halfFov = cam.fieldOfView / 2;
 		// Perspective Math :)
-		float hh = Screen.width * Mathf.Tan(df * Mathf.Deg2Rad) / Screen.height;
-		float i = distance / 2 / hh;
-		return i;
+		float hh = Screen.width * Mathf.Tan(halfFov * Mathf.Deg2Rad) / Screen.height;
+		return distance / 2 / hh;
 	}
 
 	/// <summary>
