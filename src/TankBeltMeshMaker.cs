@@ -75,7 +75,7 @@ public class TankBeltMeshMaker : MonoBehaviour
 
         float lengthPatch = way.GetLengthPatch();
 
-        float timer = 0.025f;
+        float step = 0.025f;
 
         int vec_index = 0;
 
@@ -86,13 +86,13 @@ public class TankBeltMeshMaker : MonoBehaviour
         float sessionPosSign = (tank.sessionPosition == SessionPosition.Left ? 1 : -1);
 
         vects_center.Add(centerCircleMesh_Position);
-        for (float i = 0; i <= 1.0f - timer; i += timer)
+        for (float i = 0; i <= 1.0f - step; i += step)
         {
-            bool end = i >= 1.0f - timer - 0.01f;
+            bool end = i >= 1.0f - step - 0.01f;
 
             vec_index++;
             float it0 = lengthPatch * (i + 0);
-            float it1 = lengthPatch * (i + 0) + lengthPatch * timer;
+            float it1 = lengthPatch * (i + 0) + lengthPatch * step;
 
             Vector3 v0_normal = Vector3.Cross(Vector3.forward, way.TimeToDir(it0));
 
@@ -134,7 +134,7 @@ public class TankBeltMeshMaker : MonoBehaviour
     {
         float lengthPatch = way.GetLengthPatch();
 
-        float timer = 1f / (float)count;
+        float step = 1f / count;
 
         int vec_index = 0;
 
@@ -145,23 +145,23 @@ public class TankBeltMeshMaker : MonoBehaviour
 
         float sessionPosSign = (tank.sessionPosition == SessionPosition.Left ? 1 : -1);
 
-        for (float i = 0; i <= 1.0f - timer; i += timer)
+        for (float i = 0; i <= 1.0f - step; i += step)
         {
-            bool end = i >= 1.0f - timer - 0.01f;
+            bool end = i >= 1.0f - step - 0.01f;
 
             float it0 = lengthPatch * (i + 0);
-            float it1 = lengthPatch * (i + 0) + lengthPatch * timer;
+            float it1 = lengthPatch * (i + 0) + lengthPatch * step;
 
             Vector3 P0 = way.TimeToPos(it0);
             Vector3 P1 = way.TimeToPos(it1);
 
-            Vector3 nromalLeft0 = Vector3.Cross(Vector3.forward, way.TimeToDir(it0));
-            Vector3 nromalLeft1 = Vector3.Cross(Vector3.forward, way.TimeToDir(it1));
+            Vector3 normalLeft0 = Vector3.Cross(Vector3.forward, way.TimeToDir(it0));
+            Vector3 normalLeft1 = Vector3.Cross(Vector3.forward, way.TimeToDir(it1));
 
             Vector3 v1_0 = P0;
-            Vector3 v2_0 = P0 + (nromalLeft0 * width * sessionPosSign);
+            Vector3 v2_0 = P0 + (normalLeft0 * width * sessionPosSign);
             Vector3 v1_1 = P1;
-            Vector3 v2_1 = P1 + (nromalLeft1 * width * sessionPosSign);
+            Vector3 v2_1 = P1 + (normalLeft1 * width * sessionPosSign);
 
             int tri0 = vec_index * 2 + 0;
             int tri1 = vec_index * 2 + 1;
@@ -187,8 +187,8 @@ public class TankBeltMeshMaker : MonoBehaviour
 
                 vects_belt.Add(BeltRenderer.transform.InverseTransformPoint(v1_1));
                 vects_belt.Add(BeltRenderer.transform.InverseTransformPoint(v2_1));
-                uvs_belt.Add(new Vector2((i + timer) * uvSize, 0));
-                uvs_belt.Add(new Vector2((i + timer) * uvSize, 1));
+                uvs_belt.Add(new Vector2((i + step) * uvSize, 0));
+                uvs_belt.Add(new Vector2((i + step) * uvSize, 1));
             }
 
             if (DebugMode)
