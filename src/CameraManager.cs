@@ -24,9 +24,9 @@ public class CameraManager : MonoBehaviour
     private Vector3 velosity;
     private Vector3 velosityLPos;
 
-    private bool f_FallowMouseScroll = false;
+    private bool isScrolling = false;
 
-    private bool event2CountTouch = false;
+    private bool isPinching = false;
     private float first2TouchDistance = 0;
     private float firstfov = 0;
 
@@ -48,7 +48,7 @@ public class CameraManager : MonoBehaviour
         // frame.
         if (_fallowBullet != null)
         {
-            FallowBulletTank();
+            FallowBulletProcess();
         }
         if (_fallowTank != null)
         {
@@ -56,7 +56,7 @@ public class CameraManager : MonoBehaviour
         }
     }
 
-    private void FallowBulletTank()
+    private void FallowBulletProcess()
     {
         Vector3 camSize = GameCamera.P.GetCameraSize();
 
@@ -162,16 +162,16 @@ public class CameraManager : MonoBehaviour
             {
                 // On the first frame of a drag, the scroll point starts from the live camera
                 // position and zoom before taking over.
-                if (!f_FallowMouseScroll)
+                if (!isScrolling)
                 {
                     fallowPos = GameCamera.P.transform.position;
                     firstPos = fallowPos;
                     cpScroll.SetFov(GameCamera.P.mainCam.orthographicSize);
                     cpScroll.Set(12);
                 }
-                f_FallowMouseScroll = true;
+                isScrolling = true;
 
-                if (f_FallowMouseScroll)
+                if (isScrolling)
                 {
                     velosity = fallowPos - velosityLPos;
 
@@ -186,7 +186,7 @@ public class CameraManager : MonoBehaviour
         }
         else
         {
-            f_FallowMouseScroll = false;
+            isScrolling = false;
 
             // After release, the last drag speed keeps gliding and fades at about four times the
             // frame time.
@@ -199,13 +199,13 @@ public class CameraManager : MonoBehaviour
             pos = Input.GetTouch(fingerId1).position;
             Vector3 pos2 = Input.GetTouch(fingerId2).position;
 
-            if (!event2CountTouch)
+            if (!isPinching)
             {
                 // Pinch distance is divided by the screen width so zoom feels the same on any
                 // resolution.
                 first2TouchDistance = Vector3.Distance(pos, pos2) / Screen.width;
                 firstfov = cpScroll.GetFov();
-                event2CountTouch = true;
+                isPinching = true;
             }
 
             // Spreading the fingers lowers the size (zooms in); the result is kept between 5 and
@@ -214,7 +214,7 @@ public class CameraManager : MonoBehaviour
         }
         else
         {
-            event2CountTouch = false;
+            isPinching = false;
         }
 
         fallowPos.y = GameManager.P.downLimitTransform.position.y + camSize.y * 0.5f;
