@@ -36,19 +36,19 @@ public class MainRoad : MonoBehaviour
         {
             // Seeded with the match seed so every client generates the same terrain.
             Random.InitState(Match.GetMatchRndSeed());
-            float rounr = Random.Range(0f, 1f);
-            float pnPong = rounr;
+            float blendDrift = Random.Range(0f, 1f);
+            float blend = blendDrift;
             foreach (Transform t in listPoints)
             {
                 // Each point's height is blended between the two reference ways, drifting by 0.05
                 // to 0.08 per point.
-                pnPong = Mathf.PingPong(rounr, 1);
+                blend = Mathf.PingPong(blendDrift, 1);
                 Vector3 p = t.position;
-                Vector3 t1 = refWayA.NearestPoint3D(p);
-                Vector3 t2 = refWayB.NearestPoint3D(p);
-                p.y = Vector3.Lerp(t1, t2, pnPong).y;
+                Vector3 pointA = refWayA.NearestPoint3D(p);
+                Vector3 pointB = refWayB.NearestPoint3D(p);
+                p.y = Vector3.Lerp(pointA, pointB, blend).y;
                 t.position = p;
-                rounr += Random.Range(0.05f, 0.08f);
+                blendDrift += Random.Range(0.05f, 0.08f);
             }
         }
         patch.Refresh();
@@ -70,25 +70,25 @@ public class MainRoad : MonoBehaviour
     }
     public void EffectFromPoint(Vector3 point, float damage, float r)
     {
-        Vector3 deltaB = Vector3.zero;
+        Vector3 totalDelta = Vector3.zero;
 
-        float Bn = transform.position.y;
+        float baseY = transform.position.y;
         for (int i = 0; i < listPoints.Count; i++)
         {
-            float d = Vector2.Distance(listPoints[i].position, point);
-            Vector3 bn = listPoints[i].position;
+            float distance = Vector2.Distance(listPoints[i].position, point);
+            Vector3 pointPos = listPoints[i].position;
 
-            Vector3 detlaB = Vector3.down *
-              groudCurve.Evaluate(d / r) * damage * listPoints[i].localScale.z;
-            bn += detlaB;
+            Vector3 pointDelta = Vector3.down *
+              groudCurve.Evaluate(distance / r) * damage * listPoints[i].localScale.z;
+            pointPos += pointDelta;
             // Points pushed below the road's base are lifted back above it by 30% of the
             // overshoot.
-            if (bn.y < Bn)
+            if (pointPos.y < baseY)
             {
-                bn.y += (Bn - bn.y) * 1.3f;
+                pointPos.y += (baseY - pointPos.y) * 1.3f;
             }
-            deltaB += detlaB;
-            listPoints[i].position = bn;
+            totalDelta += pointDelta;
+            listPoints[i].position = pointPos;
         }
         // The curve must refresh before the meshes and obstacles resample it.
         patch.Refresh();
