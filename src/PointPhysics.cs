@@ -17,8 +17,8 @@ public class PointPhysics : MonoBehaviour {
     public float otherParam = 1;
     public Vector3 force;
     public float fractionI = 1;
-    bool onHit1;
-    bool onHit2;
+    bool onMountHit;
+    bool onGroundHit;
     /// <summary>
     /// Registry of every live instance; Awake adds and OnDestroy removes, so the self collision
     /// pass only visits existing points.
@@ -45,19 +45,19 @@ public class PointPhysics : MonoBehaviour {
     }
     Vector3 lastPos;
     Vector3 myPos;
-    Vector3 addPh;
+    Vector3 collisionPush;
     void FixedUpdate() {
         Vector3 dir = Vector3.down;
         // The simulated point sits at the bottom of the sphere, radius below the transform; it is
         // lifted back by radius when written out.
         myPos = transform.position - Vector3.up * radius;
-        myPos += addPh;
-        if (addPh.magnitude > 0.00001f){
+        myPos += collisionPush;
+        if (collisionPush.magnitude > 0.00001f){
             // When a collision push was collected last step, force is pulled 90% of the way toward
             // that push, so separation outweighs the current motion.
-            force = Vector3.Lerp(force, addPh, 0.9f);
+            force = Vector3.Lerp(force, collisionPush, 0.9f);
         }
-        addPh = Vector3.zero;
+        collisionPush = Vector3.zero;
             force += dir * gravityEffect * 1;
         myPos += force * Time.fixedDeltaTime;
         if (hitToMount && GameManager.P.mountColliderWay) {
@@ -77,14 +77,14 @@ public class PointPhysics : MonoBehaviour {
                 Vector3 f = Vector3.Reflect(force, n);
                 force = new Vector3(f.x * fractionI * bounce,
                          f.y * bounce, 0); //reflect
-                // onHit1 fires the callback once per contact and is cleared only after the point
+                // onMountHit fires the callback once per contact and is cleared only after the point
                 // leaves the curve.
-                if (!onHit1 && onHitAction != null) {
-                    onHit1 = true;
+                if (!onMountHit && onHitAction != null) {
+                    onMountHit = true;
                     onHitAction(force);
                 }
             } else {
-                onHit1 = false;
+                onMountHit = false;
             }
         }
         if (hitToGround && GameManager.P.mainWay) {
@@ -100,32 +100,32 @@ public class PointPhysics : MonoBehaviour {
                 Vector3 f = Vector3.Reflect(force, n);
                 force = new Vector3(f.x * fractionI * bounce,
                          f.y * bounce, 0); //reflect
-                if (!onHit2 && onHitAction != null) {
-                    onHit2 = true;
+                if (!onGroundHit && onHitAction != null) {
+                    onGroundHit = true;
                     onHitAction(force);
                 }
             } else {
-                onHit2 = false;
+                onGroundHit = false;
             }
         }
         if (selfCollition) {
-            foreach (PointPhysics pc in points) {
-                if (pc != this &&
-                    selfCollition && pc.selfCollition) {
-                    Vector3 d = pc.myPos - myPos;
+            foreach (PointPhysics other in points) {
+                if (other != this &&
+                    selfCollition && other.selfCollition) {
+                    Vector3 d = other.myPos - myPos;
                     float len = d.magnitude;
-                    float res = len - (radius + pc.radius);
+                    float gap = len - (radius + other.radius);
                     // Exactly coincident points give a zero direction to normalize, so a tiny
                     // random nudge separates them instead.
-                    if (-res == radius + pc.radius) {
-                        addPh += new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0) * 0.001f;
+                    if (-gap == radius + other.radius) {
+                        collisionPush += new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0) * 0.001f;
                     } else {
-                        if (res > 0) continue;
-                        Vector3 pw = d.normalized * res;
+                        if (gap > 0) continue;
+                        Vector3 push = d.normalized * gap;
                         // Overlap is split 20% onto the other point and 80% onto this one; both
                         // are applied on the next FixedUpdate.
-                        pc.addPh -= pw * 0.2f;
-                        addPh += pw * 0.8f;
+                        other.collisionPush -= push * 0.2f;
+                        collisionPush += push * 0.8f;
                     }
                 }
             }
