@@ -11,7 +11,7 @@ public class GameCameraCntroller : MonoBehaviour
 	float bulletOverScreenValue;
 	float lastBulletOverScreenValue;
 
-	float l;
+	float bulletOverTop;
 
 	void Awake()
 	{
@@ -25,7 +25,7 @@ public class GameCameraCntroller : MonoBehaviour
 		Vector3 leftTankPos = GameReferee.P.GetLeftTank().GetTank().GetPosition();
 		Vector3 rightTankPos = GameReferee.P.GetRightTank().GetTank().GetPosition();
 
-		float aspect = (float)Screen.height / (float)Screen.width;
+		float aspect = (float)Screen.height / Screen.width;
 		
 		float distance = Vector3.Distance(leftTankPos, rightTankPos);
 		// At least 55 units are framed even when the tanks are close together; 6 adds a margin.
@@ -42,18 +42,18 @@ public class GameCameraCntroller : MonoBehaviour
 		{
 			// How far the highest shell, plus 23 units of headroom, rises above the top of the
 			// view.
-			l = GameReferee.P.GetMaxYBullets() + 23 - ( transform.position.y + size.y / 2 );
+			bulletOverTop = GameReferee.P.GetMaxYBullets() + 23 - ( transform.position.y + size.y / 2 );
 
-			if(l > 0)
+			if(bulletOverTop > 0)
 			{
 				// Zooming out follows a rising shell at once, while zooming back in is eased.
-				if(l >= lastBulletOverScreenValue)
+				if(bulletOverTop >= lastBulletOverScreenValue)
 				{
-					bulletOverScreenValue = l;
+					bulletOverScreenValue = bulletOverTop;
 				}
 				else 
 				{
-					bulletOverScreenValue = Mathf.Lerp(bulletOverScreenValue, l, Time.deltaTime * 1.5f);
+					bulletOverScreenValue = Mathf.Lerp(bulletOverScreenValue, bulletOverTop, Time.deltaTime * 1.5f);
 				}
 			}
 		}
@@ -67,8 +67,8 @@ public class GameCameraCntroller : MonoBehaviour
 		z -= bulletOverScreenValue * 0.3f;
 
 		// Pulls back further when the top of the hill, plus 12, would sit above the view.
-		float desktopValue = Mathf.Max(0.00f , (GameManager.P.headHill.position.y + 12) - ( transform.position.y + size.y / 2 ));
-		z-= desktopValue;
+		float hillOverTop = Mathf.Max(0.00f , (GameManager.P.headHill.position.y + 12) - ( transform.position.y + size.y / 2 ));
+		z-= hillOverTop;
 	}
 
 	Vector3 tempSpring;
