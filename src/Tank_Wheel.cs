@@ -29,18 +29,18 @@ public class Tank_Wheel : MonoBehaviour
 
     Transform myTransform;
 
-    float f;
+    float tapSpin;
 
-    bool eTank;
+    bool hasTank;
 
     /// <summary>
-    /// eTank is cached so FixedUpdate avoids a Unity null check each step.
+    /// hasTank is cached so FixedUpdate avoids a Unity null check each step.
     /// </summary>
     void Start()
     {
         myTransform = GetComponent<Transform>();
         _transform = transform;
-        eTank = tank != null;
+        hasTank = tank != null;
     }
     void LateUpdate()
     {
@@ -48,7 +48,7 @@ public class Tank_Wheel : MonoBehaviour
 
         // Work only happens when the wheel moved more than 0.001 or a tap spins it, so a resting
         // wheel costs nothing.
-        if (Vector3.Distance(pos, lastPos) > 0.001f || (eTank && tank.GetVelocityP() != 0))
+        if (Vector3.Distance(pos, lastPos) > 0.001f || (hasTank && tank.GetVelocityP() != 0))
         {
             if (grounded)
             {
@@ -59,15 +59,15 @@ public class Tank_Wheel : MonoBehaviour
                 Vector3 forward = (target-p).normalized;
                 // The wheel drops toward the ground by at most the suspension travel, so it hangs
                 // in the air over gaps deeper than that.
-                Vector3 pi = p + forward * Mathf.Min(d,suspension) + (Vector3.up) * yOffset;
+                Vector3 wheelPos = p + forward * Mathf.Min(d,suspension) + (Vector3.up) * yOffset;
 
                 if (spine != null)
                 {
-                    spine.position = pi + up * (radius + beltHeightOffset);
+                    spine.position = wheelPos + up * (radius + beltHeightOffset);
                 }
                 if (beltSpine != null)
                 {
-                    beltSpine.position = pi + up * beltHeightOffset;
+                    beltSpine.position = wheelPos + up * beltHeightOffset;
                 }
             }
 
@@ -76,9 +76,9 @@ public class Tank_Wheel : MonoBehaviour
             {
                 if (radius != 0 && rotate)
                 {
-                    // Rotation follows distance travelled over the wheel's diameter; f adds spin
+                    // Rotation follows distance travelled over the wheel's diameter; tapSpin adds spin
                     // from short taps that do not move the tank.
-                    spine.rotation = Quaternion.Euler(0, 0, (-_transform.position.x - (f)) * Mathf.PI * Mathf.Rad2Deg / (radius * 2));
+                    spine.rotation = Quaternion.Euler(0, 0, (-_transform.position.x - (tapSpin)) * Mathf.PI * Mathf.Rad2Deg / (radius * 2));
                 }
 
                 if (mountWheelMainSpin != null)
@@ -110,9 +110,9 @@ public class Tank_Wheel : MonoBehaviour
     {
         // The pulse is only accumulated while the tank stands still, so wheels spin a little on a
         // tap.
-        if (eTank && !tank.IsMoveing())
+        if (hasTank && !tank.IsMoveing())
         {
-            f += tank.GetVelocityP();
+            tapSpin += tank.GetVelocityP();
         }
     }
     public void SetPostion(Vector3 pos)
