@@ -10,11 +10,11 @@ public class SmokePointAndFire : BulletBase {
     public CutSceneBullet_projectile firePerfabProjectile;
     public Transform bullet_view;
     public Transform direction_root;
-    Quaternion q;
+    Quaternion startRotation;
     public override void BulletAwake() {
-        q = transform.rotation;
+        startRotation = transform.rotation;
         transform.rotation = Quaternion.identity;
-        bullet_view.rotation = q;
+        bullet_view.rotation = startRotation;
         // The view is mirrored according to which half of the field the bullet is in.
         if (transform.position.x > 0) {
             direction_root.localScale = new Vector3(1, 1, 1);
@@ -39,25 +39,25 @@ public class SmokePointAndFire : BulletBase {
             if (i == 5) {
 
                 if (expositionParticlePerfab != null) {
-                    GameObject cc = Instantiate(expositionParticlePerfab, this.transform.position, Quaternion.identity);
-                    Destroy(cc, 4f);
+                    GameObject explosion = Instantiate(expositionParticlePerfab, this.transform.position, Quaternion.identity);
+                    Destroy(explosion, 4f);
                 }
                 PlayExplositionAudio();
-                var par = GetComponentsInChildren<ParticleSystem>(true);
-                foreach (var item in par) {
-                    var k = item.emission;
-                    k.enabled = false;
+                var particles = GetComponentsInChildren<ParticleSystem>(true);
+                foreach (var item in particles) {
+                    var emission = item.emission;
+                    emission.enabled = false;
                     item.transform.parent = null;
                     Destroy(item.gameObject, 3);
                 }
                 Destroy(bullet_view.gameObject, 0.1f);
             }
 
-            CutSceneBullet_projectile cP = Instantiate(firePerfabProjectile,
+            CutSceneBullet_projectile projectile = Instantiate(firePerfabProjectile,
                                   firePoint.position, Quaternion.identity);
-            cP.Owner = Owner;
-            cP.SetUpgrade(upgrade);
-            cP.gameObject.SetActive(true);
+            projectile.Owner = Owner;
+            projectile.SetUpgrade(upgrade);
+            projectile.gameObject.SetActive(true);
             yield return Util.FIXED_WAIT(0.2f);
         }
         yield return Util.FIXED_WAIT(0.4f);
