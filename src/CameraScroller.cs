@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CameraScroller : MonoBehaviour {
     public CameraPoint cp;
-    bool f = false;
+    bool dragging = false;
     Vector3 firstTouch, firstPos;
 
     Vector3 velosity;
@@ -19,7 +19,7 @@ public class CameraScroller : MonoBehaviour {
 
         if(Input.GetKey(KeyCode.Mouse1)) {
             if(!FireController.P.IsWorking()) {
-                if(!f) {
+                if(!dragging) {
                     // On the first frame of a drag, the point starts at the current camera, so
                     // there is no jump.
                     cp.transform.position = GameCamera.P.transform.position;
@@ -31,22 +31,22 @@ public class CameraScroller : MonoBehaviour {
 
                     cp.Set(100f);
                 }
-                f = true;
-                if(f) {
+                dragging = true;
+                if(dragging) {
                     Vector3 size = GameCamera.P.GetCameraSize();
 
                     // The per-frame movement is kept as velocity for the throw after release.
                     velosity = cp.transform.position - velosityLPos;
                     velosityLPos = cp.transform.position;
 
-                    Vector2 td = Input.mousePosition - firstTouch;
+                    Vector2 drag = Input.mousePosition - firstTouch;
                     // Dragging one full screen width moves the camera one camera width, in the
                     // opposite direction.
-                    cp.transform.position = firstPos - new Vector3(td.x / Screen.width * size.x, 0f, 0f);
+                    cp.transform.position = firstPos - new Vector3(drag.x / Screen.width * size.x, 0f, 0f);
                 }
             }
         } else {
-            f = false;
+            dragging = false;
             cp.transform.position += new Vector3(velosity.x, 0f, 0f);
             // After release, the camera keeps gliding and the speed decays by about 4 per second.
             velosity = Vector3.Lerp(velosity, Vector3.zero, Time.deltaTime*4f);
