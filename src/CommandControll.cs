@@ -21,10 +21,10 @@ public class CommandControll : MonoBehaviour
 			StartCoroutine(Animator_SetBool_Delay(parameter, value, delay));
 			return;
 		}
-		Animator component = GetComponent<Animator>();
-		if (!(component == null))
+		Animator animator = GetComponent<Animator>();
+		if (animator != null)
 		{
-			component.SetBool(parameter, value);
+			animator.SetBool(parameter, value);
 		}
 	}
 
