@@ -12,12 +12,12 @@ public class DinamicParticle : MonoBehaviour
 	{
 		// The int Random.Range excludes the maximum, so with min equal to max this always spawns
 		// exactly min parts.
-		int r = Random.Range(minEmit, maxEmit);
+		int partCount = Random.Range(minEmit, maxEmit);
 		if(perfabParts.Count>0)
 		{
-			for (int i = 0; i < r; i++) {
+			for (int i = 0; i < partCount; i++) {
 				// Cycles through the prefabs: with 3 prefabs, part 4 reuses the first.
-				GameObject part = (GameObject)Instantiate (perfabParts[(int)Mathf.Repeat(i,perfabParts.Count)], transform.position, Quaternion.identity);
+				GameObject part = Instantiate (perfabParts[(int)Mathf.Repeat(i,perfabParts.Count)], transform.position, Quaternion.identity);
 				part.transform.parent = transform;
 				PointPhysics physics = part.GetComponent<PointPhysics>();
 				physics.AddForce(Vector3.up * Random.Range(20f,35f) + Vector3.right * Random.Range(-9f,9f));

@@ -21,7 +21,7 @@ public class DynamicObject : MonoBehaviour
 	{
 		if(particlePerfab!=null && particlePerfab)
 		{
-		GameObject debris = (GameObject)Instantiate(particlePerfab, transform.position, transform.rotation);
+		GameObject debris = Instantiate(particlePerfab, transform.position, transform.rotation);
 		Destroy(debris,6);
 		}
 		
