@@ -45,8 +45,8 @@ public class EffectGenerator : MonoBehaviour
 			{
 				// Throws if the prefab is missing from Resources, since the load result is
 				// instantiated without a check.
-				GameObject g = (GameObject)Resources.Load("EffectGenerator");
-				_p = ((GameObject)GameObject.Instantiate(g)).GetComponent<EffectGenerator>();
+				GameObject prefab = (GameObject)Resources.Load("EffectGenerator");
+				_p = GameObject.Instantiate(prefab).GetComponent<EffectGenerator>();
 				_p.name = "EffectGenerator";
 			}
 			return _p;
