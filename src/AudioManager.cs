@@ -53,12 +53,12 @@ public class AudioManager : MonoBehaviour
         {
             // Each effect gets its own short-lived AudioSource so overlapping sounds do not cut
             // each other off.
-            GameObject obj = new GameObject("fx", typeof(AudioSource));
-            DontDestroyOnLoad(obj);
+            GameObject fxObject = new GameObject("fx", typeof(AudioSource));
+            DontDestroyOnLoad(fxObject);
             // Parenting under the persistent manager keeps the effect across scene loads.
-            obj.transform.parent = instance.transform;
+            fxObject.transform.parent = instance.transform;
 
-            AudioSource audioSrc = obj.GetComponent<AudioSource>();
+            AudioSource audioSrc = fxObject.GetComponent<AudioSource>();
             audioSrc.pitch = pitch;
             audioSrc.priority = 2;
             audioSrc.outputAudioMixerGroup = audioFxEffect;
@@ -69,7 +69,7 @@ public class AudioManager : MonoBehaviour
 
             // Playback at pitch p lasts length divided by p; a 2 second clip at pitch 2 is
             // destroyed after 1 + 1 = 2 seconds, including one second of slack.
-            Destroy(obj, clip.length / pitch + 1);
+            Destroy(fxObject, clip.length / pitch + 1);
         }
     }
 
@@ -101,10 +101,10 @@ public class AudioManager : MonoBehaviour
 
     public static void SetMusicVolume(string audioName, float volume, float fadeSpeed = 1.0f)
     {
-        MusicClass p = instance.musics.Find(i => i.name.Equals(audioName));
-        if (p != null)
+        MusicClass music = instance.musics.Find(i => i.name.Equals(audioName));
+        if (music != null)
         {
-            p.volume = volume;
+            music.volume = volume;
         }
     }
 
@@ -139,15 +139,15 @@ public class AudioManager : MonoBehaviour
 
     IEnumerator FadeMasterVolume_process(float volume, float duration)
     {
-        float v = GetMasterVolume();
+        float currentVolume = GetMasterVolume();
 
-        while (v != volume)
+        while (currentVolume != volume)
         {
             // The step is 1/duration per second, so a full 0 to 1 change takes duration seconds;
             // smaller changes finish sooner.
-            v = Mathf.MoveTowards(v, volume, (1.0f / duration) * Time.deltaTime);
+            currentVolume = Mathf.MoveTowards(currentVolume, volume, (1.0f / duration) * Time.deltaTime);
             // Set directly: SetMasterVolume would stop this fade.
-            AudioListener.volume = Mathf.Clamp01(v);
+            AudioListener.volume = Mathf.Clamp01(currentVolume);
             yield return null;
         }
 
@@ -218,10 +218,10 @@ public class AudioManager : MonoBehaviour
         {
             if (_p == null)
             {
-                GameObject obj = GameObject.Find("AudioManager");
-                if (obj != null)
+                GameObject existing = GameObject.Find("AudioManager");
+                if (existing != null)
                 {
-                    _p = obj.GetComponent<AudioManager>();
+                    _p = existing.GetComponent<AudioManager>();
                 }
             }
             if (_p == null)
