@@ -11,6 +11,6 @@ public class AspectToPos : MonoBehaviour {
 	void LateUpdate () {
 		// The x shift grows with height over width, for example 1080 by 1920 gives 0.5625 ×
 		// intensity + offset.
-		transform.position = firstPos + new Vector3(((float)Screen.height / (float)Screen.width) * intensity + offset , 0f , 0f);
+		transform.position = firstPos + new Vector3(((float)Screen.height / Screen.width) * intensity + offset , 0f , 0f);
 	}
 }
