@@ -18,7 +18,7 @@ public class ClothSimulation : MonoBehaviour
 
 	public float seed;
 	public bool optimaze;
-	int i;
+	int frameCounter;
 
 	// Use this for initialization
 	void Start ()
@@ -37,10 +37,10 @@ public class ClothSimulation : MonoBehaviour
 		// In this mode every fourth frame skips the simulation.
 		if(optimaze)
 		{
-			i++;
-			if(i > 3)
+			frameCounter++;
+			if(frameCounter > 3)
 			{
-				i = 0;
+				frameCounter = 0;
 				return;
 			}
 		}
@@ -53,12 +53,12 @@ public class ClothSimulation : MonoBehaviour
 			return;
 
 
-		Vector3[] temp_vertex = new Vector3[bufferVertex.Length];
-		Color32[] temp_color = new Color32[bufferVertex.Length];
+		Vector3[] newVertices = new Vector3[bufferVertex.Length];
+		Color32[] newColors = new Color32[bufferVertex.Length];
 
 		for(int index = 0; index < bufferVertex.Length;index++)
 		{
-			Vector3 temp_v = bufferVertex[index];
+			Vector3 vertex = bufferVertex[index];
 			float width = bufferColor[index].r / 1000f;
 
 			float z1 = Mathf.Sin(Time.time * 7.456f * speed + (bufferVertex[index].x * scaleSeed * 6) + seed) * width;
@@ -67,19 +67,19 @@ public class ClothSimulation : MonoBehaviour
 
 			// The colour brightens with the cube of the displacement, so mostly the wave crests
 			// light up.
-			temp_color[index] = Color.white * Mathf.Pow(Mathf.Abs(z1 + z2 + z3), 3) * scaleSeed * 5;
-			temp_v += Vector3.up * (z1 + z2 + z3) * power;
+			newColors[index] = Color.white * Mathf.Pow(Mathf.Abs(z1 + z2 + z3), 3) * scaleSeed * 5;
+			vertex += Vector3.up * (z1 + z2 + z3) * power;
 
 			float x1 = -Mathf.Cos(Time.time * 6.04563f * speed + (bufferVertex[index].x * scaleSeed * 5) + seed) * width * 0.5f;
 			float x2 = Mathf.Sin(Time.time * 12.02563f * speed + (bufferVertex[index].x * scaleSeed * 12) + seed) * width * 0.05f;
 
-			temp_v += Vector3.right * (x1 + x2) * power;
+			vertex += Vector3.right * (x1 + x2) * power;
 
-			temp_vertex[index] = temp_v;
+			newVertices[index] = vertex;
 		}
 
-		mesh.vertices = temp_vertex;
-		mesh.colors32 = temp_color;
+		mesh.vertices = newVertices;
+		mesh.colors32 = newColors;
 	}
 
 }
