@@ -10,7 +10,7 @@ public class SmokeSimulation : MonoBehaviour
 
     public float seed;
 
-    int i;
+    int frameCounter;
     public bool optimaze;
 
     void Start()
@@ -29,11 +29,11 @@ public class SmokeSimulation : MonoBehaviour
     {
         if (optimaze)
         {
-            i++;
+            frameCounter++;
             // The counter reaches 6 on every sixth frame, which resets it and skips that update.
-            if (i > 5)
+            if (frameCounter > 5)
             {
-                i = 0;
+                frameCounter = 0;
                 return;
             }
         }
