@@ -18,7 +18,7 @@ public class Rope : MonoBehaviour {
 
 	LineRenderer lineRenderer;
     int vertexCount = 0;
-    List<Vector3> vetrs;
+    List<Vector3> verts;
 
 	//--------------------------------------------
 	//Animatik olanlar
@@ -30,7 +30,7 @@ public class Rope : MonoBehaviour {
     float time = 0;
     float time2 = 0;
 
-    int cOpt = 0;
+    int frameCounter = 0;
     static int seed = 0;
 	/// <summary>
 	/// Make must run after the LineRenderer is fetched.
@@ -41,7 +41,7 @@ public class Rope : MonoBehaviour {
         // A shared static counter alternates each rope's starting frame phase, so ropes do not all
         // update on the same frame.
         seed++;
-        cOpt = (int)Mathf.Repeat(seed, 2);
+        frameCounter = (int)Mathf.Repeat(seed, 2);
     }
 
 	/// <summary>
@@ -49,20 +49,20 @@ public class Rope : MonoBehaviour {
 	/// and float accumulation can add or drop one point. segment must be above 0.
 	/// </summary>
 	void Make() {
-        vetrs = new List<Vector3>();
+        verts = new List<Vector3>();
         float b = 0f;
 		float d = 1f/segment;
 		for( b=0f;b<1f;b+=d) {
             if(arc) {
-                vetrs.Add(new Vector3(Mathf.Lerp(-arcWidth * 0.5f, arcWidth * 0.5f, b), arcCurve.Evaluate(b)*height, 0f));
+                verts.Add(new Vector3(Mathf.Lerp(-arcWidth * 0.5f, arcWidth * 0.5f, b), arcCurve.Evaluate(b)*height, 0f));
             } else {
-                vetrs.Add(new Vector3(0f, b * height, 0f));
+                verts.Add(new Vector3(0f, b * height, 0f));
             }
 		}
         lineRenderer.endWidth = lineRenderer.startWidth = width;
-        vertexCount = vetrs.Count;
+        vertexCount = verts.Count;
         lineRenderer.positionCount = vertexCount;
-        lineRenderer.SetPositions(vetrs.ToArray());
+        lineRenderer.SetPositions(verts.ToArray());
 
 
         lineRenderer.material.mainTextureOffset = uvOffset;
@@ -78,10 +78,10 @@ public class Rope : MonoBehaviour {
         time += Time.deltaTime * anim_speed;
         time2 += Time.deltaTime * anim_speed * 1.1234565f;
 
-        cOpt += 1;
-        if(cOpt > 2) {
+        frameCounter += 1;
+        if(frameCounter > 2) {
             AnimationUpdate();
-            cOpt = 0;
+            frameCounter = 0;
         }
 	}
 
@@ -89,12 +89,12 @@ public class Rope : MonoBehaviour {
 		//Sade animasyon
 		Vector3 myRight = transform.right;
 		float dt = 0f;
-		// Walks the same dt steps as Make, so i matches the index into vetrs. Changing one loop
+		// Walks the same dt steps as Make, so i matches the index into verts. Changing one loop
 		// without the other can overrun the list.
 		float v = 1f/segment;
 		int i = 0;
 		for(dt=0f;dt<1f;dt+=v) {
-            Vector3 r = vetrs[i];
+            Vector3 r = verts[i];
             if(arc) {
                 r += arcCurve.Evaluate(dt) * myRight * anim_power * Mathf.Sin(time + arcCurve.Evaluate(dt) * anim_wave + anim_seed);
             } else {
