@@ -20,18 +20,18 @@ public class TankSpin : MonoBehaviour
 
         // The direction from the left point to the right point; its pitch becomes the roll around
         // Z.
-        Vector3 normal = (nearestPointB - nearestPointA).normalized;
-        Vector3 vec = Quaternion.LookRotation(normal, Vector3.up).eulerAngles;
+        Vector3 slopeDir = (nearestPointB - nearestPointA).normalized;
+        Vector3 slopeAngles = Quaternion.LookRotation(slopeDir, Vector3.up).eulerAngles;
 
         Quaternion targetLocalRotation = Quaternion.identity;
         // A tank on the right is turned 180 degrees around Y, so the sign of the tilt flips.
         if (tank.sessionPosition == SessionPosition.Right)
         {
-            targetLocalRotation = Quaternion.Euler(0, 180, vec.x);
+            targetLocalRotation = Quaternion.Euler(0, 180, slopeAngles.x);
         }
         else
         {
-            targetLocalRotation = Quaternion.Euler(0, 0, -vec.x);
+            targetLocalRotation = Quaternion.Euler(0, 0, -slopeAngles.x);
         }
         // Eases toward the target instead of snapping: each physics step covers fixedDeltaTime×10
         // of the remaining angle, for example 0.2 at 0.02.
