@@ -11,7 +11,7 @@ public class DinamicParticleItem : MonoBehaviour
     SpriteRenderer _renderer;
 
     float timer = 0;
-    float timer2 = 1;
+    float fadeTimer = 1;
 
     void Awake()
     {
@@ -29,17 +29,17 @@ public class DinamicParticleItem : MonoBehaviour
         timer -= Time.deltaTime;
         if (timer < 0)
         {
-            timer2 -= Time.deltaTime;
+            fadeTimer -= Time.deltaTime;
 
-            if (timer2 <= -1)
+            if (fadeTimer <= -1)
             {
                 Destroy(gameObject);
             }
         }
         Color c = _renderer.color;
-        // timer2 falls from 1 to -1; the clamp holds alpha at 0 during the final second before
+        // fadeTimer falls from 1 to -1; the clamp holds alpha at 0 during the final second before
         // Destroy.
-        c.a = Mathf.Clamp01(timer2);
+        c.a = Mathf.Clamp01(fadeTimer);
         _renderer.color = c;
 
         // Spins in proportion to speed; at a speed of 1 it turns about 2000 degrees per second.
