@@ -66,12 +66,12 @@ public class GroundMeshDeformer : MonoBehaviour
 
     void UpdateMeshCollider()
     {
-        MeshCollider c = GetComponent<MeshCollider>();
-        if (c == null)
+        MeshCollider meshCollider = GetComponent<MeshCollider>();
+        if (meshCollider == null)
         {
-            c = gameObject.AddComponent<MeshCollider>();
+            meshCollider = gameObject.AddComponent<MeshCollider>();
         }
-        c.sharedMesh = meshFilter.mesh;
+        meshCollider.sharedMesh = meshFilter.mesh;
     }
 
     void DeformUpdate()
