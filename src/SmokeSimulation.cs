@@ -50,15 +50,15 @@ public class SmokeSimulation : MonoBehaviour
 
             // Bytes add as int, so there is no overflow; r=200, g=100 gives 0.15, and the maximum
             // is 0.255.
-            float tAlpha = (bufferColor[i].r + bufferColor[i].g) / 2f / 1000f;
+            float amplitude = (bufferColor[i].r + bufferColor[i].g) / 2f / 1000f;
 
 
-            float xz = Mathf.Sin(Time.time * 1.456f * speed + bufferVertex[i].z * 0.5f + seed) * tAlpha * 4;
-            v += Vector3.forward * xz ;
+            float zOffset = Mathf.Sin(Time.time * 1.456f * speed + bufferVertex[i].z * 0.5f + seed) * amplitude * 4;
+            v += Vector3.forward * zOffset ;
 
 
-            float xy = Mathf.Sin(Time.time * 2.236f * speed + bufferVertex[i].y +seed)  * tAlpha * 3;
-            v += Vector3.up * xy ;
+            float yOffset = Mathf.Sin(Time.time * 2.236f * speed + bufferVertex[i].y +seed)  * amplitude * 3;
+            v += Vector3.up * yOffset ;
 
             newVerts[i] = v;
         }
