@@ -12,7 +12,7 @@ public class GroundMeshDeformer : MonoBehaviour
     /// The original vertices are captured once on first use. Each deform measures from them, so
     /// repeated deforms do not accumulate offsets.
     /// </summary>
-    Vector3[] backupVetis = new Vector3[0];
+    Vector3[] backupVertices = new Vector3[0];
     public Vector2 offset;
     public float topOffset;
     public float uvScale = 0.1f;
@@ -36,9 +36,9 @@ public class GroundMeshDeformer : MonoBehaviour
         Mesh mesh = meshFilter.mesh;
         Vector3[] points = mesh.vertices;
         Vector2[] uv = mesh.uv;
-        if (backupVetis.Length == 0)
+        if (backupVertices.Length == 0)
         {
-            backupVetis = mesh.vertices;
+            backupVertices = mesh.vertices;
         }
         PatchCurve waypoint = GameManager.P.mainWay;
         Vector3 selfPos = transform.position;
@@ -48,7 +48,7 @@ public class GroundMeshDeformer : MonoBehaviour
             Vector3 onGroundPos = waypoint.TimeToPos(
               waypoint.PosToTime(
                   worldVertexPos));
-            float len = transform.TransformPoint(backupVetis[i]).y - selfPos.y;
+            float len = transform.TransformPoint(backupVertices[i]).y - selfPos.y;
             // Local z carries the height here, which assumes the mesh is rotated so that local z
             // maps to world up.
             points[i].z = (len) + (onGroundPos.y - selfPos.y) + topOffset;
@@ -79,9 +79,9 @@ public class GroundMeshDeformer : MonoBehaviour
         Mesh mesh = meshFilter.mesh;
         Vector3[] points = mesh.vertices;
         Vector2[] uv = mesh.uv;
-        if (backupVetis.Length == 0)
+        if (backupVertices.Length == 0)
         {
-            backupVetis = mesh.vertices;
+            backupVertices = mesh.vertices;
         }
         PatchCurve waypoint = GameManager.P.mainWay;
         Vector3 selfPos = transform.position;
@@ -91,7 +91,7 @@ public class GroundMeshDeformer : MonoBehaviour
             Vector3 onGroundPos = waypoint.TimeToPos(
               waypoint.PosToTime(
                   worldVertexPos));
-            float len = transform.TransformPoint(backupVetis[i]).y - selfPos.y;
+            float len = transform.TransformPoint(backupVertices[i]).y - selfPos.y;
             points[i].z = (len) + (onGroundPos.y - selfPos.y) + topOffset;
             worldVertexPos = transform.TransformPoint(points[i]);
             if (deformUv)
@@ -133,9 +133,9 @@ public class GroundMeshDeformer : MonoBehaviour
         Color[] colors = mesh.colors;
         if (mesh.colors.Length == 0)
             colors = new Color[points.Length];
-        if (backupVetis.Length == 0)
+        if (backupVertices.Length == 0)
         {
-            backupVetis = mesh.vertices;
+            backupVertices = mesh.vertices;
         }
         Vector3 selfPos = transform.position;
         for (int i = 0; i < points.Length; i++)
