@@ -8,17 +8,17 @@ public class AnimTools_Tree : MonoBehaviour {
 	public Transform head;
 	public float power;
 	public float speed;
-	Vector3 rot , fHeadrot;
-	Vector3 fPos;
+	Vector3 firstBodyRot , firstHeadRot;
+	Vector3 firstPos;
 	int i = 0;
 	void Start () {
 		if(body != null) {
-			rot = body.localEulerAngles;
+			firstBodyRot = body.localEulerAngles;
 		}
 		if(head != null) {
-			fHeadrot = head.localEulerAngles;
+			firstHeadRot = head.localEulerAngles;
 		}
-		fPos = transform.position;
+		firstPos = transform.position;
 	}
 	
 	void Update () {
@@ -27,11 +27,11 @@ public class AnimTools_Tree : MonoBehaviour {
 		// skipping frames does not change its speed.
 		if(i >= 2) {
 			if(body != null) {
-				// fPos.x shifts the phase, so trees at different x positions do not sway in step.
-				body.transform.localEulerAngles =rot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + fPos.x) * Mathf.Cos(Time.time * speed * 1.2324f) * power);
+				// firstPos.x shifts the phase, so trees at different x positions do not sway in step.
+				body.transform.localEulerAngles =firstBodyRot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + firstPos.x) * Mathf.Cos(Time.time * speed * 1.2324f) * power);
 			}
 			if(head != null) {
-				head.localEulerAngles =  fHeadrot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + 0.3f + fPos.x) * Mathf.Sin(Time.time * speed * 1.2324f) * power);
+				head.localEulerAngles =  firstHeadRot + new Vector3(0f, 0f, Mathf.Sin(Time.time * speed + 0.3f + firstPos.x) * Mathf.Sin(Time.time * speed * 1.2324f) * power);
 			}
 			if(head != null) {
 				// Adds a tiny ±1% horizontal breathing on the head.
