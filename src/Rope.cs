@@ -51,8 +51,8 @@ public class Rope : MonoBehaviour {
 	void Make() {
         verts = new List<Vector3>();
         float b = 0f;
-		float d = 1f/segment;
-		for( b=0f;b<1f;b+=d) {
+		float step = 1f/segment;
+		for( b=0f;b<1f;b+=step) {
             if(arc) {
                 verts.Add(new Vector3(Mathf.Lerp(-arcWidth * 0.5f, arcWidth * 0.5f, b), arcCurve.Evaluate(b)*height, 0f));
             } else {
@@ -91,9 +91,9 @@ public class Rope : MonoBehaviour {
 		float dt = 0f;
 		// Walks the same dt steps as Make, so i matches the index into verts. Changing one loop
 		// without the other can overrun the list.
-		float v = 1f/segment;
+		float step = 1f/segment;
 		int i = 0;
-		for(dt=0f;dt<1f;dt+=v) {
+		for(dt=0f;dt<1f;dt+=step) {
             Vector3 r = verts[i];
             if(arc) {
                 r += arcCurve.Evaluate(dt) * myRight * anim_power * Mathf.Sin(time + arcCurve.Evaluate(dt) * anim_wave + anim_seed);
