@@ -104,20 +104,20 @@ public class UISpin : MonoBehaviour {
         {
             // With an empty pool this range is empty and indexing fails, so at least one gift must
             // pass the level check.
-            int r = UnityEngine.Random.Range(0, sortList.Count);
-            freeGifts.Add(sortList[r]);
+            int pick = UnityEngine.Random.Range(0, sortList.Count);
+            freeGifts.Add(sortList[pick]);
         }
 
-        int newIndext = 0;
+        int giftIndex = 0;
         // Only children whose names contain "P" are slots; there must be no more than ten of them,
         // or freeGifts runs out of entries.
         foreach (Transform child in slotListTransform)
         {
             if (child.name.Contains("P"))
             {
-                Utility.FindDeepChilld(child, "icon").GetComponent<Image>().sprite = freeGifts[newIndext].icon;
-                Utility.FindDeepChilld(child, "Title").GetComponent<Text>().text = freeGifts[newIndext].gift.GetData();
-                newIndext++;
+                Utility.FindDeepChilld(child, "icon").GetComponent<Image>().sprite = freeGifts[giftIndex].icon;
+                Utility.FindDeepChilld(child, "Title").GetComponent<Text>().text = freeGifts[giftIndex].gift.GetData();
+                giftIndex++;
             }
         }
     }
@@ -257,11 +257,11 @@ public class UISpin : MonoBehaviour {
         {
             // One wheel unit is one slot, so the rounded rotation rising means a new slot reached
             // the handle.
-            int v = Mathf.RoundToInt(spineRotation);
-            if (v - lastHandleVal > 0)
+            int wholeSlots = Mathf.RoundToInt(spineRotation);
+            if (wholeSlots - lastHandleVal > 0)
             {
                 AudioManager.PlayAudioFx(spinHandleFx, 0.3f, 1f, true);
-                handleRotationValueTemp += ((v - lastHandleVal) * 35);
+                handleRotationValueTemp += ((wholeSlots - lastHandleVal) * 35);
             }
 
             if (spinAudioSource != null)
@@ -279,7 +279,7 @@ public class UISpin : MonoBehaviour {
 
             }
 
-            lastHandleVal = (int)v;
+            lastHandleVal = wholeSlots;
         }
     }
 
@@ -409,7 +409,7 @@ public class UISpin : MonoBehaviour {
                 float t = 0f;
                 float _fromSpineRotation = spineRotation;
                 float _toSpineRotation = Mathf.Round(spineRotation);
-                float _v = spineRotation - Mathf.Round(spineRotation);
+                float _leftover = spineRotation - Mathf.Round(spineRotation);
                 isEnded = true;
                 // The prize is chosen from the rounded rotation mod 10; e.g. rotation 23.4 picks
                 // slot 3, before the settle animation finishes.
@@ -420,7 +420,7 @@ public class UISpin : MonoBehaviour {
 
                     // Moves to the rounded slot at three times the rate of t while the curve adds
                     // an overshoot scaled by the leftover offset.
-                    spineRotation = Mathf.Lerp(_fromSpineRotation, _toSpineRotation, t * 3f) + stopEffectCurve.Evaluate(t) * _v;
+                    spineRotation = Mathf.Lerp(_fromSpineRotation, _toSpineRotation, t * 3f) + stopEffectCurve.Evaluate(t) * _leftover;
 
 
                     if (t >= 1)
