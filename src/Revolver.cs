@@ -263,9 +263,9 @@ public class Revolver : MonoBehaviour
     {
         // Above 0.4 degrees per frame the wheel keeps coasting and rollDelta decays at stopSpeed;
         // below it, the snap takes over.
-        var smallRoll = Mathf.Abs(rollDelta) > 0.4f;
+        var stillCoasting = Mathf.Abs(rollDelta) > 0.4f;
 
-        if (smallRoll)
+        if (stillCoasting)
         {
             rollDelta = Mathf.LerpAngle(rollDelta, 0, Time.deltaTime * this.stopSpeed);
             revolver.Rotate(Vector3.forward, rollDelta);
@@ -318,9 +318,9 @@ public class Revolver : MonoBehaviour
         // Eases toward the target while more than 1.5 degrees off (the short way round, so a target
         // past 360 is reached too) and still rolling; after that endTimer plays the curve for up
         // to one second.
-        var distanceToTarget = Mathf.Abs(Mathf.DeltaAngle(current, target)) > 1.5f;
+        var farFromTarget = Mathf.Abs(Mathf.DeltaAngle(current, target)) > 1.5f;
 
-        if (distanceToTarget && rollDelta != 0)
+        if (farFromTarget && rollDelta != 0)
         {
             end = Mathf.LerpAngle(current, target, Time.deltaTime * endLerpSpeed);
         }
