@@ -157,7 +157,7 @@ public class ScrollRectSnap : MonoBehaviour
         layoutGroup = scroll.content.GetComponent<LayoutGroup>();
         // Only children active at Start become items; children enabled or added later are never
         // tracked, and points is not rebuilt.
-        for (int i = 0, cCout = scroll.content.childCount; i < cCout; i++)
+        for (int i = 0, childCount = scroll.content.childCount; i < childCount; i++)
         {
             var child = scroll.content.GetChild(i).GetComponent<RectTransform>();
 
@@ -267,7 +267,7 @@ public class ScrollRectSnap : MonoBehaviour
         moveState = State.Stop;
         // Drag direction in normalized space, used to pick a neighbour when the release lands back
         // on the same point.
-        var movepos = new Vector2(scroll.horizontalNormalizedPosition - startDragPosition.x, scroll.verticalNormalizedPosition - startDragPosition.y);
+        var dragMove = new Vector2(scroll.horizontalNormalizedPosition - startDragPosition.x, scroll.verticalNormalizedPosition - startDragPosition.y);
         if (scroll.horizontal && snapInH)
         {
             currentIndex = FindNearest(scroll.horizontalNormalizedPosition, points);
@@ -275,7 +275,7 @@ public class ScrollRectSnap : MonoBehaviour
             // direction, clamped to the ends of points.
             if (currentIndex == lastIndex)
             {
-                if (movepos.x > 0)
+                if (dragMove.x > 0)
                 {
                     if (currentIndex + 1 < points.Length)
                     {
@@ -283,7 +283,7 @@ public class ScrollRectSnap : MonoBehaviour
                     }
 
                 }
-                else if (movepos.x < 0)
+                else if (dragMove.x < 0)
                 {
                     if (currentIndex > 0)
                     {
@@ -303,14 +303,14 @@ public class ScrollRectSnap : MonoBehaviour
             currentIndex = FindNearest(scroll.verticalNormalizedPosition, points);
             if (currentIndex == lastIndex)
             {
-                if (movepos.y > 0)
+                if (dragMove.y > 0)
                 {
                     if (currentIndex + 1 < points.Length)
                     {
                         currentIndex++;
                     }
                 }
-                else if (movepos.y < 0)
+                else if (dragMove.y < 0)
                 {
                     if (currentIndex > 0)
                     {
@@ -345,8 +345,6 @@ public class ScrollRectSnap : MonoBehaviour
 
         if (focusPoint != null)
         {
-            var focusPosition = focusPoint.transform.position;
-
             foreach (var item in contetnItems)
             {
                 var weight = GetFocusWeight(item);
@@ -405,20 +403,20 @@ public class ScrollRectSnap : MonoBehaviour
     }
     public float focusSize = 1;
     public float defocusSize = 1;
-    private int FindNearest(float f, float[] array)
+    private int FindNearest(float position, float[] array)
     {
         float distance = Mathf.Infinity;
-        int output = 0;
+        int nearestIndex = 0;
         for (int index = 0; index < array.Length; index++)
         {
             // Strict less-than keeps the lower index on a tie; an empty array returns 0.
-            if (Mathf.Abs(array[index] - f) < distance)
+            if (Mathf.Abs(array[index] - position) < distance)
             {
-                distance = Mathf.Abs(array[index] - f);
-                output = index;
+                distance = Mathf.Abs(array[index] - position);
+                nearestIndex = index;
             }
         }
-        return output;
+        return nearestIndex;
     }
 
     public LayoutGroup layoutGroup;
@@ -445,9 +443,9 @@ public class ScrollRectSnap : MonoBehaviour
     {
         var focusPosition = focusPoint.transform.position;
 
-        float weight = Vector2.Distance(item.GetRect().transform.position, focusPosition);
+        float distance = Vector2.Distance(item.GetRect().transform.position, focusPosition);
         // Weight is 1 at the focus point and falls linearly to 0 at radios distance or beyond.
-        return Mathf.InverseLerp(radios, 0, weight);
+        return Mathf.InverseLerp(radios, 0, distance);
     }
     public void GoToPoint(int index)
     {
@@ -456,10 +454,10 @@ public class ScrollRectSnap : MonoBehaviour
         {
             // Vertical targets use the mirrored index and horizontal the direct one, so either
             // scroll direction lands on the same item.
-            var o_index = Mathf.Abs(GetContetnCount() - 1 - index);
-            targetV = points[o_index];// UnityEngine.UI is x=left-right y=bottom-top
+            var mirroredIndex = Mathf.Abs(GetContetnCount() - 1 - index);
+            targetV = points[mirroredIndex];// UnityEngine.UI is x=left-right y=bottom-top
             targetH = points[index];
-            currentIndex = o_index;
+            currentIndex = mirroredIndex;
             LerpV = true;
             LerpH = true;
             moveLerp = 0;
@@ -517,9 +515,9 @@ public class ScrollRectSnap : MonoBehaviour
     public RectTransform[] GetAllContetnRectTransform()
     {
         List<RectTransform> list = new List<RectTransform>();
-        foreach (var v in contetnItems)
+        foreach (var item in contetnItems)
         {
-            list.Add(v.GetRect());
+            list.Add(item.GetRect());
         }
         return list.ToArray();
     }
