@@ -58,7 +58,7 @@ public class TutorialManager : MonoBehaviour
         /// </summary>
         public GameObject Start()
         {
-            GameObject ret = null;
+            GameObject shownObject = null;
 
             currentTut = this;
             if (ExitWithTapToScreen || exitCondition != ExitCondition.None)
@@ -68,12 +68,12 @@ public class TutorialManager : MonoBehaviour
             if (gameObject)
             {
                 gameObject.SetActive(true);
-                ret = gameObject;
+                shownObject = gameObject;
             }
 
             ShowActor(text_en, position, actor);
             
-            return ret;
+            return shownObject;
         }
 
         public void End()
@@ -292,11 +292,11 @@ public class TutorialManager : MonoBehaviour
         // entry is dropped.
         while (jobs.Count > 0 && currentTut == null && animator.GetCurrentAnimatorStateInfo(0).IsName("Def"))
         {
-            TutorialClass c = jobs[0];
-            if (c != null)
-                c.Start();
+            TutorialClass next = jobs[0];
+            if (next != null)
+                next.Start();
 
-            jobs.Remove(c);
+            jobs.Remove(next);
         }
     }
     public void Hide(bool force = false)
@@ -312,7 +312,7 @@ public class TutorialManager : MonoBehaviour
         }
     }
 
-    static TutorialManager _p;
+    static TutorialManager _instance;
     /// <summary>
     /// Finds the scene object named "TutorialManager", or else instantiates the prefab from
     /// Resources and gives it that name so later lookups find it.
@@ -321,21 +321,21 @@ public class TutorialManager : MonoBehaviour
     {
         get
         {
-            if (_p == null)
+            if (_instance == null)
             {
-                GameObject g = GameObject.Find("TutorialManager");
-                if (g != null)
-                    _p = g.GetComponent<TutorialManager>();
+                GameObject found = GameObject.Find("TutorialManager");
+                if (found != null)
+                    _instance = found.GetComponent<TutorialManager>();
             }
 
-            if (_p == null)
+            if (_instance == null)
             {
-                GameObject p = (GameObject)Instantiate(Resources.Load("TutorialManager"));
-                _p = p.GetComponent<TutorialManager>();
-                _p.name = "TutorialManager";
+                GameObject created = (GameObject)Instantiate(Resources.Load("TutorialManager"));
+                _instance = created.GetComponent<TutorialManager>();
+                _instance.name = "TutorialManager";
             }
 
-            return _p;
+            return _instance;
         }
     }
 
