@@ -73,9 +73,9 @@ public class IntractTutorial : MonoBehaviour
                 area.position = target.position;
             }
 
-            var rtrget = actbtn.GetComponent<RectTransform>();
-            rtrget.sizeDelta = new Vector2(target.rect.width * scale.x, target.rect.height * scale.y);
-            rtrget.position = target.position;
+            var buttonRect = actbtn.GetComponent<RectTransform>();
+            buttonRect.sizeDelta = new Vector2(target.rect.width * scale.x, target.rect.height * scale.y);
+            buttonRect.position = target.position;
 
             // InverseLerp maps the offset range -1..1 to anchors 0..1, clamped. For example, 0
             // gives 0.5 (centre) and 1 gives the right or top edge.
@@ -172,10 +172,10 @@ public class IntractTutorial : MonoBehaviour
         Vector3 nscale = hand_Rect.localScale;
         // Take absolute values first so repeated calls never stack flips.
         nscale = new Vector3(Mathf.Abs(nscale.x), Mathf.Abs(nscale.y), Mathf.Abs(nscale.z));
-        float val = ((Vector2)hand_Rect.position).x / Screen.width;
+        float screenFraction = hand_Rect.position.x / Screen.width;
         // Mirror the hand in the rightmost tenth of the screen. For example, x=1800 on a 1920
         // width gives 0.94, so it flips.
-        if (val > 0.9f)
+        if (screenFraction > 0.9f)
         {
             nscale.x = -nscale.x;
         }
