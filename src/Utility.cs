@@ -10,11 +10,11 @@ public static class Utility
 
     public static float RectToAspect(RectTransform rect)
     {
-        float x = Mathf.Min(rect.rect.width, rect.rect.height);
-        float y = Mathf.Max(rect.rect.width, rect.rect.height);
+        float shortSide = Mathf.Min(rect.rect.width, rect.rect.height);
+        float longSide = Mathf.Max(rect.rect.width, rect.rect.height);
         // Always at least 1 regardless of orientation, e.g. 1280x720 and 720x1280 both give about
         // 1.78; a zero side divides by zero.
-        return y / x;
+        return longSide / shortSide;
     }
     public static Vector2 GetResulation(RectTransform rect)
     {
@@ -25,8 +25,7 @@ public static class Utility
         // Scale relative to a 1280x720 reference layout, then enlarged by a fixed 1.3 factor.
         float rx = rect.rect.width / 1280f;
         float ry = rect.rect.height / 720f;
-        Vector2 screenRect = new Vector2(Screen.width * rx*1.3f, Screen.height * ry*1.3f);
-        return screenRect;
+        return new Vector2(Screen.width * rx*1.3f, Screen.height * ry*1.3f);
     }
     /// <summary>
     /// Searches direct children only, first match by name; returns null if none.
@@ -35,10 +34,10 @@ public static class Utility
     {
         for (int i = 0; i < parent.childCount; i++)
         {
-            Transform tmp = parent.GetChild(i);
-            if (tmp.name == name)
+            Transform child = parent.GetChild(i);
+            if (child.name == name)
             {
-                return tmp.gameObject;
+                return child.gameObject;
             }
         }
 
@@ -51,14 +50,14 @@ public static class Utility
     {
         for (int i = 0; i < parent.childCount; i++)
         {
-            Transform tmp = parent.GetChild(i);
-            if (tmp.name == name)
+            Transform child = parent.GetChild(i);
+            if (child.name == name)
             {
-                return tmp.gameObject;
+                return child.gameObject;
             }
             else
             {
-                GameObject res = FindDeepChilld(tmp, name);
+                GameObject res = FindDeepChilld(child, name);
                 if (res != null)
                 {
                     return res;
@@ -73,8 +72,7 @@ public static class Utility
     {
         for (int i = 0; i < parent.childCount; i++)
         {
-            GameObject obj = parent.GetChild(i).gameObject;
-            obj.SetActive(active);
+            parent.GetChild(i).gameObject.SetActive(active);
         }
 
     }
@@ -84,10 +82,10 @@ public static class Utility
 
         for (int i = 0; i < parent.childCount; i++)
         {
-            Transform tmp = parent.GetChild(i);
-            if (tmp.name == objectName)
+            Transform child = parent.GetChild(i);
+            if (child.name == objectName)
             {
-                T comp = tmp.GetComponent<T>();
+                T comp = child.GetComponent<T>();
                 // Exact type match only, so a subclass of T is not accepted; a missing component
                 // leaves res as it is.
                 if (comp != null && comp.GetType() == typeof(T))
@@ -96,11 +94,11 @@ public static class Utility
 
                 }
             }
-            else if (tmp.childCount > 0)
+            else if (child.childCount > 0)
             {
                 // The recursive result overwrites res, and the loop stops at the first non-null
                 // result.
-                res = FindInChilds<T>(tmp, objectName);
+                res = FindInChilds<T>(child, objectName);
             }
             if (res != null)
             {
@@ -114,10 +112,10 @@ public static class Utility
     {
         T res = default(T);
 
-        GameObject tmp = GameObject.Find(objectName);
-        if (tmp != null)
+        GameObject found = GameObject.Find(objectName);
+        if (found != null)
         {
-            T comp = tmp.GetComponent<T>();
+            T comp = found.GetComponent<T>();
             if (comp != null && comp.GetType() == typeof(T))
             {
                 res = comp;
@@ -139,13 +137,13 @@ public static class Utility
         {
             
             Vector2 size = parent.sizeDelta;
-            Vector3 tmp3 = item.localPosition;
-            Debug.Log("size=" + size.y.ToString() + "pos=" + tmp3.y.ToString() + "result=>" +(1-Mathf.Abs(tmp3.y) / Mathf.Abs(size.y)).ToString());
+            Vector3 itemPosition = item.localPosition;
+            Debug.Log("size=" + size.y.ToString() + "pos=" + itemPosition.y.ToString() + "result=>" +(1-Mathf.Abs(itemPosition.y) / Mathf.Abs(size.y)).ToString());
             // Returns 1 at the top of the content and nearer 0 further down; -1 marks an unusable
             // size or missing input.
             if (size.y > 0f)
             {
-                return 1 - Mathf.Abs(tmp3.y) / Mathf.Abs(size.y);
+                return 1 - Mathf.Abs(itemPosition.y) / Mathf.Abs(size.y);
             }
             else
             {
@@ -163,13 +161,13 @@ public static class Utility
         {
 
             Vector2 size = scrollRect.content.sizeDelta;
-            Vector3 tmp3 = item.localPosition;
-            Debug.Log("size=" + size.y.ToString() + "pos=" + tmp3.y.ToString() + "result=>" + (1 - Mathf.Abs(tmp3.y+ scrollRect.viewport.sizeDelta.y) / Mathf.Abs(size.y)).ToString());
+            Vector3 itemPosition = item.localPosition;
+            Debug.Log("size=" + size.y.ToString() + "pos=" + itemPosition.y.ToString() + "result=>" + (1 - Mathf.Abs(itemPosition.y+ scrollRect.viewport.sizeDelta.y) / Mathf.Abs(size.y)).ToString());
             if (size.y > 0f)
             {
                 // Adds the viewport height so the item's position is taken at the viewport's
                 // bottom edge.
-                return 1 - (Mathf.Abs(tmp3.y + scrollRect.viewport.sizeDelta.y) / Mathf.Abs(size.y));
+                return 1 - (Mathf.Abs(itemPosition.y + scrollRect.viewport.sizeDelta.y) / Mathf.Abs(size.y));
             }
             else
             {
@@ -187,8 +185,8 @@ public static class Utility
         {
 
             Vector2 size = parent.sizeDelta;
-            Vector3 tmp3 = snapPoint.localPosition;
-            Vector3 newPos = item.localPosition+tmp3;
+            Vector3 snapOffset = snapPoint.localPosition;
+            Vector3 newPos = item.localPosition+snapOffset;
             Debug.Log("size=" + size.y.ToString() + "pos=" + newPos.y.ToString() + "result=>" + (1 - Mathf.Abs(newPos.y) / Mathf.Abs(size.y)).ToString());
             if (size.y > 0f)
             {
@@ -206,8 +204,7 @@ public static class Utility
     }
     public static Vector2 WorldToViewPoint(Vector3 pos)
     {
-        Vector2 viewPos = GameCamera.P.mainCam.WorldToViewportPoint(pos);
-        return viewPos;
+        return GameCamera.P.mainCam.WorldToViewportPoint(pos);
     }
     public static void SetWorldPosition(this RectTransform rect, Vector3 pos)
     {
