@@ -130,7 +130,6 @@ public class AdvanceCanvas : MonoBehaviour {
 		Color[] colors = mesh.colors;
 		if (mesh.colors.Length == 0)
 			colors = new Color[vertices.Length];
-		Vector3 posObj = transform.position;
 		for (int i = 0; i < vertices.Length; i++)
 		{
 			Vector3 worldPoint = transform.TransformPoint(vertices[i]);
