@@ -11,25 +11,25 @@ public class UI_SpinLights : MonoBehaviour
 	#endregion
 
 	#region Unity Hooks
-	bool flag = false;
-	int shiftC = 0;
+	bool restartIdle = false;
+	int shiftIndex = 0;
 	// Use this for initialization
 	void Start ()
 	{
 		// Collects only direct children as lights.
 		lights = new List<GameObject> ();
-		foreach (Transform c in transform) {
-			if (c != transform) {
-				lights.Add (c.gameObject);
+		foreach (Transform child in transform) {
+			if (child != transform) {
+				lights.Add (child.gameObject);
 			}
 		}
-		flag = true;
+		restartIdle = true;
 	}
 	// Update is called once per frame
 	void Update ()
 	{
-		if (flag) {
-			flag = false;
+		if (restartIdle) {
+			restartIdle = false;
 			SetState ("Idle");
 		}
 	}
@@ -39,7 +39,7 @@ public class UI_SpinLights : MonoBehaviour
 	/// </summary>
 	void OnDisable ()
 	{
-		flag = true;
+		restartIdle = true;
 	}
 
 	#endregion
@@ -153,18 +153,18 @@ public class UI_SpinLights : MonoBehaviour
 	public bool Shift_On ()
 	{
 		// Returns false and wraps to the start once every light has been lit.
-		if (shiftC > lights.Count - 1) {
-			shiftC = 0;
+		if (shiftIndex > lights.Count - 1) {
+			shiftIndex = 0;
 			return false;
 		}
 
-		lights [shiftC].SetActive (true); 
-		shiftC++;
+		lights [shiftIndex].SetActive (true); 
+		shiftIndex++;
 		return true;
 	}
 
 	public void Shift_Reset ()
 	{
-		shiftC = 0;
+		shiftIndex = 0;
 	}
 }
