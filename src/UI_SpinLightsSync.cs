@@ -11,22 +11,22 @@ public class UI_SpinLightsSync : MonoBehaviour
 	#endregion
 
 	#region Unity Hooks
-	bool flag = false;
+	bool restartPending = false;
 	// Use this for initialization
 	void Start ()
 	{
-		flag = true;
+		restartPending = true;
 	}
 
 	void OnDisable ()
 	{
-		flag = true;
+		restartPending = true;
 	}
 	// Update is called once per frame
 	void Update ()
 	{
-		if (flag) {
-			flag = false;
+		if (restartPending) {
+			restartPending = false;
 			StartCoroutine (Process ());
 		}
 	}
@@ -58,12 +58,12 @@ public class UI_SpinLightsSync : MonoBehaviour
 		}
 	}
 
-	void Show (int c)
+	void Show (int litCount)
 	{
 		// lights2 must hold at least as many entries as lights1.
 		for (int i = 0; i < lights1.Length; ++i) {
-			lights1 [i].SetActive (i < c);
-			lights2 [i].SetActive (i < c);
+			lights1 [i].SetActive (i < litCount);
+			lights2 [i].SetActive (i < litCount);
 		}
 	}
 }
