@@ -29,8 +29,7 @@ public class Slot : MonoBehaviour
 		get { return amount; }
 		set {
 			// Clamps to 0..3, e.g. 5 becomes 3 and -1 becomes 0.
-			var val = Mathf.Max (Mathf.Min (value, 3), 0);
-			amount = val;
+			amount = Mathf.Max (Mathf.Min (value, 3), 0);
 		}
 	}
 
