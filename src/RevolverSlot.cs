@@ -24,9 +24,9 @@ public class RevolverSlot
         {
             // Capped at 3; child objects "1", "2" and "3" show that many markers. Negative values
             // skip the visuals but are still stored.
-            var _amount = Mathf.Min(value, 3);
+            var cappedAmount = Mathf.Min(value, 3);
 
-            if (_amount >= 0 && slot != null)
+            if (cappedAmount >= 0 && slot != null)
             {
                 var first = slot.Find("1");
 
@@ -41,18 +41,18 @@ public class RevolverSlot
                     first.gameObject.SetActive(false);
                     second.gameObject.SetActive(false);
                     third.gameObject.SetActive(false);
-                    if (_amount >= 3)
+                    if (cappedAmount >= 3)
                     {
                         first.gameObject.SetActive(true);
                         second.gameObject.SetActive(true);
                         third.gameObject.SetActive(true);
                     }
-                    else if (_amount >= 2)
+                    else if (cappedAmount >= 2)
                     {
                         first.gameObject.SetActive(true);
                         second.gameObject.SetActive(true);
                     }
-                    else if (_amount >= 1)
+                    else if (cappedAmount >= 1)
                     {
                         first.gameObject.SetActive(true);
                     }
@@ -61,7 +61,7 @@ public class RevolverSlot
                 
 
             }
-            amount = _amount; 
+            amount = cappedAmount; 
         }
     }
 
