@@ -56,9 +56,6 @@ public class SliderValueColor : MonoBehaviour
 	public float GetProgress () {
 		// Progress of the slider value relative to its maximum
 
-		float sliderRange = slider.minValue;
-		float sliderMaxValue = slider.maxValue;
-
-		return slider.value / sliderMaxValue;
+		return slider.value / slider.maxValue;
 	}
 }
