@@ -45,13 +45,13 @@ public class UIStickControl : MonoBehaviour
     {
         p.stickRect.position = pos;
 
-        Vector2 v2 = p.stickRect.anchoredPosition;
-        if(v2.magnitude > 120f)
+        Vector2 offset = p.stickRect.anchoredPosition;
+        if(offset.magnitude > 120f)
         {
-            v2 = v2.normalized * 120f;
+            offset = offset.normalized * 120f;
         }
 
-        p.stickRect.anchoredPosition = v2;
+        p.stickRect.anchoredPosition = offset;
 
     }
 }
