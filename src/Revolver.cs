@@ -62,7 +62,7 @@ public class Revolver : MonoBehaviour
 
     private int lastIndex;
 
-    private bool getContetnFormInventory;
+    private bool inventoryLoaded;
     private float startDragTime;
 
     public enum RevolverState
@@ -142,7 +142,7 @@ public class Revolver : MonoBehaviour
     {
         // Without loaded inventory this call only loads it; the availability check runs on the
         // next call.
-        if (getContetnFormInventory == false) {
+        if (inventoryLoaded == false) {
             GetInventoeyContetnt();
             return;
         }
@@ -215,7 +215,7 @@ public class Revolver : MonoBehaviour
         SetSlotAmmo(0, Inventory.lightProjectile);
         SetSlotAmmo(7, Inventory.mediumProjectile);
         SetSlotAmmo(6, Inventory.heavyProjectile);
-        getContetnFormInventory = true;
+        inventoryLoaded = true;
     }
 
     void SetSlotAmmo(int index, Ammo ammo)
