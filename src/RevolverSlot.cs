@@ -79,10 +79,10 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var textCompenant = lable;
+                var labelComponent = lable;
 
-                if (textCompenant)
-                    textCompenant.text = value;
+                if (labelComponent)
+                    labelComponent.text = value;
             }
             // The text is stored even when there is no slot to show it.
             lableTextValue = value;
@@ -94,13 +94,13 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var lable = slot.Find("Lable");
-                if (lable != null)
+                var labelObject = slot.Find("Lable");
+                if (labelObject != null)
                 {
-                    var lableText = lable.GetComponent<Text>();
-                    if (lableText != null)
+                    var labelComponent = labelObject.GetComponent<Text>();
+                    if (labelComponent != null)
                     {
-                        return lableText;
+                        return labelComponent;
                     }
                 }
 
@@ -111,13 +111,13 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var lable = slot.Find("Lable");
-                if (lable != null)
+                var labelObject = slot.Find("Lable");
+                if (labelObject != null)
                 {
-                    var lableText = lable.GetComponent<Text>();
-                    if (lableText != null)
+                    var labelComponent = labelObject.GetComponent<Text>();
+                    if (labelComponent != null)
                     {
-                        lableText = value;
+                        labelComponent = value;
                     }
                 }
 
