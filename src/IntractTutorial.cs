@@ -169,17 +169,17 @@ public class IntractTutorial : MonoBehaviour
 
     public void SetHandRotationAndScale()
     {
-        Vector3 nscale = hand_Rect.localScale;
+        Vector3 handScale = hand_Rect.localScale;
         // Take absolute values first so repeated calls never stack flips.
-        nscale = new Vector3(Mathf.Abs(nscale.x), Mathf.Abs(nscale.y), Mathf.Abs(nscale.z));
+        handScale = new Vector3(Mathf.Abs(handScale.x), Mathf.Abs(handScale.y), Mathf.Abs(handScale.z));
         float screenFraction = hand_Rect.position.x / Screen.width;
         // Mirror the hand in the rightmost tenth of the screen. For example, x=1800 on a 1920
         // width gives 0.94, so it flips.
         if (screenFraction > 0.9f)
         {
-            nscale.x = -nscale.x;
+            handScale.x = -handScale.x;
         }
-        hand_Rect.localScale = nscale;
+        hand_Rect.localScale = handScale;
     }
 
     public void SetHandAnimation()
