@@ -128,14 +128,14 @@ public class UI_SpinLights : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lights a light when its position (counting from 2) plus offset divides by c; c 1 lights all.
+	/// Lights a light when its position (counting from 2) plus offset divides by step; step 1 lights all.
 	/// </summary>
-	public void Act_On (int c = 1, int offset = 0)
+	public void Act_On (int step = 1, int offset = 0)
 	{
-		int count = 1;
+		int position = 1;
 		foreach (var item in lights) {
-			count++;
-			if ((count + offset) % c == 0) { 
+			position++;
+			if ((position + offset) % step == 0) { 
 				item.SetActive (true);
 			} else {
 				item.SetActive (false);
