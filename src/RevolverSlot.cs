@@ -24,9 +24,9 @@ public class RevolverSlot
         {
             // Capped at 3; child objects "1", "2" and "3" show that many markers. Negative values
             // skip the visuals but are still stored.
-            var _amount = Mathf.Min(value, 3);
+            var cappedAmount = Mathf.Min(value, 3);
 
-            if (_amount >= 0 && slot != null)
+            if (cappedAmount >= 0 && slot != null)
             {
                 var first = slot.Find("1");
 
@@ -41,18 +41,18 @@ public class RevolverSlot
                     first.gameObject.SetActive(false);
                     second.gameObject.SetActive(false);
                     third.gameObject.SetActive(false);
-                    if (_amount >= 3)
+                    if (cappedAmount >= 3)
                     {
                         first.gameObject.SetActive(true);
                         second.gameObject.SetActive(true);
                         third.gameObject.SetActive(true);
                     }
-                    else if (_amount >= 2)
+                    else if (cappedAmount >= 2)
                     {
                         first.gameObject.SetActive(true);
                         second.gameObject.SetActive(true);
                     }
-                    else if (_amount >= 1)
+                    else if (cappedAmount >= 1)
                     {
                         first.gameObject.SetActive(true);
                     }
@@ -61,7 +61,7 @@ public class RevolverSlot
                 
 
             }
-            amount = _amount; 
+            amount = cappedAmount; 
         }
     }
 
@@ -79,10 +79,10 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var textCompenant = lable;
+                var labelComponent = lable;
 
-                if (textCompenant)
-                    textCompenant.text = value;
+                if (labelComponent)
+                    labelComponent.text = value;
             }
             // The text is stored even when there is no slot to show it.
             lableTextValue = value;
@@ -94,13 +94,13 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var lable = slot.Find("Lable");
-                if (lable != null)
+                var labelObject = slot.Find("Lable");
+                if (labelObject != null)
                 {
-                    var lableText = lable.GetComponent<Text>();
-                    if (lableText != null)
+                    var labelComponent = labelObject.GetComponent<Text>();
+                    if (labelComponent != null)
                     {
-                        return lableText;
+                        return labelComponent;
                     }
                 }
 
@@ -111,13 +111,13 @@ public class RevolverSlot
         {
             if (slot != null)
             {
-                var lable = slot.Find("Lable");
-                if (lable != null)
+                var labelObject = slot.Find("Lable");
+                if (labelObject != null)
                 {
-                    var lableText = lable.GetComponent<Text>();
-                    if (lableText != null)
+                    var labelComponent = labelObject.GetComponent<Text>();
+                    if (labelComponent != null)
                     {
-                        lableText = value;
+                        labelComponent = value;
                     }
                 }
 
