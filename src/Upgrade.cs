@@ -121,9 +121,9 @@ public class Upgrade : MonoBehaviour
         //Play Garage Music
         Invoke("PlayMusic", 0.5f);
 
-        Vector2 r = Utility.GetResulation(tankView.rectTransform);
+        Vector2 resolution = Utility.GetResulation(tankView.rectTransform);
         tankView.enabled = true;
-        tankView.texture = UIGameTanks.p.GetRenderTexture(r);
+        tankView.texture = UIGameTanks.p.GetRenderTexture(resolution);
 
         UIGameTanks.p.SetTanks(TankManager.instance.tanksData_sortByUnlock, false);
         UIGameTanks.p.ShowSelectedTank();
@@ -481,8 +481,7 @@ public class Upgrade : MonoBehaviour
         if (!item.item.active)
             return;
 
-        // The upgrade price is cast to long to match the dialog's cost argument.
-        long upgradeCost = (long)item.item.GetUpgradePrice();
+        long upgradeCost = item.item.GetUpgradePrice();
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.View, AnalyticsManager.ItemIds.BulletUpgrade, item.item.ammoName);
 
         if (item.item.ammoType == AmmoType.SuperPower)
@@ -588,9 +587,9 @@ public class Upgrade : MonoBehaviour
     {
         GameObject go = UIGameTanks.p.GetCurrentTank();
         TankProperties tankP = go.GetComponent<TankProperties>();
-        long gameLP = tankP.GetPimpCost();
+        long pimpCost = tankP.GetPimpCost();
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.View, AnalyticsManager.ItemIds.TankPimp, tankP.tankId.ToString());
-        UpgradeMessageBox.p.ShowPimpTank(gameLP, tankP, () => {
+        UpgradeMessageBox.p.ShowPimpTank(pimpCost, tankP, () => {
 
             AudioManager.PlayAudioFx(ShareResource.instance.buyAndUpgradeAudioFx, 0.6f, 1.0f);
             tankP.UpgradeTank(true);
@@ -856,9 +855,9 @@ public class Upgrade : MonoBehaviour
         // closes.
         if (this.gameObject.activeInHierarchy)
         {
-            Vector2 r = Utility.GetResulation(tankView.rectTransform);
+            Vector2 resolution = Utility.GetResulation(tankView.rectTransform);
             tankView.enabled = true;
-            tankView.texture = UIGameTanks.p.GetRenderTexture(r);
+            tankView.texture = UIGameTanks.p.GetRenderTexture(resolution);
 
             UIGameTanks.p.SetTanks(TankManager.instance.tanksData_sortByUnlock, false);
             UIGameTanks.p.ShowSelectedTank();
