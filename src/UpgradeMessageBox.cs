@@ -167,28 +167,28 @@ public class UpgradeMessageBox : MonoBehaviour
             Debug.Log("Rotate the Icon");
         }
 
-        var p = ammo.properties;
+        var properties = ammo.properties;
         // The panel is shown only when there are stats. Old slots are always cleared, so the rows
         // never carry over from a previous item.
-        if (p.upgradeItems.Count > 0) bulletPropertiesPanel.gameObject.SetActive(true);
+        if (properties.upgradeItems.Count > 0) bulletPropertiesPanel.gameObject.SetActive(true);
         BulletPropertiesUISlot[] slots = bulletPropertiesPanel.GetComponentsInChildren<BulletPropertiesUISlot>();
         foreach (var s in slots)
         {
             Destroy(s.gameObject);
         }
 
-        for (int i = 0; i < p.upgradeItems.Count; i++)
+        for (int i = 0; i < properties.upgradeItems.Count; i++)
         {
-            UpgradableItem.Properties.Item item = p.upgradeItems[i];
-            BulletPropertiesUISlot sLot = Instantiate(propertiesSlot, bulletPropertiesPanel);
+            UpgradableItem.Properties.Item item = properties.upgradeItems[i];
+            BulletPropertiesUISlot slot = Instantiate(propertiesSlot, bulletPropertiesPanel);
             // The shown stat adds the level and 0.6 per unlockArmor to the item value. For
             // example, item value 10, level 2 and unlockArmor 1 give 10 + 2 + 0.6 = 12.6, and the
             // next level gives the level-3 item value + 3 + 0.6.
-            float value = item.GetValueUpgrade(p, ammo.upgradeLevel) + ammo.upgradeLevel + ammo.unlockArmor * 0.6f;
-            float nextValue = item.GetValueUpgrade(p, ammo.upgradeLevel + 1) + (ammo.upgradeLevel + 1) +
+            float value = item.GetValueUpgrade(properties, ammo.upgradeLevel) + ammo.upgradeLevel + ammo.unlockArmor * 0.6f;
+            float nextValue = item.GetValueUpgrade(properties, ammo.upgradeLevel + 1) + (ammo.upgradeLevel + 1) +
                               ammo.unlockArmor * 0.6f;
-            sLot.SetInfo(item.type.ToString(), item.GetIcon(), value, nextValue);
-            sLot.gameObject.SetActive(true);
+            slot.SetInfo(item.type.ToString(), item.GetIcon(), value, nextValue);
+            slot.gameObject.SetActive(true);
         }
 
 
@@ -246,23 +246,23 @@ public class UpgradeMessageBox : MonoBehaviour
                 break;
         }
 
-        var p = ammo.properties;
-        if (p.upgradeItems.Count > 0) bulletPropertiesPanel.gameObject.SetActive(true);
+        var properties = ammo.properties;
+        if (properties.upgradeItems.Count > 0) bulletPropertiesPanel.gameObject.SetActive(true);
         BulletPropertiesUISlot[] slots = bulletPropertiesPanel.GetComponentsInChildren<BulletPropertiesUISlot>();
         foreach (var s in slots)
         {
             Destroy(s.gameObject);
         }
 
-        for (int i = 0; i < p.upgradeItems.Count; i++)
+        for (int i = 0; i < properties.upgradeItems.Count; i++)
         {
-            UpgradableItem.Properties.Item item = p.upgradeItems[i];
-            BulletPropertiesUISlot sLot = Instantiate(propertiesSlot, bulletPropertiesPanel);
-            float value = item.GetValueUpgrade(p, ammo.upgradeLevel) + ammo.upgradeLevel + ammo.unlockArmor * 0.6f;
-            float nextValue = item.GetValueUpgrade(p, ammo.upgradeLevel + 1) + (ammo.upgradeLevel + 1) +
+            UpgradableItem.Properties.Item item = properties.upgradeItems[i];
+            BulletPropertiesUISlot slot = Instantiate(propertiesSlot, bulletPropertiesPanel);
+            float value = item.GetValueUpgrade(properties, ammo.upgradeLevel) + ammo.upgradeLevel + ammo.unlockArmor * 0.6f;
+            float nextValue = item.GetValueUpgrade(properties, ammo.upgradeLevel + 1) + (ammo.upgradeLevel + 1) +
                               ammo.unlockArmor * 0.6f;
-            sLot.SetInfo(item.type.ToString(), item.GetIcon(), value, nextValue);
-            sLot.gameObject.SetActive(true);
+            slot.SetInfo(item.type.ToString(), item.GetIcon(), value, nextValue);
+            slot.gameObject.SetActive(true);
         }
 
         if (ammo.IsMaxUpgrade())
@@ -509,8 +509,7 @@ public class UpgradeMessageBox : MonoBehaviour
         }
         else
         {
-            var payMethod = GetPayMethod(coinPrice);
-            SetUpPayButtons(coinPrice, gemPrice, payMethod, AnalyticsManager.ItemIds.UpgradeArmory, onBuy);
+            SetUpPayButtons(coinPrice, gemPrice, GetPayMethod(coinPrice), AnalyticsManager.ItemIds.UpgradeArmory, onBuy);
         }
     }
 
@@ -734,8 +733,7 @@ public class UpgradeMessageBox : MonoBehaviour
     {
         // Integer division happens before rounding, so the result truncates. For example, 19999
         // coins give 1 gem.
-        int gems = Mathf.RoundToInt(coins / 10000);
-        return gems;
+        return Mathf.RoundToInt(coins / 10000);
     }
 
     public void ShowOutward(TankProperties tank, System.Action OnBuy)
@@ -805,9 +803,7 @@ public class UpgradeMessageBox : MonoBehaviour
         // Only one effect runs at a time. A new call cancels the pending close callback of the
         // previous one.
         p.StopAllCoroutines();
-        Coroutine coroutine = p.StartCoroutine(p.PlayEffectProccess(effect, OnEffectDone));
-
-        return coroutine;
+        return p.StartCoroutine(p.PlayEffectProccess(effect, OnEffectDone));
     }
 
     IEnumerator PlayEffectProccess(EffectType effect, System.Action OnEffectDone)
@@ -851,8 +847,8 @@ public class UpgradeMessageBox : MonoBehaviour
     {
         tankIcon.transform.parent.gameObject.SetActive(true);
         // The render texture is twice the on-screen size of the icon, so the preview stays sharp.
-        Vector2 resulation = Utility.GetResulation(tankIcon.rectTransform) * 2;
-        tankIcon.texture = UIProfileTankManager.p.GetRenderTexture(resulation);
+        Vector2 resolution = Utility.GetResulation(tankIcon.rectTransform) * 2;
+        tankIcon.texture = UIProfileTankManager.p.GetRenderTexture(resolution);
         UIProfileTankManager.p.ShowUserTank(tankData);
     }
 
