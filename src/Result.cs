@@ -308,8 +308,8 @@ public class Result : MonoBehaviour {
 	/// second coin is 50 and the text shows 50. With zero coins the loop is skipped.
 	/// </summary>
 	public IEnumerator FillCoin() {
-		int coin = 0;
-		float clamp = 0;
+		int countedCoins = 0;
+		float progress = 0;
 
 		if(Match.IsMyWinner()){
 			// Only the winner's shown balance grows; the loser still watches the pot drain.
@@ -317,11 +317,11 @@ public class Result : MonoBehaviour {
 			UpPanel.ForceChangeCoins(currentCoin.value);
 		}
 
-		while (coin != winnerCoin.value) {
-			clamp += Time.deltaTime * .5f;
-			coin = (int) (Mathf.Clamp01(clamp)*winnerCoin.value);
+		while (countedCoins != winnerCoin.value) {
+			progress += Time.deltaTime * .5f;
+			countedCoins = (int) (Mathf.Clamp01(progress)*winnerCoin.value);
 			
-			matchCoin_Txt.text = Mathf.Max(Mathf.RoundToInt(winnerCoin.value - coin) , 0).ToString();
+			matchCoin_Txt.text = Mathf.Max(Mathf.RoundToInt(winnerCoin.value - countedCoins) , 0).ToString();
 			
 			yield return null;
 		}
@@ -329,10 +329,10 @@ public class Result : MonoBehaviour {
 		StartCoroutine(FadeIn(fadeElements, fadeSpeed));
 	}
 
-	public IEnumerator ExtraCoinEffect(int coins,string text){
-		int coin = 0;
-		float clamp = 0;
-		extraTitle_Txt.text = text;
+	public IEnumerator ExtraCoinEffect(int coins,string title){
+		int countedCoins = 0;
+		float progress = 0;
+		extraTitle_Txt.text = title;
 
 		// The 0.9 second wait lets the ExtraCoins animation play before coins fly and the count
 		// starts.
@@ -347,11 +347,11 @@ public class Result : MonoBehaviour {
 			UpPanel.ForceChangeCoins(currentCoin.value);
 		}
 
-		while (coin != coins) {
-			clamp += Time.deltaTime * .5f;
-			coin = (int) (Mathf.Clamp01(clamp)*(float)coins);
+		while (countedCoins != coins) {
+			progress += Time.deltaTime * .5f;
+			countedCoins = (int) (Mathf.Clamp01(progress)*coins);
 			
-			extraCoins_Txt.text = Mathf.Max(coins - coin , 0).ToString();
+			extraCoins_Txt.text = Mathf.Max(coins - countedCoins , 0).ToString();
 
 			yield return null;
 		}
@@ -442,25 +442,25 @@ public class Result : MonoBehaviour {
 		coinLoopAudioSource.Play();
 
 		// Mirrors the coins toward the winner's side.
-		bool side = Match.IsMyWinner();
+		bool mirrored = Match.IsMyWinner();
 		int i = 0;
 		
 		for(i=0;i<8;i++){
-			MakeResultCoin(20 , side);
+			MakeResultCoin(20 , mirrored);
 			yield return new WaitForSeconds(.01f);
 		}
 		
 		for(i=0;i<6;i++){
-			MakeResultCoin(15 , side);
+			MakeResultCoin(15 , mirrored);
 			yield return new WaitForSeconds(.05f);
 		}
 		
 		for(i=0;i<5;i++){
-			MakeResultCoin(15 , side);
+			MakeResultCoin(15 , mirrored);
 			yield return new WaitForSeconds(.05f);
 		}
 		for(i=0;i<4;i++){
-			MakeResultCoin(4 , side);
+			MakeResultCoin(4 , mirrored);
 			yield return new WaitForSeconds(.09f);
 		}
 		
@@ -514,52 +514,52 @@ public class Result : MonoBehaviour {
 	}
 
 	IEnumerator RematchNumberAnimating(){
-		// The local names stand as they are: the pot counts up to the match coins while each stake
-		// counts down from the league coins over 2 seconds.
-		int leagueCoins = Match.GetMatchCoins();
-		int playerCoins = Match.GetLeagueCoins();
-		float nTime = 0;
-		while(nTime<1){
-			nTime = Mathf.Clamp01(nTime+Time.deltaTime*.5f);
+		// The pot counts up to the match coins while each stake counts down from the league coins
+		// over 2 seconds.
+		int matchCoins = Match.GetMatchCoins();
+		int stakeCoins = Match.GetLeagueCoins();
+		float progress = 0;
+		while(progress<1){
+			progress = Mathf.Clamp01(progress+Time.deltaTime*.5f);
 
-			matchCoin_Txt.text = "" + Mathf.RoundToInt(leagueCoins*nTime);
+			matchCoin_Txt.text = "" + Mathf.RoundToInt(matchCoins*progress);
 			// The "#" format prints nothing for zero, so the stakes vanish as they reach it.
-			leftCoin_Txt.text = rightCoin_Txt.text = ((1-nTime) * playerCoins).ToString("#");
+			leftCoin_Txt.text = rightCoin_Txt.text = ((1-progress) * stakeCoins).ToString("#");
 			yield return true;
 		}
 		// Clears the stakes, since the last frame can leave a rounded nonzero value.
 		leftCoin_Txt.text = rightCoin_Txt.text = string.Empty;
 	}
 
-	void MakeResultCoin(float w , bool side){
-		GameObject pc = Instantiate(coinSmaple, coinsAnimationParent);
+	void MakeResultCoin(float spread , bool mirrored){
+		GameObject coin = Instantiate(coinSmaple, coinsAnimationParent);
 
-		pc.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f,1f)*w,UnityEngine.Random.Range(-1.2f,1.2f)*w,0);
+		coin.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f,1f)*spread,UnityEngine.Random.Range(-1.2f,1.2f)*spread,0);
 		// The position is set inside coinsAnimationParent first, then the coin moves to that
 		// parent's parent.
-		pc.transform.SetParent(pc.transform.parent.parent);
-		pc.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f,1.6f);
-		pc.transform.localScale = new Vector3(side?-1:1,1,1);
-		pc.transform.Find("g").localScale = new Vector3(side?-1:1,1,1);
+		coin.transform.SetParent(coin.transform.parent.parent);
+		coin.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f,1.6f);
+		coin.transform.localScale = new Vector3(mirrored?-1:1,1,1);
+		coin.transform.Find("g").localScale = new Vector3(mirrored?-1:1,1,1);
 		Color color = Color.Lerp(Color.white,Color.red,UnityEngine.Random.Range(0f,.2f) );
 		// Each coin starts fully transparent; its tint lies between white and 20% toward red.
 		color.a = 0;
-		pc.transform.Find("g").GetComponent<Image>().color = color;
+		coin.transform.Find("g").GetComponent<Image>().color = color;
 	}
 
-	bool f = false;
-	void MakeRemathCoin(float w){
-		GameObject pc = Instantiate(remathSampleCoin, coinsAnimationParent);
+	bool mirrorRematchCoin = false;
+	void MakeRemathCoin(float spread){
+		GameObject coin = Instantiate(remathSampleCoin, coinsAnimationParent);
 		
-		pc.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f,1f)*w,UnityEngine.Random.Range(-1.2f,1.2f)*w,0);
-		pc.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f,1.6f);
-		pc.transform.localScale = new Vector3(f?-1:1,1,1);
-		pc.transform.Find("g").localScale = new Vector3(f?-1:1,1,1);
+		coin.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f,1f)*spread,UnityEngine.Random.Range(-1.2f,1.2f)*spread,0);
+		coin.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f,1.6f);
+		coin.transform.localScale = new Vector3(mirrorRematchCoin?-1:1,1,1);
+		coin.transform.Find("g").localScale = new Vector3(mirrorRematchCoin?-1:1,1,1);
 		Color color = Color.Lerp(Color.white,Color.red,UnityEngine.Random.Range(0f,.1f) );
 		color.a = 0;
-		pc.transform.Find("g").GetComponent<Image>().color = color;
+		coin.transform.Find("g").GetComponent<Image>().color = color;
 		// Consecutive rematch coins alternate their mirroring.
-		f= !f;
+		mirrorRematchCoin= !mirrorRematchCoin;
 	}
 
 	public IEnumerator FadeOut(CanvasGroup canvasGroup,float speed = 1) {
