@@ -328,14 +328,8 @@ public class ProfileUI : MonoBehaviour
         currentProfileInfo = profileInfo;
 		elements.GetElement<Image>("Flag").sprite = FlagResurces.CodeToSprite(profileInfo.region);
 
-        int totalPlay = profileInfo.totalPlay;
-        int totalWon = profileInfo.totalWon;
-        int totalLose = profileInfo.totalLose;
-        int totalCup = profileInfo.totalCup;
-        int leagueCup = profileInfo.leagueCup;
-
         userInfo.SetInfo(profileInfo);
-        status.SetInfo(totalPlay, totalWon, totalLose, totalCup, leagueCup);
+        status.SetInfo(profileInfo.totalPlay, profileInfo.totalWon, profileInfo.totalLose, profileInfo.totalCup, profileInfo.leagueCup);
 
         if (UIGameTanks.p != null)
         {
@@ -349,8 +343,8 @@ public class ProfileUI : MonoBehaviour
                     UIGameTanks.p.ShowSelectedTank(profileInfo.currentTankId);
                     // The render texture is sized to the icon's rect so the preview matches its
                     // on-screen resolution.
-                    Vector2 resoution = Utility.GetResulation(tankIcon.rectTransform);
-                    tankIcon.texture = UIGameTanks.p.GetRenderTexture(resoution);
+                    Vector2 resolution = Utility.GetResulation(tankIcon.rectTransform);
+                    tankIcon.texture = UIGameTanks.p.GetRenderTexture(resolution);
                 } else 
                 {
                     UIGameTanks.RemoveAll();
@@ -412,7 +406,7 @@ public class ProfileUI : MonoBehaviour
                             lableText.color = Color.white;
                             lableText.text = achivment.title_en;
                         }
-                        GameObject go = (GameObject) Instantiate(achivment.ui_perfab);
+                        GameObject go = Instantiate(achivment.ui_perfab);
                         go.name = "Achievement";
                         go.transform.SetParent(rectTransform.transform);
                         RectTransform rect = go.GetComponent<RectTransform>();
@@ -504,8 +498,7 @@ public class ProfileUI : MonoBehaviour
     {
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            string text = ("Visit my profile in tankTotank game \n We can paly to gather !! /n http://www.studio.example");
-            SocialUtility.ShareText(text);
+            SocialUtility.ShareText("Visit my profile in tankTotank game \n We can paly to gather !! /n http://www.studio.example");
         }
         yield return new WaitForSeconds(3f);
         MessageBox.p.Show_CustomButton_Icon(ShareResource.GetSticker("iknowyou"), "Profile Sharing Successful", "Now your friend can find your profile", "Ok", "", MessageBox.Close);
@@ -589,20 +582,20 @@ public class ProfileInfo
 
             if (tankPacket["selectedIndex"] != null)
             {
-                foreach (JObject tankData in (JArray)tankPacket["tanks"])
+                foreach (JObject tankJson in (JArray)tankPacket["tanks"])
                 {
-                    TankData tankDataObj = new TankData(tankData.ToString());
+                    TankData tankData = new TankData(tankJson.ToString());
                     // Every tank listed on a profile is marked unlocked.
-                    tankDataObj.isUnlock = true;
-                    tanksData.Add(tankDataObj);
+                    tankData.isUnlock = true;
+                    tanksData.Add(tankData);
                 }
                 currentTankId = (int)tankPacket["selectedIndex"];
             }
             else
             {
-                TankData tankDataObj = new TankData(profileData.GetString("tankData"));
-                tankDataObj.isUnlock = true;
-                tanksData.Add(tankDataObj);
+                TankData tankData = new TankData(profileData.GetString("tankData"));
+                tankData.isUnlock = true;
+                tanksData.Add(tankData);
             }
 
         }
