@@ -282,12 +282,12 @@ public class UIManager : MonoBehaviour {
     /// </summary>
     public void Fire () {
         AudioManager.PlayFxClip ( "Fire" , 1f );
-        TankController tc= GameReferee.P.GetCurrentTank ();
+        TankController currentTank= GameReferee.P.GetCurrentTank ();
 
         if ( Revolver.instance.GetCurrentAmmo () != null && Revolver.instance.GetCurrentSlot ().Active ) {
             Ammo ammo = Revolver.instance.GetCurrentAmmo ();
             AnalyticsManager.DesignEvent ( AnalyticsManager.Event.Action, AnalyticsManager.Event.UseAmmo, ammo.ammoName);
-            tc.SetGun ( ammo.ammoName );
+            currentTank.SetGun ( ammo.ammoName );
             FireController.P.Fire ();
             controlPanel.fireBtn.interactable = false;
 
@@ -349,14 +349,14 @@ public class UIManager : MonoBehaviour {
         isWorking = working;
     }
 
-    public void ShowInternetAlert ( string str ) {
+    public void ShowInternetAlert ( string message ) {
         if ( InternetAlert != null ) {
             InternetAlert.gameObject.SetActive ( true );
         }
 
-        Text text = InternetAlert.GetComponentInChildren < Text > ();
-        if ( text != null ) {
-            text.text = str;
+        Text alertText = InternetAlert.GetComponentInChildren < Text > ();
+        if ( alertText != null ) {
+            alertText.text = message;
         }
         // The alert hides itself after 3 seconds.
         Invoke ( "HideInternetAlert" , 3 );
