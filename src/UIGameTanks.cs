@@ -78,8 +78,8 @@ public class UIGameTanks : MonoBehaviour {
     /// <summary>
     /// Fractional sizes are truncated to whole pixels.
     /// </summary>
-    public RenderTexture GetRenderTexture ( Vector2 resulation ) {
-        return GetRenderTexture ( ( int ) resulation.x , ( int ) resulation.y );
+    public RenderTexture GetRenderTexture ( Vector2 resolution ) {
+        return GetRenderTexture ( ( int ) resolution.x , ( int ) resolution.y );
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public class UIGameTanks : MonoBehaviour {
                 tp.LoadProperties ();
             }
         }
-        var temp = leftTank;
+        var outgoingTank = leftTank;
         leftTank = midTank;
         midTank = rightRank;
         rightRank = newTankController;
@@ -140,9 +140,9 @@ public class UIGameTanks : MonoBehaviour {
         }
 
         // The outgoing left tank is pushed a further full distance left before it is destroyed.
-        if ( temp != null ) {
-            temp.xTimePos -= distance;
-            StartCoroutine ( CustomTankDestroy ( temp ) );
+        if ( outgoingTank != null ) {
+            outgoingTank.xTimePos -= distance;
+            StartCoroutine ( CustomTankDestroy ( outgoingTank ) );
         }
        
         // Assumes a middle tank exists, which HasNext guarantees when reached through Next.
@@ -174,7 +174,7 @@ public class UIGameTanks : MonoBehaviour {
             }
         }
 
-        var temp = rightRank;
+        var outgoingTank = rightRank;
         rightRank = midTank;
         midTank = leftTank;
         leftTank = newTankController;
@@ -192,9 +192,9 @@ public class UIGameTanks : MonoBehaviour {
         }
         
         // The outgoing right tank is pushed half a distance further right.
-        if ( temp != null ) {
-            temp.xTimePos += distance / 2;
-            StartCoroutine ( CustomTankDestroy ( temp ) );
+        if ( outgoingTank != null ) {
+            outgoingTank.xTimePos += distance / 2;
+            StartCoroutine ( CustomTankDestroy ( outgoingTank ) );
         }
         
         OnChangeTank(midTank.gameObject, tanks [ currentIndex ]);
