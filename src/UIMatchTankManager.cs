@@ -76,8 +76,8 @@ public class UIMatchTankManager : MonoBehaviour {
         tankC.xTimePos = -13 ;
     }
 
-    public RenderTexture GetRenderTexture ( Vector2 resulation , Positoin postion ) {
-        return GetRenderTexture ( ( int ) resulation.x , ( int ) resulation.y , postion );
+    public RenderTexture GetRenderTexture ( Vector2 resolution , Positoin position ) {
+        return GetRenderTexture ( ( int ) resolution.x , ( int ) resolution.y , position );
     }
 
     /// <summary>

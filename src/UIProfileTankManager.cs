@@ -27,9 +27,9 @@ public class UIProfileTankManager : MonoBehaviour
     {
       StartCoroutine(_ShowUserTank(tankData));
     }
-  public RenderTexture GetRenderTexture(Vector2 resulation)
+  public RenderTexture GetRenderTexture(Vector2 resolution)
   {
-    return GetRenderTexture((int)resulation.x, (int)resulation.y);
+    return GetRenderTexture((int)resolution.x, (int)resolution.y);
   }
   /// <summary>
   /// Returns a new texture of the given size; with no camera it comes back unrendered, otherwise
@@ -65,9 +65,9 @@ public class UIProfileTankManager : MonoBehaviour
   {
     Remove();
 
-    int userTank = this.GetMyTankId();
+    int tankIndex = this.GetMyTankId();
 
-    GameObject go = Instantiate(TankManager.instance.tanks[userTank].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
+    GameObject go = Instantiate(TankManager.instance.tanks[tankIndex].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
     go.transform.parent = transform;
     Tank tank = go.GetComponent<Tank>();
     currentTank = tank;
@@ -95,10 +95,10 @@ public class UIProfileTankManager : MonoBehaviour
   }
     public TankData GetMyTankData()
     {
-        int tankIndext = this.GetMyTankId();
-        int theme = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndext + ")theme", 0);
-        int upgrade = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndext + ")upgrade", 0);
-        return new TankData(tankIndext, theme, upgrade);
+        int tankIndex = this.GetMyTankId();
+        int theme = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndex + ")theme", 0);
+        int upgrade = GameNetwork.GetOnlinePrefsInteger("tank(" + tankIndex + ")upgrade", 0);
+        return new TankData(tankIndex, theme, upgrade);
     }
     /// <summary>
     /// Same as the own-tank preview but uses the given theme and upgrade and a nearer start x.
@@ -107,9 +107,9 @@ public class UIProfileTankManager : MonoBehaviour
   {
     Remove();
 
-    int userTank = TankManager.GetIndexById(tankData.id);
+    int tankIndex = TankManager.GetIndexById(tankData.id);
 
-    GameObject go = Instantiate(TankManager.instance.tanks[userTank].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
+    GameObject go = Instantiate(TankManager.instance.tanks[tankIndex].GetPerfab(), new Vector3(102f, 4f, 0f), Quaternion.identity);
     go.transform.parent = transform;
     Tank tank = go.GetComponent<Tank>();
     currentTank = tank;
@@ -139,9 +139,9 @@ public class UIProfileTankManager : MonoBehaviour
   /// </summary>
   public void Remove()
   {
-    TankController[] tcs = GetComponentsInChildren<TankController>();
+    TankController[] tankControllers = GetComponentsInChildren<TankController>();
 
-    foreach (TankController tc in tcs)
+    foreach (TankController tc in tankControllers)
     {
       Destroy(tc.gameObject);
     }
