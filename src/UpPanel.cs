@@ -82,7 +82,7 @@ public class UpPanel : MonoBehaviour
         SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
     }
 
-    private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
+    private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode)
     {
         if (LevelManager.GetActiveScene().name == "Result")
         {
@@ -160,8 +160,8 @@ public class UpPanel : MonoBehaviour
     {
         if (messageBadge != null)
         {
-            int MessageCount = GameNetwork.GetUnReadMessageCount();
-            messageBadge.SetInfo(MessageCount);
+            int messageCount = GameNetwork.GetUnReadMessageCount();
+            messageBadge.SetInfo(messageCount);
 
         }
         
@@ -329,16 +329,16 @@ public class UpPanel : MonoBehaviour
     /// Like Mathf.MoveTowards but on doubles, so large balances keep full precision; e.g. current
     /// 100, target 90, maxDelta 3 gives 97.
     /// </summary>
-    double MoveToWardLong(double currrent, double target,double maxDelta )
+    double MoveToWardLong(double current, double target,double maxDelta )
     {
         double res;
-        if(Math.Abs(target-currrent)<=maxDelta)
+        if(Math.Abs(target-current)<=maxDelta)
         {
             res= target;
         }
         else
         {
-            res = currrent + Math.Sign(target - currrent) * maxDelta;
+            res = current + Math.Sign(target - current) * maxDelta;
         }
         return res;
     }
