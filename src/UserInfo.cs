@@ -114,10 +114,10 @@ public class UserInfo : MonoBehaviour
 
     public T GetElement<T>(string elementName)
     {
-        GameObject tmp = Utility.FindDeepChilld(transform, elementName);
-        if (tmp != null)
+        GameObject element = Utility.FindDeepChilld(transform, elementName);
+        if (element != null)
         {
-            return tmp.GetComponent<T>();
+            return element.GetComponent<T>();
         }
         return default(T);
 
@@ -184,11 +184,11 @@ public class UserInfo : MonoBehaviour
     {
         if (lastFireInfo != null)
         {
-            GameObject tmp = lastFireInfo.gameObject;
-            tmp.SetActive(true);
-            tmp.GetComponent<Animator>().Play("Shake");
-            Utility.FindDeepChilld(tmp.transform, "AngleValue").GetComponent<TextMeshProUGUI>().text = angle;
-            Utility.FindDeepChilld(tmp.transform, "PowerValue").GetComponent<TextMeshProUGUI>().text = power;
+            GameObject fireInfo = lastFireInfo.gameObject;
+            fireInfo.SetActive(true);
+            fireInfo.GetComponent<Animator>().Play("Shake");
+            Utility.FindDeepChilld(fireInfo.transform, "AngleValue").GetComponent<TextMeshProUGUI>().text = angle;
+            Utility.FindDeepChilld(fireInfo.transform, "PowerValue").GetComponent<TextMeshProUGUI>().text = power;
         }
     }
     public void ApplyCoins(int value, bool force = false)
