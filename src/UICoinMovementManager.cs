@@ -46,13 +46,13 @@ public class UICoinMovementManager : MonoBehaviour
 		if (count > 0) {
 			// Lerp clamps the rate, e.g. 50 of 100 gives 17 icons, and any count at or above the
 			// league value gives 30.
-			float rate = (float)count / (float)Match.GetLeague ().GetCoin ();
+			float rate = (float)count / Match.GetLeague ().GetCoin ();
 			var total = (int)Mathf.Lerp (5, 30, rate);
-			P.StartCoroutine (Make2 (total, fromTransform, to));
+			P.StartCoroutine (MakeInThrees (total, fromTransform, to));
 		}
 	}
 
-	public static void CollectCoins (int count, Vector3 fromPint, SessionPosition to)
+	public static void CollectCoins (int count, Vector3 fromPoint, SessionPosition to)
 	{
 		if (GameManager.P.reverseCam) {
 			if (to == SessionPosition.Left) {
@@ -63,9 +63,9 @@ public class UICoinMovementManager : MonoBehaviour
 		}
 
 		if (count > 0) {
-			float rate = (float)count / (float)Match.GetLeague ().GetCoin ();
+			float rate = (float)count / Match.GetLeague ().GetCoin ();
 			var total = (int)Mathf.Lerp (5, 30, rate);
-			P.StartCoroutine (Make2 (total, fromPint, to));
+			P.StartCoroutine (MakeInThrees (total, fromPoint, to));
 		}
 	}
 
@@ -87,43 +87,43 @@ public class UICoinMovementManager : MonoBehaviour
 		}
 	}
 
-	static IEnumerator MakeReal (int count, Vector3 t, SessionPosition to)
+	static IEnumerator MakeReal (int count, Vector3 from, SessionPosition to)
 	{
 		for (int i = 0; i < count; i++) {
-			Make (t, to);
+			Make (from, to);
 			yield return new WaitForSeconds (Random.Range (0.01f, 0.03f));
 		}
 	}
 
-	static IEnumerator Make2 (int count, Transform t, SessionPosition to)
+	static IEnumerator MakeInThrees (int count, Transform from, SessionPosition to)
 	{      
 		
 		// Icons go out in threes, so total / 3 rounds down: 17 gives 15 icons.
 		for (int i = 0; i < count / 3; i++) {
-			Make (t.position, to);
-			Make (t.position, to);
-			Make (t.position, to);
+			Make (from.position, to);
+			Make (from.position, to);
+			Make (from.position, to);
 			yield return new WaitForSeconds (Random.Range (0.01f, 0.03f));
 		}
 	}
 
-	static IEnumerator Make2 (int count, Vector3 t, SessionPosition to)
+	static IEnumerator MakeInThrees (int count, Vector3 from, SessionPosition to)
 	{
 		for (int i = 0; i < count / 3; i++) {
-			Make (t, to);
-			Make (t, to);
-			Make (t, to);
+			Make (from, to);
+			Make (from, to);
+			Make (from, to);
 			yield return new WaitForSeconds (Random.Range (0.01f, 0.03f));
 		}
 	}
 
 	static void Make (Vector3 worldPos, SessionPosition to)
 	{
-		GameObject temp = Instantiate (P.sample);
-		temp.SetActive (true);
-		UICoinMovement m = temp.GetComponent<UICoinMovement> ();
-		temp.transform.parent = P.transform;
+		GameObject coin = Instantiate (P.sample);
+		coin.SetActive (true);
+		UICoinMovement movement = coin.GetComponent<UICoinMovement> ();
+		coin.transform.parent = P.transform;
 		// Flies to the counter on the chosen side with a random scale from 0.9 to 1.1.
-		m.Init (worldPos, to == SessionPosition.Left ? P.leftRect : P.rightRect, Random.Range (0.9f, 1.1f));
+		movement.Init (worldPos, to == SessionPosition.Left ? P.leftRect : P.rightRect, Random.Range (0.9f, 1.1f));
 	}
 }
