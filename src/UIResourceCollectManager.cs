@@ -29,7 +29,7 @@ public class UIResourceCollectManager : MonoBehaviour
     /// <summary>
     /// Picks the fly-to target from the type, then spawns the pickup animation.
     /// </summary>
-    public static void Make(Transform transform, int count, Type type, System.Action OnDone = null)
+    public static void Make(Transform source, int count, Type type, System.Action OnDone = null)
     {
         Transform target = null;
         switch (type)
@@ -41,19 +41,19 @@ public class UIResourceCollectManager : MonoBehaviour
                 target = instance.gemTarget;
             		break;
         }
-        instance.StartCoroutine(instance.IEMake(transform, count, type, target, OnDone));
+        instance.StartCoroutine(instance.IEMake(source, count, type, target, OnDone));
     }
 
 
     /// <summary>
     /// This overload takes an explicit target and has no completion callback.
     /// </summary>
-    public static void Make(Transform transform, int count, Type type, Transform target)
+    public static void Make(Transform source, int count, Type type, Transform target)
     {
-        instance.StartCoroutine(instance.IEMake(transform, count, type, target));
+        instance.StartCoroutine(instance.IEMake(source, count, type, target));
     }
 
-    IEnumerator IEMake(Transform transform, int count, Type type, Transform target, System.Action OnDone = null)
+    IEnumerator IEMake(Transform source, int count, Type type, Transform target, System.Action OnDone = null)
     {
         if(type == Type.Coin)
         {
@@ -64,29 +64,29 @@ public class UIResourceCollectManager : MonoBehaviour
             count = (int)gemCountCurve.Evaluate(count);
         }
 
-        UIResourcePoint g = null;
+        UIResourcePoint sample = null;
 
         switch(type)
         {
             case Type.Coin:
-                g = coinSample;
+                sample = coinSample;
                 break;
             case Type.Gem:
-                g = gemSample;
+                sample = gemSample;
                 break;
         }
 
         for (int i = 0; i < count; i++)
         {
             AudioManager.PlayAudioFx(pickupCoin, 1, Random.Range(0.95f, 1.05f));
-            UIResourcePoint go = Instantiate(g, this.transform);
-            go.gameObject.transform.position = transform.position;
-            go.gameObject.SetActive(true);
-            go.target = target;
+            UIResourcePoint point = Instantiate(sample, this.transform);
+            point.gameObject.transform.position = source.position;
+            point.gameObject.SetActive(true);
+            point.target = target;
             // Each new icon is moved to the first sibling slot, so it draws behind the icons
             // spawned before it.
-            go.transform.SetSiblingIndex(0);
-            go.speed = Random.Range(0.9f, 1.3f);
+            point.transform.SetSiblingIndex(0);
+            point.speed = Random.Range(0.9f, 1.3f);
             // A short random gap between spawns staggers the stream. OnDone runs after the last
             // icon spawns, not when it arrives.
             yield return new WaitForSeconds(Random.Range(0.01f, 0.04f));
