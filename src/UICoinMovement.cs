@@ -14,7 +14,7 @@ public class UICoinMovement : MonoBehaviour
     public AnimationCurve dirCurve = new AnimationCurve();
     public AnimationCurve alphaCurve = new AnimationCurve();
 
-    Vector3 fPos;
+    Vector3 startPosition;
 
     float xCurveBlend;
 
@@ -37,7 +37,7 @@ public class UICoinMovement : MonoBehaviour
         Utility.SetWorldPosition(rectTransform, fromWorldPosition);
         rectTransform.anchoredPosition = Vector2.zero;
         rectTransform.localScale = Vector3.one;
-        fPos = rectTransform.position;
+        startPosition = rectTransform.position;
     }
     float t;
     private void LateUpdate()
@@ -46,11 +46,11 @@ public class UICoinMovement : MonoBehaviour
         {
             // Straight lerp plus a vertical bend of horizontal gap times blended x curve: gap 300,
             // curve 0.5 gives 150 units down.
-            rectTransform.position = Vector3.Lerp(fPos, toRectTransfom.position, t) + Vector3.down * (toRectTransfom.position.x - fPos.x) * Mathf.Lerp(xCurve.Evaluate(t), xCurve2.Evaluate(t), xCurveBlend) + (fPos - toRectTransfom.position) * dirCurve.Evaluate(t);
+            rectTransform.position = Vector3.Lerp(startPosition, toRectTransfom.position, t) + Vector3.down * (toRectTransfom.position.x - startPosition.x) * Mathf.Lerp(xCurve.Evaluate(t), xCurve2.Evaluate(t), xCurveBlend) + (startPosition - toRectTransfom.position) * dirCurve.Evaluate(t);
 
-            var c = coinSprite.color;
-            c.a = alphaCurve.Evaluate(t);
-            coinSprite.color = c;
+            var color = coinSprite.color;
+            color.a = alphaCurve.Evaluate(t);
+            coinSprite.color = color;
         }
 
         if (t >= 1)//time exceed

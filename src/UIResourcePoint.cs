@@ -14,9 +14,9 @@ public class UIResourcePoint : MonoBehaviour
 
     private float t;
     
-    private Vector2 telorance;
+    private Vector2 wobble;
 
-    private bool flag;
+    private bool endPlayed;
     // Start is called before the first frame update
     void Start()
     {
@@ -28,7 +28,7 @@ public class UIResourcePoint : MonoBehaviour
         toPos = target.position;
         toPos.x += Random.Range(-2f, 2f);
         toPos.y += Random.Range(-2f, 2f);
-        telorance = new Vector2(
+        wobble = new Vector2(
             Random.Range(-20, 20f),
             Random.Range(-10f, 10f));
     }
@@ -42,16 +42,16 @@ public class UIResourcePoint : MonoBehaviour
             var nowPos = transform.position;
             // LerpUnclamped lets curve values outside 0..1 overshoot the endpoints; the wobble
             // offset is scaled by its own curve at the same t.
-            nowPos.x = Mathf.LerpUnclamped(fromPos.x, toPos.x, manager.curveX.Evaluate(t)) + telorance.x * manager.trlorance.Evaluate(t);
-            nowPos.y = Mathf.LerpUnclamped(fromPos.y, toPos.y, manager.curveY.Evaluate(t))+ telorance.y * manager.trlorance.Evaluate(t);
+            nowPos.x = Mathf.LerpUnclamped(fromPos.x, toPos.x, manager.curveX.Evaluate(t)) + wobble.x * manager.trlorance.Evaluate(t);
+            nowPos.y = Mathf.LerpUnclamped(fromPos.y, toPos.y, manager.curveY.Evaluate(t))+ wobble.y * manager.trlorance.Evaluate(t);
             transform.position = nowPos;
         }
 
-        // t only advances while move is set, so this fires after the flight starts; flag limits
+        // t only advances while move is set, so this fires after the flight starts; endPlayed limits
         // the end animation and sound to one play.
-        if (!flag && t > 0.8f)
+        if (!endPlayed && t > 0.8f)
         {
-            flag = true;
+            endPlayed = true;
             animator.SetBool("end", true);
             AudioManager.PlayAudioFx(manager.hitCoin, 1f,
                 Random.Range(0.98f, 1.02f), false, 0f);
