@@ -49,31 +49,31 @@ public class UIAchivment : MonoBehaviour
 		}
 	}
 
-	public void LightEffect (bool a)
+	public void LightEffect (bool active)
 	{
-		lightEffect = a;
+		lightEffect = active;
 		if (particle1) {
-			particle1.enabled = a;
+			particle1.enabled = active;
 		}
 		if (light1) {
-			light1.enabled = a;
+			light1.enabled = active;
 		}
 		if (light2) {
-			light2.enabled = a;
+			light2.enabled = active;
 		}
 	}
 
 	public void ShowOnRect (RectTransform rect)
 	{		
 		// Puts a copy over the given rect, stretched to fill it at unit scale.
-		var q = Instantiate (this);
-		q.transform.SetParent (rect.transform);
+		var copy = Instantiate (this);
+		copy.transform.SetParent (rect.transform);
 
-		var r = q.GetComponent<RectTransform> ();
-		r.anchorMin = Vector2.zero;
-		r.anchorMax = Vector2.one;
-		r.sizeDelta = Vector2.zero;
-		r.anchoredPosition = Vector2.zero;
-		r.localScale = Vector3.one;
+		var copyRect = copy.GetComponent<RectTransform> ();
+		copyRect.anchorMin = Vector2.zero;
+		copyRect.anchorMax = Vector2.one;
+		copyRect.sizeDelta = Vector2.zero;
+		copyRect.anchoredPosition = Vector2.zero;
+		copyRect.localScale = Vector3.one;
 	}
 }

@@ -5,10 +5,10 @@ public class UICoinParticle : MonoBehaviour
 {	// Use this for initialization
 	void Start ()
 	{
-		var q = GetComponent<RawImage> ();
-		if (q) {
+		var rawImage = GetComponent<RawImage> ();
+		if (rawImage) {
 			// Only applied when a RawImage is present.
-			q.texture = EffectGenerator.GetCoinParticle ();
+			rawImage.texture = EffectGenerator.GetCoinParticle ();
 		}
 	}
 }
