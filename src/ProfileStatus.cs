@@ -24,13 +24,13 @@ public class ProfileStatus : MonoBehaviour
         totalWon_txt.text = "Total Won : <b>" + totalWon + "</b>";
         totalLose_txt.text = "Total Lose : <b>" + totalLose + "</b>";
 
-        float totlaPlay_n = totalPlay;
-        float totalWon_n = totalWon;
-        float totalLost_n = totalLose;
+        float playCount = totalPlay;
+        float wonCount = totalWon;
+        float lostCount = totalLose;
 
         // With no games played the ratios below would divide by zero, so the chart is hidden
         // instead.
-        if (totlaPlay_n == 0)
+        if (playCount == 0)
         {
             if (diagram != null)
                 diagram.gameObject.SetActive(false);
@@ -39,22 +39,22 @@ public class ProfileStatus : MonoBehaviour
         {
             // The slider value is the win ratio in the range 0..1.
             if (diagram != null)
-                diagram.value = totalWon_n / totlaPlay_n;
+                diagram.value = wonCount / playCount;
 
             // Maps the win ratio onto a half turn: 0 wins gives 0 rad, all wins gives PI.
-            float v = ((totalWon_n / totlaPlay_n)) * Mathf.PI;
+            float angle = ((wonCount / playCount)) * Mathf.PI;
 
             // A point on a circle of radius 50. For example, a ratio of 0.5 gives (sin PI/2, cos
             // PI/2) * 50 = (50, 0).
-            Vector2 pos = new Vector2(Mathf.Sin(v), Mathf.Cos(v)) * 50;
+            Vector2 pos = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 50;
 
             greenPercent.rectTransform.localPosition = pos;
             redPercent.rectTransform.localPosition = pos;
 
             // The "%" in a .NET custom format multiplies by 100, so 0.25 shows as 25 followed by
             // the TMP space tag and "%".
-            greenPercent.text = (totalWon_n / totlaPlay_n).ToString("0<space=3>%");
-            redPercent.text = (totalLost_n / totlaPlay_n).ToString("0<space=3>%");
+            greenPercent.text = (wonCount / playCount).ToString("0<space=3>%");
+            redPercent.text = (lostCount / playCount).ToString("0<space=3>%");
 
             if (diagram != null)
                 diagram.gameObject.SetActive(true);
