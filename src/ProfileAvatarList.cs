@@ -28,18 +28,18 @@ public class ProfileAvatarList : MonoBehaviour {
 	public void RefreshAvatarList()
 	{
 		ClearAvatarList();
-		AvatarInfo[] a = AvatarManager.GetAllAvatar();
+		AvatarInfo[] avatars = AvatarManager.GetAllAvatar();
 		RectTransform parent = avatarListScroll.content;
-		foreach(AvatarInfo av in a)
+		foreach(AvatarInfo avatarInfo in avatars)
 		{ 
 			AvatarListItem item = Instantiate(avatarItem_ref);
       item.gameObject.SetActive(true);
-			item.SetInfo(av);
+			item.SetInfo(avatarInfo);
 			item.transform.parent = parent.transform;
 			item.gameObject.SetActive(true);
-			RectTransform trans = item.GetComponent<RectTransform>();
+			RectTransform itemRect = item.GetComponent<RectTransform>();
 			// Setting transform.parent keeps world scale, so local scale is reset to one.
-			trans.localScale = Vector3.one;
+			itemRect.localScale = Vector3.one;
 		}
 		// Shows the list from its start on each refresh.
 		avatarListScroll.horizontalNormalizedPosition = 0f;
@@ -47,13 +47,13 @@ public class ProfileAvatarList : MonoBehaviour {
 	public void ClearAvatarList()
 	{
 		AvatarListItem[] itemList = avatarListScroll.content.GetComponentsInChildren<AvatarListItem>();
-		foreach(AvatarListItem a in itemList)
+		foreach(AvatarListItem item in itemList)
 		{
 			// The template may sit under the content; destroying it would leave later refreshes
 			// nothing to clone.
-			if((Object)a != (Object)avatarItem_ref)
+			if(item != avatarItem_ref)
 			{
-				Destroy(a.gameObject);
+				Destroy(item.gameObject);
 			}
 		}
 	}
