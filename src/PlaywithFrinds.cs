@@ -77,11 +77,11 @@ public class PlaywithFrinds : MonoBehaviour
         {
             // The link carries this player's uniqId as the id query value, used to tie the invite
             // to the sender.
-            string iviteWePart = string.Format("{0}?id={1}", GameNetwork.instance.inviteLink, GameNetwork.instance.uniqId);
-            string descriptoin = "Hi! \nTap on this link to join me in Tank to Tank for some intense short burst battles. Free to play! \nUsing This Link Will Get Us Both Extra Gems!" + " \n " + iviteWePart;
+            string inviteUrl = string.Format("{0}?id={1}", GameNetwork.instance.inviteLink, GameNetwork.instance.uniqId);
+            string shareText = "Hi! \nTap on this link to join me in Tank to Tank for some intense short burst battles. Free to play! \nUsing This Link Will Get Us Both Extra Gems!" + " \n " + inviteUrl;
 
             GameNetwork.Hold();
-            SocialUtility.ShareText(descriptoin);
+            SocialUtility.ShareText(shareText);
 
             // Flag read on resume so the thank-you box shows only after returning from the share
             // sheet.

@@ -43,20 +43,20 @@ public class ThemeSelectorUI : MonoBehaviour
 		// Clears old slots before rebuilding; Destroy takes effect at frame end, and the hidden
 		// template is only removed if it sits under the content.
 		var themes = themeListScroll.content.GetComponentsInChildren<ThemeSlotUI> ();
-		foreach (var tm in themes) {
-			Destroy (tm.gameObject);
+		foreach (var slot in themes) {
+			Destroy (slot.gameObject);
 		}
 			
 		for (int i = 0; i < targetTank.themes.Count; i++) {
 			if (targetTank.themes [i].visible) {
-				ThemeSlotUI newTs = Instantiate (themeSlot_ref, themeListScroll.content);
-				newTs.transform.localScale = Vector3.one;
-				newTs.gameObject.SetActive (true);
+				ThemeSlotUI newSlot = Instantiate (themeSlot_ref, themeListScroll.content);
+				newSlot.transform.localScale = Vector3.one;
+				newSlot.gameObject.SetActive (true);
 				// Copied into a local so each callback keeps its own theme rather than the loop
 				// index.
 				var theme = targetTank.themes [i];
 
-				newTs.SetInfo (targetTank, theme, () => {
+				newSlot.SetInfo (targetTank, theme, () => {
 					ChangeTankTheme (targetTank, theme);
 				});
 			}
