@@ -124,7 +124,7 @@ public class Result : MonoBehaviour {
 		}
 
 		// With league coins of 100 and match round 3, cupCoin is 300.
-		cupCoin.value = Match.GetLeagueCoins() * (int)Match.GetMatchRound();
+		cupCoin.value = Match.GetLeagueCoins() * Match.GetMatchRound();
 
 		if(Match.IsMyWinner()){
 			winPanel.position = player_Left.transform.position;
