@@ -11,7 +11,7 @@ public class ThemeSlotUI : MonoBehaviour
     {
          button = GetComponent<Button>();
     }
-    public void SetInfo(TankProperties tProp,TankTheme theme , Action OnClick = null)
+    public void SetInfo(TankProperties tank,TankTheme theme , Action OnClick = null)
     {
         icon.sprite = theme.icon;
         // Slots get reused, so clearing first stops an earlier theme's click action from firing
@@ -21,7 +21,7 @@ public class ThemeSlotUI : MonoBehaviour
         {
             GetButton().onClick.AddListener(() => OnClick());
         }
-        if (tProp.IsUnLockTheam(theme))
+        if (tank.IsUnLockTheam(theme))
         {
             lockIcon.SetActive(false);
         }

@@ -55,17 +55,17 @@ public class UpgradeProgress : MonoBehaviour
             else
             {
                 // e.g. with 6 sprites (maxValue 5) and value 7: sprite 2 of colour stage 1.
-                int state = value % maxValue;
-                int count = value / maxValue;
-                if (state < fillSpeites.Length)
+                int spriteIndex = value % maxValue;
+                int colorStage = value / maxValue;
+                if (spriteIndex < fillSpeites.Length)
                 {
-                    fillRect.sprite = fillSpeites[state];
+                    fillRect.sprite = fillSpeites[spriteIndex];
                 }
                 
 
-                if (count < fillColors.Length)
+                if (colorStage < fillColors.Length)
                 {
-                    SetColor(fillColors[count]);
+                    SetColor(fillColors[colorStage]);
                 }
                  
                 if (value >= maxUpgrade)
