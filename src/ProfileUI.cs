@@ -481,8 +481,7 @@ public class ProfileUI : MonoBehaviour
         DataFrame response = request.GetResponsePacket();
         // The ProfileInfo constructor can throw on a malformed avatar or achievements field. In
         // that case OnGetProfileData is never reached and the loading screen stays up.
-        ProfileInfo profileData = new ProfileInfo(response);
-        OnGetProfileData(profileData);
+        OnGetProfileData(new ProfileInfo(response));
 
         if (accountId != GameNetwork.GetAccounId())
         {

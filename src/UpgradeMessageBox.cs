@@ -747,8 +747,7 @@ public class UpgradeMessageBox : MonoBehaviour
         title.SetText("PAINT JOB");
         description.text = System.Environment.NewLine + "Select Theme";
         themeSelector.SetInfo(tank);
-        TankData tankData = tank.GetTankData();
-        ShowTankIcon(tankData);
+        ShowTankIcon(tank.GetTankData());
     }
 
 
