@@ -68,11 +68,11 @@ public class ChatUI : MonoBehaviour
 	{
 		canvasGroup = GetComponent<CanvasGroup>();
 		instance = this;
-		if ((bool)chatSample)
+		if (chatSample)
 		{
 			chatSample.SetActive(false);
 		}
-		if ((bool)WalkieTalkie.P)
+		if (WalkieTalkie.P)
 		{
 			if (WalkieTalkie.P.mute)
 			{
@@ -103,18 +103,18 @@ public class ChatUI : MonoBehaviour
 			}
 			foreach (ChatMessage message in chatGroupMessage.messages)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(chatSample, contentList);
-				gameObject.name = "NewItem";
-				Button component = gameObject.GetComponent<Button>();
-				component.onClick.AddListener(delegate
+				GameObject chatItem = UnityEngine.Object.Instantiate(chatSample, contentList);
+				chatItem.name = "NewItem";
+				Button chatButton = chatItem.GetComponent<Button>();
+				chatButton.onClick.AddListener(delegate
 				{
 					// The message id has the form "groupId,messageId", which Match.SendChatMessage
 					// and ShareResource.IdToChatMessage take.
 					On_Click_Chat(chatGroupMessage.id + "," + message.id);
 				});
-				gameObject.SetActive(true);
-				component.GetComponent<Image>().sprite = chatGroupMessage.backImage;
-				component.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = message.en_message;
+				chatItem.SetActive(true);
+				chatButton.GetComponent<Image>().sprite = chatGroupMessage.backImage;
+				chatButton.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = message.en_message;
 			}
 		}
 	}
@@ -181,7 +181,7 @@ public class ChatUI : MonoBehaviour
 		// During the cooldown, after a sent clip, recording is disabled and the LED turns red.
 		if (lastTimeRecord + recordTurnDelay > Time.time)
 		{
-			if ((bool)record_Button_Area)
+			if (record_Button_Area)
 			{
 				record_Button_Area.gameObject.SetActive(false);
 			}
@@ -194,7 +194,7 @@ public class ChatUI : MonoBehaviour
 		}
 		else
 		{
-			if ((bool)record_Button_Area)
+			if (record_Button_Area)
 			{
 				record_Button_Area.gameObject.SetActive(true);
 			}
@@ -332,7 +332,7 @@ public class ChatUI : MonoBehaviour
 			if (inGame)
 			{
 				bool reverseCam = false;
-				if ((bool)GameManager.P)
+				if (GameManager.P)
 				{
 					reverseCam = GameManager.P.reverseCam;
 				}
@@ -364,7 +364,7 @@ public class ChatUI : MonoBehaviour
 			if (inGame)
 			{
 				bool reverseCam = false;
-				if ((bool)GameManager.P)
+				if (GameManager.P)
 				{
 					reverseCam = GameManager.P.reverseCam;
 				}
