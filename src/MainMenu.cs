@@ -72,16 +72,16 @@ public class MainMenu : MonoBehaviour {
     /// empty.
     /// </summary>
     public Menu GetCurrnetMenu() {
-        Menu currnet = null;
+        Menu topMenu = null;
         foreach(var item in menus) {
-            if(currnet == null) {
-                currnet = item;
+            if(topMenu == null) {
+                topMenu = item;
             }
-            if(item.transform.GetSiblingIndex() > currnet.transform.GetSiblingIndex()) {
-                currnet = item;
+            if(item.transform.GetSiblingIndex() > topMenu.transform.GetSiblingIndex()) {
+                topMenu = item;
             }
         }
-        return currnet;
+        return topMenu;
     }
     public static WindowsOpener FindMenuWindow(string windowName) {
         return p.otherWindows.Find(x => x.name == windowName);
@@ -211,43 +211,43 @@ public class MainMenu : MonoBehaviour {
         LevelManager.LoadScene(levelName);
     }
     public void SetLeague(string league) {
-        OnlineLeague ol = GameNetwork.instance.FindOnlineLeague(league);
+        OnlineLeague onlineLeague = GameNetwork.instance.FindOnlineLeague(league);
         long ownCoins = GameNetwork.GetOnlineCoins();
         // Only Normal leagues start a match; other types do nothing here.
-        if (ol.type  == LeagueType.Normal) {
+        if (onlineLeague.type  == LeagueType.Normal) {
             
             // Example: 400 coins against a 500 coin league stops here with a message.
-            if (ownCoins < ol.GetCoin()) {
+            if (ownCoins < onlineLeague.GetCoin()) {
                 MessageBox.p.Show_AutoHide("Not enough coins!");
                 return;
             }
             GameStaticData.data.gameMode = GameMode.OnllineTowPlayer;
             GameStaticData.data.onlineMode = GameOnlineMode.League;
-            GameStaticData.data.selectedLeague = ol;
+            GameStaticData.data.selectedLeague = onlineLeague;
             // The stake is held from here and paid when an opponent is found (MathThePlayerLevel.OnMatched).
             GameNetwork.RemoveBorrowCoins();
-            GameNetwork.BorrowingCoins(ol.GetCoin());
+            GameNetwork.BorrowingCoins(onlineLeague.GetCoin());
             OpenMenu(GetMenu("Upgrade"));
             
         }
 
     }
     public void SetChallenge(string challenge) {
-        Challenge challenge1 = GameNetwork.FindOnlineChallenge(challenge);
-        if (challenge1 == null) {
+        Challenge onlineChallenge = GameNetwork.FindOnlineChallenge(challenge);
+        if (onlineChallenge == null) {
             return;
         }
         long ownCoins = GameNetwork.GetOnlineCoins();
-        if (challenge1.type == ChallengeType.Normal) {
+        if (onlineChallenge.type == ChallengeType.Normal) {
             
-            if (ownCoins < challenge1.coin) {
+            if (ownCoins < onlineChallenge.coin) {
                 MessageBox.p.Show_AutoHide("Not enough coins!");
                 return;
             }
             GameStaticData.data.gameMode = GameMode.OnllineTowPlayer;
             
             GameStaticData.data.onlineMode = GameOnlineMode.Challenge;
-            GameStaticData.data.selectedChallenge = challenge1;
+            GameStaticData.data.selectedChallenge = onlineChallenge;
             OpenMenu(GetMenu("Upgrade"));
         }
 
@@ -277,12 +277,12 @@ public class MainMenu : MonoBehaviour {
         LevelManager.LoadScene("matchThePlayer");
     }
     public void PlayOffline() {
-        OnlineLeague ofLeague = new OnlineLeague();
+        OnlineLeague offlineLeague = new OnlineLeague();
         // Offline play uses a fixed 500 coin league named offline.
-        ofLeague.SetCoin(500);
-        ofLeague.name = "offline";
-        ofLeague.type = LeagueType.Normal;
-        GameStaticData.data.selectedLeague = ofLeague;
+        offlineLeague.SetCoin(500);
+        offlineLeague.name = "offline";
+        offlineLeague.type = LeagueType.Normal;
+        GameStaticData.data.selectedLeague = offlineLeague;
         Inventory.SetOfflineDefault();
         GameStaticData.data.gameMode = GameMode.OfflineTowPlayer;
         Match.MakeOffline();
