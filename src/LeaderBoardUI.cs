@@ -195,18 +195,14 @@ public class LeaderBoardUI : MonoBehaviour
         }
 
         SetMySlotPosition();
-        JArray list = new JArray();
-
-
-
-        list = JArray.Parse(listJson);
+        JArray entries = JArray.Parse(listJson);
 
         List<LeaderBoardUserData> userList = new List<LeaderBoardUserData>();
-        int rankTemp = 0;
-        foreach (JObject content in list)
+        int previousRank = 0;
+        foreach (JObject content in entries)
         {
-            // An entry that fails to parse or set up is logged and skipped, and rankTemp keeps the
-            // last good rank.
+            // An entry that fails to parse or set up is logged and skipped, and previousRank keeps
+            // the last good rank.
             try
             {
                 LeaderBoardUserData userData = new LeaderBoardUserData(content);
@@ -214,14 +210,14 @@ public class LeaderBoardUI : MonoBehaviour
                 // One separator object serves the whole list and is moved to the end on each rank
                 // gap, so it shows only before the last gap found. For example, ranks 1 to 10 and
                 // then 57 put it between rows 10 and 57.
-                if (rankTemp != 0 && Mathf.Abs(userData.rank - rankTemp) > 1)
+                if (previousRank != 0 && Mathf.Abs(userData.rank - previousRank) > 1)
                 {
                     sepratorSlot.transform.SetAsLastSibling();
 
                     sepratorSlot.gameObject.SetActive(true);
                 }
 
-                rankTemp = userData.rank;
+                previousRank = userData.rank;
                 LeaderBoardUISlot uiSlot = Instantiate(UISlotRef);
                 uiSlot.SetInfo(userData, listType);
                 uiSlot.transform.SetParent(contetnList.transform);
@@ -250,7 +246,7 @@ public class LeaderBoardUI : MonoBehaviour
 
         // An empty list still clears old rows first. The message replaces the rows only after the
         // loop.
-        if (list.Count < 1)
+        if (entries.Count < 1)
         {
             if(listType == ListType.Friends)
             {
