@@ -111,9 +111,9 @@ public class AmmoItem : MonoBehaviour {
         }
 
         // Remove the icon made by an earlier refresh so icons don't pile up under the same parent.
-        UIAmmoIcon UIicon = icon.GetComponentInChildren<UIAmmoIcon>();
-        if (UIicon != null) {
-            Destroy(UIicon.gameObject);
+        UIAmmoIcon oldIcon = icon.GetComponentInChildren<UIAmmoIcon>();
+        if (oldIcon != null) {
+            Destroy(oldIcon.gameObject);
         }
 
         var ammoIconPrefab = item.GetIcon();
@@ -196,13 +196,13 @@ public class AmmoItem : MonoBehaviour {
             }
             // Stretch the new icon to fill the icon rect exactly, with zero offsets and a neutral
             // scale and rotation. The plain Image is then disabled so only the new icon shows.
-            var stretch = ammoIcon.GetComponent<RectTransform>();
-            stretch.anchorMin = Vector2.zero;
-            stretch.anchorMax = Vector2.one;
-            stretch.sizeDelta = Vector2.zero;
-            stretch.anchoredPosition = Vector2.zero;
-            stretch.localScale = Vector3.one;
-            stretch.localRotation = Quaternion.Euler(Vector3.zero);
+            var iconRect = ammoIcon.GetComponent<RectTransform>();
+            iconRect.anchorMin = Vector2.zero;
+            iconRect.anchorMax = Vector2.one;
+            iconRect.sizeDelta = Vector2.zero;
+            iconRect.anchoredPosition = Vector2.zero;
+            iconRect.localScale = Vector3.one;
+            iconRect.localRotation = Quaternion.Euler(Vector3.zero);
 
             icon.enabled = false;
 
