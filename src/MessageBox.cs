@@ -69,8 +69,8 @@ public class MessageBox : MonoBehaviour
     {
         // worldPositionStays is true, so the prefab keeps its world transform when it is parented
         // under this object.
-        ShortMessageUISlot obj = Instantiate(MessageBox.p.shortMessageUI_Ref, MessageBox.p.transform, true);
-        obj.Show(message, position, duration);
+        ShortMessageUISlot messageSlot = Instantiate(MessageBox.p.shortMessageUI_Ref, MessageBox.p.transform, true);
+        messageSlot.Show(message, position, duration);
     }
     /// <summary>
     /// A duration of 0 keeps the dialog open until OK is pressed. Any other value also schedules
@@ -455,7 +455,7 @@ public class MessageBox : MonoBehaviour
         // longer moves the dialog.
         if (Vector3.Distance(UIParent.transform.position, targetPos) > 1)
         {
-            UIParent.transform.position = Vector3.Lerp(UIParent.transform.position, new Vector3(targetPos.x, targetPos.y, targetPos.z), Time.deltaTime * transitionSpeed);
+            UIParent.transform.position = Vector3.Lerp(UIParent.transform.position, targetPos, Time.deltaTime * transitionSpeed);
         }
         else
         {
