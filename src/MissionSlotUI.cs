@@ -104,7 +104,7 @@ public class MissionSlotUI : MonoBehaviour
 
 
             progressSlider.value = missionItem.progress01;
-            progressPersent.text = missionItem.progressString.ToString();
+            progressPersent.text = missionItem.progressString;
 
 
 
@@ -118,16 +118,16 @@ public class MissionSlotUI : MonoBehaviour
                 int id;
                 if (gift.type == GiftType.Achievement && int.TryParse(gift.GetData(), out id))
                 {
-                    AchivmentDataClass a = ShareResource.GetAchivmentWithId(id);
+                    AchivmentDataClass achievement = ShareResource.GetAchivmentWithId(id);
 
 
-                    if (a != null)
+                    if (achievement != null)
                     {
-                        if (a.ui_perfab != null)
+                        if (achievement.ui_perfab != null)
                         {
                             foreach (Transform old in archivmentIcon.transform)
                                 Destroy(old.gameObject);
-                            GameObject ui = GameObject.Instantiate(a.ui_perfab);
+                            GameObject ui = GameObject.Instantiate(achievement.ui_perfab);
                             ui.transform.parent = archivmentIcon.transform;
                             RectTransform uiRec = ui.GetComponent<RectTransform>();
                             // Zero sizeDelta with anchors 0 to 1 stretches the prefab to exactly
