@@ -47,15 +47,15 @@ public class Menu : MonoBehaviour {
 
     }
 
-    float lTime;
+    float lastBadgeRefreshTime;
 
     void Update()
     {
         // Throttles the badge refresh to at most twice a second rather than every frame.
-        if (Time.time - lTime > 0.5f)
+        if (Time.time - lastBadgeRefreshTime > 0.5f)
         {
             UpPanel.P.RefreshSpinBadge();
-            lTime = Time.time;
+            lastBadgeRefreshTime = Time.time;
         }
 
 
