@@ -56,11 +56,11 @@ public class MissionAndPrizeUI : MonoBehaviour {
 
             // Arguments are swapped so "ready to collect" (1) sorts before the rest (0). List.Sort
             // is unstable, so order within each group is not kept.
-            int xx = y.IsCompleted() && !y.IsCollectedGifts()? 1 : 0;
+            int yReady = y.IsCompleted() && !y.IsCollectedGifts()? 1 : 0;
 
-            int yy = x.IsCompleted() && !x.IsCollectedGifts() ? 1 : 0;
+            int xReady = x.IsCompleted() && !x.IsCollectedGifts() ? 1 : 0;
 
-            return xx.CompareTo(yy);
+            return yReady.CompareTo(xReady);
         });
 
 
