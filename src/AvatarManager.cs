@@ -17,10 +17,10 @@ public class AvatarManager : MonoBehaviour
         {
             if (_p == null)
             {
-                GameObject obj = GameObject.Find("AvatarManager");
-                if (obj != null)
+                GameObject found = GameObject.Find("AvatarManager");
+                if (found != null)
                 {
-                    _p = obj.GetComponent<AvatarManager>();
+                    _p = found.GetComponent<AvatarManager>();
                 }
             }
             if (_p == null)
@@ -73,8 +73,8 @@ public class AvatarManager : MonoBehaviour
     {
         // Only avatars that are not Systematic and not test-only can be matched by sprite;
         // anything else yields the default.
-        AvatarInfo[] avs = GetAllAvatar();
-        foreach (AvatarInfo item in avs)
+        AvatarInfo[] avatars = GetAllAvatar();
+        foreach (AvatarInfo item in avatars)
         {
             if (item.sprite == sprite)
                 return item;
@@ -90,7 +90,7 @@ public class AvatarManager : MonoBehaviour
 
     public static AvatarInfo[] GetAllAvatar()
     {
-        List<AvatarInfo> array = instance.avatarList.FindAll(x => x.type != AvatarType.Systematic && !x.forTest);
-        return array.ToArray();
+        List<AvatarInfo> avatars = instance.avatarList.FindAll(x => x.type != AvatarType.Systematic && !x.forTest);
+        return avatars.ToArray();
     }
 }
