@@ -31,13 +31,13 @@ public class AvatarListItem : MonoBehaviour
 	{
 		avatar = avatarInfo;
 		avatarInfo.SetAvatarToImage(icon);
-		AvatarInfo avatarInfo2 = GameNetwork.instance.GetAvatar().GetAvatarInfo();
+		AvatarInfo equippedAvatar = GameNetwork.instance.GetAvatar().GetAvatarInfo();
 		buyTag.gameObject.SetActive(false);
 		inUseTag.gameObject.SetActive(false);
 		useTag.gameObject.SetActive(false);
 		btn.onClick.RemoveAllListeners();
 		// The equipped avatar gets no click handler at all.
-		if (avatar == avatarInfo2)
+		if (avatar == equippedAvatar)
 		{
 			inUseTag.gameObject.SetActive(true);
 		}
