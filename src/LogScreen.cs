@@ -34,20 +34,20 @@ public class LogScreen : MonoBehaviour {
     public static void AddLog(object obj, Color color, float duration) {
         // Creates a host object when none exists, so logging works from any scene.
         if (P == null) {
-            GameObject g = new GameObject("LOG_SCREEN", typeof(LogScreen));
-            P = g.GetComponent<LogScreen>();
+            GameObject host = new GameObject("LOG_SCREEN", typeof(LogScreen));
+            P = host.GetComponent<LogScreen>();
             P.showLog = true;
         }
 
-        LogScreenClass c = new LogScreenClass();
-        c.color = color;
-        c.duration = duration;
+        LogScreenClass entry = new LogScreenClass();
+        entry.color = color;
+        entry.duration = duration;
         // A null object is recorded with a placeholder text instead of throwing.
         if (obj == null)
-            c.str = "Null refrence";
+            entry.str = "Null refrence";
         else
-            c.str = obj.ToString();
-        logs.Insert(0, c);
+            entry.str = obj.ToString();
+        logs.Insert(0, entry);
     }
     static Predicate<LogScreenClass> pp;
 }
