@@ -19,17 +19,17 @@ public class FlagResurces : MonoBehaviour
 		{
 			if (_p == null)
 			{
-				GameObject g = GameObject.Find("FlagResurces");
-				if(g != null)
+				GameObject found = GameObject.Find("FlagResurces");
+				if(found != null)
 				{
-					_p = g.GetComponent<FlagResurces>();
+					_p = found.GetComponent<FlagResurces>();
 				}
 			}
 
 			if(_p == null)
 			{
-				GameObject g = (GameObject)Resources.Load("FlagResurces");
-				_p = ((GameObject)GameObject.Instantiate(g)).GetComponent<FlagResurces>();
+				GameObject prefab = (GameObject)Resources.Load("FlagResurces");
+				_p = GameObject.Instantiate(prefab).GetComponent<FlagResurces>();
 				_p.name = "FlagResurces";
 			}
 			return _p;
@@ -50,22 +50,22 @@ public class FlagResurces : MonoBehaviour
 	public static Sprite CodeToSprite(string codeName)
 	{
 		// An entry whose countryCode is null makes this lookup throw.
-		FlagClass f = instance.flags.Find(i => i.countryCode.Equals(codeName));
-		if(f== null)
+		FlagClass flag = instance.flags.Find(i => i.countryCode.Equals(codeName));
+		if(flag== null)
 		{
-			f = instance.defFlag;
+			flag = instance.defFlag;
 		}
 
 		if(codeName==null || string.IsNullOrEmpty(codeName))
 		{
-			f = instance.defFlag;
+			flag = instance.defFlag;
 		}
 
-		if(f.sprite== null)
+		if(flag.sprite== null)
 		{
-			f = instance.defFlag;
+			flag = instance.defFlag;
 		}
-		return f.sprite;
+		return flag.sprite;
 	}
 
 	[System.Serializable]
