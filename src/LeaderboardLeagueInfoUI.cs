@@ -35,17 +35,17 @@ public class LeaderboardLeagueInfoUI : MonoBehaviour
         }
         RefreshTime();
     }
-        float t;
+        float secondsSinceRefresh;
     // Update is called once per frame
     void Update()
     {
-        t += Time.deltaTime;
+        secondsSinceRefresh += Time.deltaTime;
         // Refreshes the countdown about once per second. The accumulator is reset to zero, so the
         // time past 1 s is dropped each tick.
-        if (t > 1)
+        if (secondsSinceRefresh > 1)
         {
             UpdatePerSecond();
-            t = 0;
+            secondsSinceRefresh = 0;
         }
     }
 
