@@ -70,16 +70,16 @@ public static class GameEventHandler
     {
     }
 
-    public static void OnEarnCup(int v)
+    public static void OnEarnCup(int cups)
     {
-        Debug.Log("OnEarnCup " + v);
-        Result.OnEarnCup(v);
+        Debug.Log("OnEarnCup " + cups);
+        Result.OnEarnCup(cups);
     }
 
-    public static void OnLoseCup(int v)
+    public static void OnLoseCup(int cups)
     {
-        Debug.Log("OnLoseCup " + v);
-        Result.OnLoseCup(v);
+        Debug.Log("OnLoseCup " + cups);
+        Result.OnLoseCup(cups);
     }
 
     public static void OnLevelUp()
