@@ -26,7 +26,7 @@ public class LeagueUISlot : MonoBehaviour
     {
         OnlineLeague league = GetLeague();
         nameText.text = league.name;
-        coinText.text = Utility.SeparatThousands((long)league.GetCoin());
+        coinText.text = Utility.SeparatThousands(league.GetCoin());
         // Slots are refreshed each time the list opens, so the old action is cleared first.
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() => OnClick());

@@ -31,7 +31,7 @@ public class MatchInfoSlot : MonoBehaviour
             return;
         }
         leagueName.text = league.name;
-        entryCoins.text = Utility.SeparatThousands((long)league.GetCoin());
+        entryCoins.text = Utility.SeparatThousands(league.GetCoin());
         prizeCoins.text = Utility.SeparatThousands((long)league.GetCoin() * 2);
     }
 }
