@@ -19,8 +19,8 @@ public class ChallengeCell : MonoBehaviour
 		{
 			icon = GetComponent<Image>();
 		}
-		Button component = GetComponent<Button>();
-		component.onClick.AddListener(delegate
+		Button button = GetComponent<Button>();
+		button.onClick.AddListener(delegate
 		{
 			OnClick();
 		});
