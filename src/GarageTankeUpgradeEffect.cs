@@ -19,9 +19,9 @@ public class GarageTankeUpgradeEffect : MonoBehaviour
     {
         // Shuffles the particles by random keys, then starts them 0.03 s apart; with 10 systems
         // the burst lasts about 0.3 s.
-        foreach (var p in particles.OrderBy(i=>Random.Range(0f,1f)))
+        foreach (var particle in particles.OrderBy(i=>Random.Range(0f,1f)))
         {
-            p.Play();
+            particle.Play();
             yield return new WaitForSeconds(.03f);
         }
     }
