@@ -8,7 +8,7 @@ public class FadeScreen : MonoBehaviour
 	/// Fade state is static, so FadeIn and FadeOut work without an instance.
 	/// </summary>
 	public static FadeScreen f = null;
-	static bool fadeFlag = false;
+	static bool fadeToBlack = false;
 	static float fadeValue = 0;
 
 	Image fadeImage;		
@@ -20,7 +20,7 @@ public class FadeScreen : MonoBehaviour
 
 		// Starts fully black and, since the flag is set, stays black until FadeOut is called.
 		fadeValue = 1;
-		fadeFlag = true;
+		fadeToBlack = true;
 	}
 
 	void Update () {
@@ -30,7 +30,7 @@ public class FadeScreen : MonoBehaviour
 		{
 			fadeValue = 1;
 		}
-		else if(fadeFlag)
+		else if(fadeToBlack)
 		{
 			// Uses unscaled time so the fade still runs when timeScale is 0; a full fade takes 0.5
 			// s.
@@ -55,11 +55,11 @@ public class FadeScreen : MonoBehaviour
 
 	public static void FadeIn()
 	{
-		fadeFlag = true;
+		fadeToBlack = true;
 	}
 
 	public static void FadeOut()
 	{
-		fadeFlag = false;
+		fadeToBlack = false;
 	}
 }
