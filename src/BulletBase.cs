@@ -224,7 +224,7 @@ public class BulletBase : Ammo
 
         if (smokeParticlePerfab != null && viewTransform != null)
         {
-            smokeParticleInstance = Instantiate(smokeParticlePerfab) as GameObject;
+            smokeParticleInstance = Instantiate(smokeParticlePerfab);
             smokeParticleInstance.transform.parent = viewTransform;
             smokeParticleInstance.transform.localPosition = Vector3.zero;
             smokeParticleInstance.transform.localRotation = Quaternion.identity;
@@ -282,7 +282,7 @@ public class BulletBase : Ammo
     {
         if (startSmokeParticle != null && Owner != null)
         {
-            GameObject smoke = Instantiate(startSmokeParticle) as GameObject;
+            GameObject smoke = Instantiate(startSmokeParticle);
             Gun_TubeSetting tube = Owner.controller.gunTube1;
             smoke.transform.position = tube.firePoint.position + tube.firePoint.right * 0.3f;
             smoke.transform.rotation = tube.firePoint.rotation;
@@ -443,8 +443,8 @@ public class BulletBase : Ammo
             //hill collition
             if (!_isHit)
             {
-                Vector3 floaterPoint;
-                if (GameManager.P.hillAdvanceCanvas.RayCastHit(pos3d, GetVelocity() * 1.01f, out floaterPoint))
+                Vector3 hillHitPoint;
+                if (GameManager.P.hillAdvanceCanvas.RayCastHit(pos3d, GetVelocity() * 1.01f, out hillHitPoint))
                 {
                     // A drill shot carves a small hole while drillTimer is below
                     // _drillHitTimerExp. The hole shrinks as drilling goes on: at drillTimer 2 it
@@ -452,27 +452,27 @@ public class BulletBase : Ammo
                     if (type == BulletType.Drill && drillTimer < _drillHitTimerExp)
                     {
                         lastDrillTime = mainTimer;
-                        lastDrillPoint = floaterPoint;
+                        lastDrillPoint = hillHitPoint;
                         GameManager.P.hillAdvanceCanvas.MakeExp(pos3d, GetVelocity() * 1.01f, 0.1f / (1f + drillTimer * 0.5f), new Color(1f, 1f, 1f, 0f));
                         GameManager.P.hillAdvanceCanvas.Apply();
                     }
                     else
                     {
                         _hitTag = "Mount";
-                        _hitPoint = floaterPoint;
+                        _hitPoint = hillHitPoint;
                         _isHit = true;
                     }
                 }
             }
             RaycastHit hit;
-            Vector2 sp = shootingCurve.TimeToPos(time);
+            Vector2 pos2d = shootingCurve.TimeToPos(time);
             // The segment reaches 10% past the next step, so a fast shot cannot skip a thin
             // collider between two frames.
-            Vector2 nsp = shootingCurve.TimeToPos(time + GetDTtime() * 1.1f);
+            Vector2 nextPos2d = shootingCurve.TimeToPos(time + GetDTtime() * 1.1f);
 
             if (!_isHit)
             {
-                if (Physics.Linecast(sp, nsp, out hit))
+                if (Physics.Linecast(pos2d, nextPos2d, out hit))
                 {
                     
                     
@@ -510,10 +510,10 @@ public class BulletBase : Ammo
                         _hitPoint = hit.point;
                         _isHit = true;
 
-                        var c = hit.transform.GetComponent<PickupItems>();
-                        if (c != null)
+                        var pickupItem = hit.transform.GetComponent<PickupItems>();
+                        if (pickupItem != null)
                         {
-                            Pickup_Item(c);
+                            Pickup_Item(pickupItem);
                         }
 
 
@@ -642,7 +642,7 @@ public class BulletBase : Ammo
 
         if (expositionParticlePerfab != null)
         {
-            GameObject exposition = Instantiate(expositionParticlePerfab, hitPoint, Quaternion.identity) as GameObject;
+            GameObject exposition = Instantiate(expositionParticlePerfab, hitPoint, Quaternion.identity);
             Destroy(exposition, 10f);
             if (_hitTransfrom)
             {
@@ -655,7 +655,7 @@ public class BulletBase : Ammo
 
         if (otherParticlePerfab != null)
         {
-            GameObject other = Instantiate(otherParticlePerfab, hitPoint, Quaternion.identity) as GameObject;
+            GameObject other = Instantiate(otherParticlePerfab, hitPoint, Quaternion.identity);
             Destroy(other, 10f);
             if (_hitTransfrom)
             {
@@ -1021,12 +1021,12 @@ public class BulletBase : Ammo
                         for (int i = 0; i < makeCoins; i++)
                         {
                             GCoin newCoin =
-                              (Instantiate(GameResourceManager.P.gCoinPerfab, hitPoint + Vector3.up * 0.2f, Quaternion.identity) as
-                                GameObject).GetComponent<GCoin>();
+                              Instantiate(GameResourceManager.P.gCoinPerfab, hitPoint + Vector3.up * 0.2f, Quaternion.identity)
+                                .GetComponent<GCoin>();
                             newCoin.cost = coinCost;
                             PointPhysics coinPhysics = newCoin.GetComponent<PointPhysics>();
                             coinPhysics.force = Vector3.up *
-                              (float)Random.Range(30, 50) + Vector3.right * Random.Range(-2f, 2f);
+                              Random.Range(30, 50) + Vector3.right * Random.Range(-2f, 2f);
                             coinPhysics.bounce = Random.Range(0.6f, 0.8f);
                         }
 
@@ -1081,7 +1081,7 @@ public class BulletBase : Ammo
             {
                 if (GameManager.P.damageCircle_perfab)
                 {
-                    GameObject circle = Instantiate(GameManager.P.damageCircle_perfab, hitPoint, Quaternion.identity) as GameObject;
+                    GameObject circle = Instantiate(GameManager.P.damageCircle_perfab, hitPoint, Quaternion.identity);
                     circle.SendMessage("SetSize", radiusExplosition, SendMessageOptions.DontRequireReceiver);
                     circle.transform.parent = GameManager.P.mainLayerTransform;
                 }
@@ -1137,8 +1137,8 @@ public class BulletBase : Ammo
                     // The follow-up shot inherits owner, peak height, gift mode and upgrade, so
                     // mission checks and payouts work the same way for it. It is not marked
                     // isChild by this code.
-                    BulletBase bullet = (Instantiate(makeBulletWhenHitPerfab.gameObject, bulletPos, (hasRoot ? physicsTransform : transform).rotation) as
-                      GameObject).GetComponent<BulletBase>();
+                    BulletBase bullet = Instantiate(makeBulletWhenHitPerfab.gameObject, bulletPos, (hasRoot ? physicsTransform : transform).rotation)
+                      .GetComponent<BulletBase>();
                     bullet.Owner = Owner;
                     bullet.maxBulletHeight = maxBulletHeight;
                     bullet.heliGiftMode = heliGiftMode;
@@ -1209,12 +1209,12 @@ public class BulletBase : Ammo
     /// A positive value picks a "v" sound and a negative one an "l" sound. Strength above 0.5 uses
     /// the stronger clip, above 0.1 the weaker one, and anything smaller plays nothing.
     /// </summary>
-    private void LV_AudioFx(float countShouldSub)
+    private void LV_AudioFx(float feedback)
     {
 
-        if (countShouldSub > 0f)
+        if (feedback > 0f)
         {
-            if (Mathf.Abs(countShouldSub) > 0.5f)
+            if (Mathf.Abs(feedback) > 0.5f)
             {
                 //V
 
@@ -1222,7 +1222,7 @@ public class BulletBase : Ammo
 
                 return;
             }
-            if (Mathf.Abs(countShouldSub) > 0.1f)
+            if (Mathf.Abs(feedback) > 0.1f)
             {
                 //v
                 AudioManager.PlayAudioFx(ShareResource.instance.inGame_v_effects[0], 0.3f, 1f, true, 0f);
@@ -1231,14 +1231,14 @@ public class BulletBase : Ammo
             }
             return;
         }
-        if (Mathf.Abs(countShouldSub) > 0.5f)
+        if (Mathf.Abs(feedback) > 0.5f)
         {
             //L
             AudioManager.PlayAudioFx(ShareResource.instance.inGame_l_effects[1], 0.3f, 1f, true, 0f);
 
             return;
         }
-        if (Mathf.Abs(countShouldSub) > 0.1f)
+        if (Mathf.Abs(feedback) > 0.1f)
         {
             //l
             AudioManager.PlayAudioFx(ShareResource.instance.inGame_l_effects[0], 0.3f, 1f, true, 0f);
@@ -1249,9 +1249,9 @@ public class BulletBase : Ammo
 
 
 
-    private void Lou_AudioFx(float inputTargetHealth)
+    private void Lou_AudioFx(float louValue)
     {
-        if (inputTargetHealth > 0.1f)
+        if (louValue > 0.1f)
         {
             //L
             AudioManager.PlayAudioFx(ShareResource.instance.inGame_lou_effects[0], 0.3f, 1f, true, 0f);
@@ -1260,15 +1260,15 @@ public class BulletBase : Ammo
         }
     }
 
-    private void Pickup_Item(PickupItems pickItme)
+    private void Pickup_Item(PickupItems pickupItem)
     {
 
-        if (pickItme != null)
+        if (pickupItem != null)
         {
 
-            if (!pickItme.isPickup)
+            if (!pickupItem.isPickup)
             {
-                pickItme.Pickup(Owner);
+                pickupItem.Pickup(Owner);
             }
 
 
@@ -1439,9 +1439,9 @@ public class BulletBase : Ammo
         fromNetwork = true;
     }
 
-    public void ActionHitYeild(bool f)
+    public void ActionHitYeild(bool holdHit)
     {
-        _actionHitYeild = f;
+        _actionHitYeild = holdHit;
     }
 
     /// <summary>
