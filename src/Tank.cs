@@ -141,14 +141,14 @@ public class Tank : Vehicle
 
         // Right-side tanks keep the angle as is, left-side tanks store it minus 360; with 40 that
         // is -320. Both describe the same rotation, so the first key and the gun spine agree.
-        float _angle = GameManager.P.isMenu ? 25 : 40;
+        float startAngle = GameManager.P.isMenu ? 25 : 40;
         if (sessionPosition == SessionPosition.Right)
         {
-            this.angle = _angle;
+            this.angle = startAngle;
         }
         else
         {
-            this.angle = _angle - 360;
+            this.angle = startAngle - 360;
         }
 
        
@@ -232,7 +232,7 @@ public class Tank : Vehicle
         Vector3 forward = (upPos - downPos).normalized;
 
 
-        Vector3 angleTmp = Quaternion.LookRotation(forward, Vector3.up).eulerAngles;
+        Vector3 slopeAngles = Quaternion.LookRotation(forward, Vector3.up).eulerAngles;
 
         // Crossing the slope direction with -Z gives the surface normal in the XY plane, used to
         // lift the body off the ground.
@@ -273,17 +273,17 @@ public class Tank : Vehicle
         xFinalFire = Util.Spring(xFinalFire, xFinalFireTarget, ref xSpringFireTemp, 9, 20);
         xRFinalFire = Util.Spring(xRFinalFire, xRFinalFireTarget, ref xRSpringFireTemp, 6, 60);
         _transform.position = new Vector3(xFinal, heightFinal, 0);
-        _transform.rotation = Util.SpringRotation(_transform.rotation, Quaternion.Euler(angleTmp.z, angleTmp.y - 90, -angleTmp.x), ref angleTempMain, damp_rotation, spring_rotation);
+        _transform.rotation = Util.SpringRotation(_transform.rotation, Quaternion.Euler(slopeAngles.z, slopeAngles.y - 90, -slopeAngles.x), ref angleTempMain, damp_rotation, spring_rotation);
 
-        // l mirrors recoil and lean for the left-side tank, so both sides recoil away from the
-        // enemy.
-        float l = sessionPosition == SessionPosition.Left ? 1 : -1;
-        viewTransform.localRotation = Util.SpringRotation(viewTransform.localRotation, Quaternion.Euler(0, 0, (-velosity * velocityBodyRotation - xRFinalFire) * l), ref angleTemp, damp_rotation, spring_rotation);
-        viewTransform.localPosition = new Vector3(xFinalFire * l, heightFinalFire, 0);
+        // sideSign mirrors recoil and lean for the left-side tank, so both sides recoil away from
+        // the enemy.
+        float sideSign = sessionPosition == SessionPosition.Left ? 1 : -1;
+        viewTransform.localRotation = Util.SpringRotation(viewTransform.localRotation, Quaternion.Euler(0, 0, (-velosity * velocityBodyRotation - xRFinalFire) * sideSign), ref angleTemp, damp_rotation, spring_rotation);
+        viewTransform.localPosition = new Vector3(xFinalFire * sideSign, heightFinalFire, 0);
 
-        float _va = velosity * (sessionPosition == SessionPosition.Left ? -1 : 1) * 0.2f;
+        float headAngle = velosity * (sessionPosition == SessionPosition.Left ? -1 : 1) * 0.2f;
 
-        headSpin.localRotation = Util.SpringRotation(headSpin.localRotation, Quaternion.Euler(0, 0, _va), ref angleTempHead, damp_head, spring_head);
+        headSpin.localRotation = Util.SpringRotation(headSpin.localRotation, Quaternion.Euler(0, 0, headAngle), ref angleTempHead, damp_head, spring_head);
 
         // Barrel angle eases toward the curve value; the per-step change is kept to report whether
         // the barrel is still turning.
@@ -319,7 +319,7 @@ public class Tank : Vehicle
 
         // Adds the short input pulse from GetVelocityP so wheel dust shows even on a tap too brief
         // to move the tank.
-        float velAni = (GetVelosity() + GetVelocityP()) * (sessionPosition == SessionPosition.Left ? 1 : -1);
+        float wheelVelocity = (GetVelosity() + GetVelocityP()) * (sessionPosition == SessionPosition.Left ? 1 : -1);
 
 
         if (!GameManager.P.isMenu)
@@ -341,22 +341,22 @@ public class Tank : Vehicle
         if (wheelParticleFront_0_e)
         {
             var emission = wheelParticleFront_0.emission;
-            emission.enabled = velAni > 0.01f;
+            emission.enabled = wheelVelocity > 0.01f;
         }
         if (wheelParticleFront_1_e)
         {
             var emission = wheelParticleFront_1.emission;
-            emission.enabled = velAni > 0.01f;
+            emission.enabled = wheelVelocity > 0.01f;
         }
         if (wheelParticleBack_0_e)
         {
             var emission = wheelParticleBack_0.emission;
-            emission.enabled = velAni < -0.01f;
+            emission.enabled = wheelVelocity < -0.01f;
         }
         if (wheelParticleBack_1_e)
         {
             var emission = wheelParticleBack_1.emission;
-            emission.enabled = velAni < -0.01f;
+            emission.enabled = wheelVelocity < -0.01f;
         }
 
         firstFrame = false;
@@ -454,19 +454,19 @@ public class Tank : Vehicle
         // lookups at rest.
         if (IsVisualMoveing())
         {
-            float s = 0;
+            float wheelOffsetSum = 0;
             foreach (var item in wheels)
             {
-                s += wheelDistance;
+                wheelOffsetSum += wheelDistance;
 
-                Vector3 p = transform.position + rtlTransform.right * (s + wheelOffset);
+                Vector3 wheelPos = transform.position + rtlTransform.right * (wheelOffsetSum + wheelOffset);
 
-                float y = GameManager.P.mainWay.NearestXPoint3D(p.x).y + wheelRadius;
+                float y = GameManager.P.mainWay.NearestXPoint3D(wheelPos.x).y + wheelRadius;
 
-                p.y = y;
-                p.z = 0;
-                item.SetPostion(p);
-                item.SetRot((s + xTimePos) * -120f);
+                wheelPos.y = y;
+                wheelPos.z = 0;
+                item.SetPostion(wheelPos);
+                item.SetRot((wheelOffsetSum + xTimePos) * -120f);
             }
         }
 
@@ -532,8 +532,8 @@ public class Tank : Vehicle
     {
         if (currentShield == null)
         {
-            GameObject g = Instantiate(GameResourceManager.P.perfab_TankShield);
-            currentShield = g.GetComponent<TankShield>();
+            GameObject shieldObject = Instantiate(GameResourceManager.P.perfab_TankShield);
+            currentShield = shieldObject.GetComponent<TankShield>();
             currentShield.ShieldActive();
         }
         else
@@ -559,16 +559,16 @@ public class Tank : Vehicle
     /// Left-side angles are mirrored with -a - 180; 30 becomes -210. GetTubeAngle applies the
     /// inverse.
     /// </summary>
-    public void SetTubeAngle(float _angle, float atTime, bool force)
+    public void SetTubeAngle(float tubeAngle, float atTime, bool force)
     {
         float targetAngle;
         if (sessionPosition == SessionPosition.Left)
         {
-            targetAngle = -_angle - 180;
+            targetAngle = -tubeAngle - 180;
         }
         else
         {
-            targetAngle = _angle;
+            targetAngle = tubeAngle;
         }
 
 
@@ -592,7 +592,7 @@ public class Tank : Vehicle
             controller.gunTube1.gunSpine.localEulerAngles = new Vector3(0, 0, angle);
         }
     }
-    public void SetPower(float _power, float atTime)
+    public void SetPower(float power, float atTime)
     {
         // A new key at time 0 replaces a lone existing key instead of adding a second key at the
         // same time.
@@ -601,7 +601,7 @@ public class Tank : Vehicle
             tubePowerAnimationCurve.RemoveKey(0);
         }
 
-        tubePowerAnimationCurve.AddKey(new Keyframe(atTime, _power));
+        tubePowerAnimationCurve.AddKey(new Keyframe(atTime, power));
     }
     public float GetPower()
     {
@@ -614,17 +614,17 @@ public class Tank : Vehicle
     public bool TubeAngleCheack(float x)
     {
         bool can = true;
-        float _angle = angle;
+        float mappedAngle = angle;
         if (sessionPosition == SessionPosition.Left)
         {
-            _angle = -x - 180;
+            mappedAngle = -x - 180;
         }
         else
         {
-            _angle = x;
+            mappedAngle = x;
         }
-        float dis = -(_angle - 90);
-        if (!(dis > 300 || dis < 90))
+        float fromVertical = -(mappedAngle - 90);
+        if (!(fromVertical > 300 || fromVertical < 90))
         {
             can = false;
         }
@@ -675,16 +675,16 @@ public class Tank : Vehicle
         return Time.time - lastMoveTime < 0.1f ? Mathf.Sign(lastMoveSign) * 0.1f : 0;
     }
 
-    public void OnAirForceFromTank(Tank t)
+    public void OnAirForceFromTank(Tank shooter)
     {
-        if (currentShield != null && t != this)
+        if (currentShield != null && shooter != this)
         {
             currentShield.ShieldActive();
         }
     }
-    public void OnFireTank(Tank t)
+    public void OnFireTank(Tank shooter)
     {
-        if (currentShield != null && t != this)
+        if (currentShield != null && shooter != this)
         {
             currentShield.ShieldActive();
         }
