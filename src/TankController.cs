@@ -11,14 +11,14 @@ public class TankController : MonoBehaviour
     public string currentGun;
 
     [HideInInspector] public TankAi ai;
-    float lSign;
+    float lastMoveSign;
 
     float lastChangeXPos_time;
     float syncPosTimer;
     float syncAngleTimer;
     float lastChangeAngle_time;
 
-    bool onStopModeEvent = true;
+    bool onStopMoveEvent = true;
     bool onStopAngleEvent = true;
 
     [HideInInspector] public float moveSpeed = 12;
@@ -69,14 +69,14 @@ public class TankController : MonoBehaviour
             {
                 syncPosTimer += Time.deltaTime;
 
-                bool isEvetStoop = Time.time - lastChangeXPos_time > 0.2f && onStopModeEvent == false;
+                bool isStopEvent = Time.time - lastChangeXPos_time > 0.2f && onStopMoveEvent == false;
                 bool isMoveing = syncPosTimer > 1.0f && GetTank().IsMoveing();
 
-                float moveSignY = Mathf.Sign(tank.GetVelosity());
-                bool isChangeSign = moveSignY != 0 && lSign != moveSignY;
-                lSign = moveSignY;
+                float moveSign = Mathf.Sign(tank.GetVelosity());
+                bool isChangeSign = moveSign != 0 && lastMoveSign != moveSign;
+                lastMoveSign = moveSign;
 
-                if (isEvetStoop || isMoveing || isChangeSign)
+                if (isStopEvent || isMoveing || isChangeSign)
                 {
                     DataFrame df = new DataFrame();
                     df.body = "SYNC_TANK_POS";
@@ -85,8 +85,8 @@ public class TankController : MonoBehaviour
                     Match.SendFrame(df);
                 }
 
-                if (isEvetStoop)
-                { onStopModeEvent = true; }
+                if (isStopEvent)
+                { onStopMoveEvent = true; }
 
                 if (isMoveing)
                 { syncPosTimer = 0; }
@@ -103,10 +103,10 @@ public class TankController : MonoBehaviour
             {
                 syncAngleTimer += Time.deltaTime;
 
-                bool isEvetStoop = Time.time - lastChangeAngle_time > 0.2f && onStopAngleEvent == false;
-                bool isMoveing = syncAngleTimer > 0.2f && GetTank().IsMoveTubeV();
+                bool isStopEvent = Time.time - lastChangeAngle_time > 0.2f && onStopAngleEvent == false;
+                bool isTurning = syncAngleTimer > 0.2f && GetTank().IsMoveTubeV();
 
-                if (isEvetStoop || isMoveing)
+                if (isStopEvent || isTurning)
                 {
                     DataFrame df = new DataFrame();
                     df.body = "SYNC_TANK_TUBE";
@@ -117,10 +117,10 @@ public class TankController : MonoBehaviour
                     Match.SendFrame(df);
                 }
 
-                if (isEvetStoop)
+                if (isStopEvent)
                 { onStopAngleEvent = true; }
 
-                if (isMoveing)
+                if (isTurning)
                 { syncAngleTimer = 0; }
             }
             else
@@ -184,8 +184,8 @@ public class TankController : MonoBehaviour
                     GameReferee.P._network_game_data.SetValue("AIR_FORCE_UPGRADE", upgradeLevel);
                 }
 
-                AirForce af = AirForce.MakeNewAirforce(upgradeLevel, ammo);
-                af.AttactFromTank(GetTank());
+                AirForce airForce = AirForce.MakeNewAirforce(upgradeLevel, ammo);
+                airForce.AttactFromTank(GetTank());
 
                 if (IsOwnerTank())
                 {
@@ -257,19 +257,19 @@ public class TankController : MonoBehaviour
     #region networks
     public void NET_Fire(DataFrame packet)
     {
-        Vector3 tfirePosition = packet.GetVector3("Fire_Position");
-        Quaternion tfireRotation = packet.GetQuaternion("Fire_Rotation");
-        string tfireAmmoName = packet.GetString("Fire_AmmoName");
-        float tfirePower = packet.GetFloat("Fire_Power");
-        int tfireAmmoUpgrade = packet.GetInt("Fire_AmmoUpgrade");
+        Vector3 firePosition = packet.GetVector3("Fire_Position");
+        Quaternion fireRotation = packet.GetQuaternion("Fire_Rotation");
+        string fireAmmoName = packet.GetString("Fire_AmmoName");
+        float firePower = packet.GetFloat("Fire_Power");
+        int fireAmmoUpgrade = packet.GetInt("Fire_AmmoUpgrade");
 
         tank.SetForceX(packet.GetFloat("TankPos"));
 
         GameReferee.P._network_game_data = packet;
 
-        Ammo ammo = AmmoManager.GetAmmo(tfireAmmoName);
-        NET_SetGun(tfireAmmoName);
-        tank.NET_Fire(ammo, tfirePosition, tfireRotation, tfirePower, tfireAmmoUpgrade);
+        Ammo ammo = AmmoManager.GetAmmo(fireAmmoName);
+        NET_SetGun(fireAmmoName);
+        tank.NET_Fire(ammo, firePosition, fireRotation, firePower, fireAmmoUpgrade);
     }
     #endregion
 
@@ -277,17 +277,17 @@ public class TankController : MonoBehaviour
 
     public void Move(float sign)
     {
-        float moveT = Time.deltaTime * (Mathf.Clamp(sign, -1, 1) * 10);
+        float moveDelta = Time.deltaTime * (Mathf.Clamp(sign, -1, 1) * 10);
 
         tank.lastMoveTime = Time.time;
         tank.lastMoveSign = sign;
 
         if (tank.currentAreaBullet)
         {
-            moveT *= tank.currentAreaBullet.tankSpeedMul;
+            moveDelta *= tank.currentAreaBullet.tankSpeedMul;
         }
 
-        MoveTo_xPos(tank.GetXPos() - moveT);
+        MoveTo_xPos(tank.GetXPos() - moveDelta);
     }
 
     public void MoveTo_xPos(float x)
@@ -315,25 +315,25 @@ public class TankController : MonoBehaviour
             float lessObsMax = -100000;
             float greatObsMin = 100000;
 
-            foreach (var obs in GameReferee.P.obstacles)
+            foreach (var obstacle in GameReferee.P.obstacles)
             {
-                Vector2 obsaP = obs.aPoint.position;
-                if (obsaP.x < greatObsMin && obsaP.x > curX)
-                    greatObsMin = obsaP.x;
-                if (obsaP.x > lessObsMax && obsaP.x < curX)
-                    lessObsMax = obsaP.x;
+                Vector2 obstaclePoint = obstacle.aPoint.position;
+                if (obstaclePoint.x < greatObsMin && obstaclePoint.x > curX)
+                    greatObsMin = obstaclePoint.x;
+                if (obstaclePoint.x > lessObsMax && obstaclePoint.x < curX)
+                    lessObsMax = obstaclePoint.x;
 
-                obsaP = obs.bPoint.position;
-                if (obsaP.x < greatObsMin && obsaP.x > curX)
-                    greatObsMin = obsaP.x;
-                if (obsaP.x > lessObsMax && obsaP.x < curX)
-                    lessObsMax = obsaP.x;
+                obstaclePoint = obstacle.bPoint.position;
+                if (obstaclePoint.x < greatObsMin && obstaclePoint.x > curX)
+                    greatObsMin = obstaclePoint.x;
+                if (obstaclePoint.x > lessObsMax && obstaclePoint.x < curX)
+                    lessObsMax = obstaclePoint.x;
             }
 
             x = Mathf.Clamp(x, lessObsMax + tankSize, greatObsMin - tankSize);
         }
 
-        onStopModeEvent = false;
+        onStopMoveEvent = false;
         lastChangeXPos_time = Time.time;
 
         xTimePos = x;
@@ -354,11 +354,11 @@ public class TankController : MonoBehaviour
 
         while (bufferTimePos.Count > 0)
         {
-            float t = bufferTimePos[0];
+            float targetX = bufferTimePos[0];
             bufferTimePos.RemoveAt(0);
-            xTimePos = t;
+            xTimePos = targetX;
 
-            while (Mathf.Abs(tank.GetXPos() - t) > 0.01f)
+            while (Mathf.Abs(tank.GetXPos() - targetX) > 0.01f)
             {
                 yield return new WaitForFixedUpdate();
             }
