@@ -35,9 +35,7 @@ public class Ammo : UpgradableItem
         }
         get
         {
-            int x = GameNetwork.GetOnlinePrefsInteger("SuperPower_" + ammoName, 0);
-
-            return x;
+            return GameNetwork.GetOnlinePrefsInteger("SuperPower_" + ammoName, 0);
         }
     }
 
