@@ -47,10 +47,10 @@ public class Helicpter : Actor
         giftMode = Random.Range(0, gifts.Length);
         giftSpriteRenderer.sprite = gifts[giftMode].texture;
         UI_HUDLocatorManager.Make(fixPosTransform);
-        var sss = giftSpriteRenderer.transform.localScale;
+        var giftScale = giftSpriteRenderer.transform.localScale;
         // The gift sprite's x is flipped by both camera reversal and flight direction, so the two
         // flips cancel each other.
-        giftSpriteRenderer.transform.localScale = new Vector3(sss.x * (GameManager.P.reverseCam ? 1 : -1) * (rightToLeft ? -1 : 1), sss.y, sss.z);
+        giftSpriteRenderer.transform.localScale = new Vector3(giftScale.x * (GameManager.P.reverseCam ? 1 : -1) * (rightToLeft ? -1 : 1), giftScale.y, giftScale.z);
     }
 
 
@@ -75,7 +75,7 @@ public class Helicpter : Actor
     {
         // The position is read before _time advances, so the helicopter is drawn one step behind
         // the updated time.
-        var newT = GetTimePos();
+        var timePos = GetTimePos();
         _time += Time.fixedDeltaTime * (speed + syncHeliPosSpeedOffset);
         if (!isEndWay)
         {
@@ -84,14 +84,14 @@ public class Helicpter : Actor
             {
                 if (rightToLeft)
                 {
-                    if (newT > GameResourceManager.P.skyWay_1.GetLengthPatch())
+                    if (timePos > GameResourceManager.P.skyWay_1.GetLengthPatch())
                     {
                         isEndWay = true;
                     }
                 }
                 else
                 {
-                    if (newT < 0)
+                    if (timePos < 0)
                     {
                         isEndWay = true;
                     }
@@ -107,7 +107,7 @@ public class Helicpter : Actor
         {
             _root.localEulerAngles = new Vector3(0, 180, 0);
         }
-        transform.position = TimeToPos(newT);
+        transform.position = TimeToPos(timePos);
     }
     void Update()
     {
@@ -128,26 +128,26 @@ public class Helicpter : Actor
     {
         return GameResourceManager.P.skyWay_1.TimeToPos(t);
     }
-    public void BulletHit(BulletBase b)
+    public void BulletHit(BulletBase bullet)
     {
         AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action, AnalyticsManager.Event.HelicopterShot, name);
-        hitOwner = b.Owner;
+        hitOwner = bullet.Owner;
         // The explosion runs only on the first hit and not after Go(); the later hits still set
         // the flags.
         if (!endWork)
         {
-            StartCoroutine(ExplositionProcess(b));
+            StartCoroutine(ExplositionProcess(bullet));
         }
         isDestroying = true;
         endWork = true;
     }
     bool isExposition;
-    IEnumerator ExplositionProcess(BulletBase b)
+    IEnumerator ExplositionProcess(BulletBase bullet)
     {
-        UseGift(gifts[giftMode], b);
+        UseGift(gifts[giftMode], bullet);
         isExposition = true;
-        GameObject go = Instantiate(ShareResource.instance.burstDestroyParticle1, transform.position, Quaternion.identity);
-        go.transform.parent = transform;
+        GameObject burst = Instantiate(ShareResource.instance.burstDestroyParticle1, transform.position, Quaternion.identity);
+        burst.transform.parent = transform;
         // 15 flashes of 0.04 s, about 0.6 s, before the sound plays and the object is destroyed.
         for (int t = 0; t < 15; t++)
         {
@@ -183,14 +183,14 @@ public class Helicpter : Actor
                 // the same _time.
                 Random.InitState((int)(_time * 20));
                 // Each coin carries an equal share of the amount; 150 over 5 coins gives 30 each.
-                var gC = coinAmount / gift.gCoinCount;
+                var coinCost = coinAmount / gift.gCoinCount;
                 for (int i = 0; i < gift.gCoinCount; i++)
                 {
-                    var g = Instantiate(GameResourceManager.P.gCoinPerfab, transform.position, Quaternion.identity).GetComponent<GCoin>();
-                    g.cost = gC;
-                    var pp = g.GetComponent<PointPhysics>();
-                    pp.force = Vector3.up * Random.Range(20f, 25f) + Vector3.right * Random.Range(-4f, 4f);
-                    pp.bounce = Random.Range(0.5f, 0.8f);
+                    var coin = Instantiate(GameResourceManager.P.gCoinPerfab, transform.position, Quaternion.identity).GetComponent<GCoin>();
+                    coin.cost = coinCost;
+                    var coinPhysics = coin.GetComponent<PointPhysics>();
+                    coinPhysics.force = Vector3.up * Random.Range(20f, 25f) + Vector3.right * Random.Range(-4f, 4f);
+                    coinPhysics.bounce = Random.Range(0.5f, 0.8f);
                 }
             }
             else if (fromBullet.Owner != null)
@@ -204,14 +204,14 @@ public class Helicpter : Actor
         }
         else if (gift.type == HeliGiftType.Bullet)
         {
-            var bb = Instantiate(gift.perfab, firePoint.position, firePoint.rotation).GetComponent<BulletBase>();
-            if (bb != null)
+            var giftBullet = Instantiate(gift.perfab, firePoint.position, firePoint.rotation).GetComponent<BulletBase>();
+            if (giftBullet != null)
             {
-                bb.Owner = fromBullet.Owner;
-                bb.Enamy = fromBullet.Enamy;
-                bb.SetAsFromBox();
+                giftBullet.Owner = fromBullet.Owner;
+                giftBullet.Enamy = fromBullet.Enamy;
+                giftBullet.SetAsFromBox();
                 // The dropped bullet keeps the shooter's owner and enemy, fired at 0.3 power.
-                bb.SetPower(0.3f);
+                giftBullet.SetPower(0.3f);
             }
 
 
