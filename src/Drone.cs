@@ -38,7 +38,7 @@ public class Drone : MonoBehaviour
     {
         // Spawned 5 units below the tank with the root bone hidden, so it stays out of view until
         // the flight coroutine shows it.
-        var newDrone = Drone.Instantiate(ShareResource.GetDronePrefab(upgrade), fromTank.GetPosition() + Vector3.down * 5, Quaternion.identity) as Drone;
+        var newDrone = Drone.Instantiate(ShareResource.GetDronePrefab(upgrade), fromTank.GetPosition() + Vector3.down * 5, Quaternion.identity);
 
         newDrone.fromTank = fromTank;
         newDrone.enamyTank = enamyTank;
@@ -182,23 +182,23 @@ public class Drone : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }
 
-        float dP = this.ammo.properties.upgradeItems.Find(i => i.type == (UpgradableItem.Properties.Item.Type.Damage))
+        float damagePercent = this.ammo.properties.upgradeItems.Find(i => i.type == (UpgradableItem.Properties.Item.Type.Damage))
             .GetValueUpgrade(this.ammo.properties, this.upgradeLevel);
 
-        // Total damage is split evenly over the burst, e.g. dP 50 and 400 league coins gives 200
-        // total, 20 per bullet with 10 shots. Integer division drops the remainder, and
+        // Total damage is split evenly over the burst, e.g. damagePercent 50 and 400 league coins
+        // gives 200 total, 20 per bullet with 10 shots. Integer division drops the remainder, and
         // droneFireCount must not be zero.
-        int damage = (int)(dP / 100 * Match.GetLeagueCoins()) / (droneFireCount);
+        int damage = (int)(damagePercent / 100 * Match.GetLeagueCoins()) / (droneFireCount);
 
 
         for (int i = 0; i < droneFireCount; i++)
         {
-            var bullet = Instantiate(bulletPerfab, fPoint.position, Quaternion.identity);
-            var drBullet = bullet.GetComponent<DroneBullet>();
-            drBullet.targetTank = enamyTank;
-            drBullet.fromTank = this.fromTank;
+            var bulletObject = Instantiate(bulletPerfab, fPoint.position, Quaternion.identity);
+            var droneBullet = bulletObject.GetComponent<DroneBullet>();
+            droneBullet.targetTank = enamyTank;
+            droneBullet.fromTank = this.fromTank;
             // Negative, because DeltaDamage takes a signed change to health.
-            drBullet.damageCount = (int)(-damage);
+            droneBullet.damageCount = -damage;
 
             yield return Util.FIXED_WAIT(Random.Range(0.2f, 0.25f));
         }
