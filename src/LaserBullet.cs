@@ -30,10 +30,10 @@ public class LaserBullet : BulletBase
 	{
 		audioSource = GetComponent<AudioSource>();
 
-		foreach(var i in laserLine)
+		foreach(var line in laserLine)
 		{
-			i.laserBullet = this;
-			i.Refresh();
+			line.laserBullet = this;
+			line.Refresh();
 		}
 
 		startParticle.transform.position = shootingCurve.TimeToPos(0);
@@ -46,7 +46,7 @@ public class LaserBullet : BulletBase
 		StartCoroutine("particleStart");
 	}
 
-	bool flag1;
+	bool hasFired;
 	
 	/// <summary>
 	/// Steps along the curve for up to 12 seconds of flight and stops at the first ground, terrain
@@ -56,21 +56,21 @@ public class LaserBullet : BulletBase
 	{
 		for(float t = 0; t < 12; t+=dt)
 		{
-			Vector3 p = shootingCurve.TimeToPos(t);
+			Vector3 pos = shootingCurve.TimeToPos(t);
 			
 			// Ground wins if the curve is at or below the path height at that x.
-			if(GameManager.P.mainWay.TimeToPos(GameManager.P.mainWay.Pos_ToTime3D_BY_X(p.x)).y >= p.y)
+			if(GameManager.P.mainWay.TimeToPos(GameManager.P.mainWay.Pos_ToTime3D_BY_X(pos.x)).y >= pos.y)
 			{
-				hitPoint = GameManager.P.mainWay.TimeToPos(GameManager.P.mainWay.Pos_ToTime3D_BY_X(p.x));
+				hitPoint = GameManager.P.mainWay.TimeToPos(GameManager.P.mainWay.Pos_ToTime3D_BY_X(pos.x));
 				hitTime = t;
 				hitTag = "Ground";
 				break;
 			}
 
-			Vector3 v = GetVelocity();
+			Vector3 velocity = GetVelocity();
 
 			// The ray is stretched slightly so hits at the step boundary are not missed.
-			if(GameManager.P.hillAdvanceCanvas.RayCastHit(p, v * 1.01f, out hitPoint))
+			if(GameManager.P.hillAdvanceCanvas.RayCastHit(pos, velocity * 1.01f, out hitPoint))
 			{
 				hitTag = "Mount";
 				hitTime = t;
@@ -78,17 +78,17 @@ public class LaserBullet : BulletBase
 			}
 			
 			RaycastHit hit;
-			Vector2 pp1 = (Vector2)shootingCurve.TimeToPos(t);
+			Vector2 segmentStart = shootingCurve.TimeToPos(t);
 			// The next point is nudged a little past t + dt so consecutive segments overlap.
-			Vector2 pp2 = (Vector2)shootingCurve.TimeToPos(t + dt * 1.001f);
-			Vector3 pDir = (Vector3)(pp2 - pp1).normalized;
+			Vector2 segmentEnd = shootingCurve.TimeToPos(t + dt * 1.001f);
+			Vector3 segmentDir = (segmentEnd - segmentStart).normalized;
 			
-			if(Physics.Linecast(pp1, pp2, out hit))
+			if(Physics.Linecast(segmentStart, segmentEnd, out hit))
 			{
 				_hitTag = hit.transform.tag;
 				// Every object the beam crosses is told it was hit, even if the beam passes
 				// through.
-				hit.transform.SendMessage("OnHit", pDir.normalized, SendMessageOptions.DontRequireReceiver);
+				hit.transform.SendMessage("OnHit", segmentDir.normalized, SendMessageOptions.DontRequireReceiver);
 
 				// Only these tags, or an active helicopter, stop the beam.
 				if(	hit.transform.CompareTag("SmallBank") ||
@@ -130,9 +130,9 @@ public class LaserBullet : BulletBase
 		
 		
 		// The beam fires once, 1.1 seconds after start, after the charge-up effects.
-		if(!flag1 && customTimer > 1.1f)
+		if(!hasFired && customTimer > 1.1f)
 		{
-			flag1 = true;
+			hasFired = true;
 			Simulate(0.01f);
 			_hitTag = hitTag; _hitTransfrom = hitTransform;
 			// Damage is applied at the end point before the closing effects play.
