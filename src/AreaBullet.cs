@@ -59,8 +59,8 @@ public class AreaBullet : UpgradableItem {
         while (true) {
             t = Mathf.Min(1, t + Time.deltaTime);
             // The scale starts from the current shrink ratio and fades to zero over one second.
-            float s = Mathf.InverseLerp(0, size, finalSize);
-            visualRoot.localScale = new Vector3(s, s, s) * Mathf.Clamp01(1 - t);
+            float scale = Mathf.InverseLerp(0, size, finalSize);
+            visualRoot.localScale = new Vector3(scale, scale, scale) * Mathf.Clamp01(1 - t);
             yield return true;
             if (t >= 1) {
                 break;
@@ -78,19 +78,19 @@ public class AreaBullet : UpgradableItem {
 
 
 
-        var itemMainSize = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Speed);
-        if (itemMainSize != null) {
-            speed_p = properties.GetValueUpgrade(itemMainSize, upgrade);
+        var speedItem = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Speed);
+        if (speedItem != null) {
+            speed_p = properties.GetValueUpgrade(speedItem, upgrade);
         }
 
-        var itemMainDamge = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Damage);
-        if (itemMainDamge != null) {
-            damage_p = properties.GetValueUpgrade(itemMainDamge, upgrade);
+        var damageItem = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Damage);
+        if (damageItem != null) {
+            damage_p = properties.GetValueUpgrade(damageItem, upgrade);
         }
 
-        var itemMainRadius = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.AreaDamage);
-        if (itemMainRadius != null) {
-            size = properties.GetValueUpgrade(itemMainRadius, upgrade);
+        var areaItem = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.AreaDamage);
+        if (areaItem != null) {
+            size = properties.GetValueUpgrade(areaItem, upgrade);
         }
 
     }
@@ -106,23 +106,23 @@ public class AreaBullet : UpgradableItem {
     }
 
     public void ProcessWithTank(Tank tank) {
-        float xPos = tank.transform.position.x - transform.position.x;
+        float xOffset = tank.transform.position.x - transform.position.x;
         // The distance is an x-axis gap between the edges; a negative value means the tank's
         // circle overlaps the area.
-        float distance = Mathf.Abs(xPos) - tank.circleSize - finalSize;
+        float distance = Mathf.Abs(xOffset) - tank.circleSize - finalSize;
 
         // Each step of overlap removes shrinkSizeValue from the area, and the area shifts away
         // from the tank by the same amount.
         if (shrinkable && shrinkSizeValue > 0 && distance < 0 && finalSize > 0) {
-            float fromsz = finalSize;
+            float sizeBefore = finalSize;
             finalSize = Mathf.Max(0, finalSize - shrinkSizeValue);
             // A size at or below minSizeValue falls straight to zero, so a stub too small to
             // matter is never left behind.
             if (finalSize <= minSizeValue) {
                 finalSize = 0;
             }
-            float diff = fromsz - finalSize;
-            if (xPos > 0) {
+            float diff = sizeBefore - finalSize;
+            if (xOffset > 0) {
                 transform.position = transform.position + Vector3.left * shrinkSizeValue;
             } else {
                 transform.position = transform.position + Vector3.right * shrinkSizeValue;
@@ -158,8 +158,8 @@ public class AreaBullet : UpgradableItem {
 
     void RefreshSize() {
         if (visualRoot) {
-            float s = Mathf.InverseLerp(0, size, finalSize);
-            visualRoot.localScale = new Vector3(s, s, s);
+            float scale = Mathf.InverseLerp(0, size, finalSize);
+            visualRoot.localScale = new Vector3(scale, scale, scale);
             visualRoot.rotation = Quaternion.Euler(0, GameManager.P.reverseCam ? 180 : 0, 0);
         }
     }
