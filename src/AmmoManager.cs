@@ -107,11 +107,11 @@ public class AmmoManager : SingletonScriptableObject<AmmoManager>
 	/// Falls back to Base when the name is unknown, so an unknown name cannot be told apart from a
 	/// real Base bullet.
 	/// </summary>
-	public static AmmoLevel BulletNameToAmmoLevel(string str)
+	public static AmmoLevel BulletNameToAmmoLevel(string bulletName)
 	{
 		foreach (Ammo item in SingletonScriptableObject<AmmoManager>.Instance.AllAmmo)
 		{
-			if (str.Equals(item.ammoName))
+			if (bulletName.Equals(item.ammoName))
 			{
 				return item.ammoLevel;
 			}
@@ -137,8 +137,7 @@ public class AmmoManager : SingletonScriptableObject<AmmoManager>
 	/// </summary>
 	public static List<Ammo> GetArmorItems(int armor)
 	{
-		List<Ammo> source = new List<Ammo>();
-		source = SingletonScriptableObject<AmmoManager>.Instance.AllAmmo.FindAll((Ammo x) => !x.isUnlock() && x.unlockArmor <= armor);
+		List<Ammo> source = SingletonScriptableObject<AmmoManager>.Instance.AllAmmo.FindAll((Ammo x) => !x.isUnlock() && x.unlockArmor <= armor);
 		source.Sort((Ammo x, Ammo y) => x.unlockArmor.CompareTo(y.unlockArmor));
 		return source;
 	}
@@ -148,8 +147,7 @@ public class AmmoManager : SingletonScriptableObject<AmmoManager>
 	/// </summary>
 	public static Ammo GetNextArmorItem()
 	{
-		List<Ammo> source = new List<Ammo>();
-		source = SingletonScriptableObject<AmmoManager>.Instance.AllAmmo.FindAll((Ammo x) => x.isUnlock() == false);
+		List<Ammo> source = SingletonScriptableObject<AmmoManager>.Instance.AllAmmo.FindAll((Ammo x) => x.isUnlock() == false);
 		source.Sort((Ammo x, Ammo y) => x.unlockArmor.CompareTo(y.unlockArmor));
 		if (source.Count > 0)
 		{
