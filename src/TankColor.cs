@@ -23,7 +23,7 @@ public class TankColor : MonoBehaviour
     [Range(0,1)]
     public float Dark;
 
-    private float lastH = -1000;
+    private float lastColorSum = -1000;
 
     private void Start()
     {
@@ -40,19 +40,19 @@ public class TankColor : MonoBehaviour
 
     private void Update()
     {
-        float hSum = Mathf.Pow(Hue, 1.1f) +
+        float colorSum = Mathf.Pow(Hue, 1.1f) +
                      Mathf.Pow(Hue2, 1.2f) +
                      Mathf.Pow(ColorWeight, 1.3f) +
                      Mathf.Pow(Dark, 1.4f);
 
-        if (lastH != hSum)
+        if (lastColorSum != colorSum)
         {
             color = new Color(Hue, ColorWeight, 1 - Dark, Hue2);
 
-            foreach (var r in renderers)
+            foreach (var spriteRenderer in renderers)
             {
-                if (r != null)
-                    r.color = color;
+                if (spriteRenderer != null)
+                    spriteRenderer.color = color;
             }
 
             if (beltRenderers1 != null)
@@ -76,7 +76,7 @@ public class TankColor : MonoBehaviour
             }
         }
 
-        lastH = hSum;
+        lastColorSum = colorSum;
     }
 
 
