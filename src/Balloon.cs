@@ -59,12 +59,12 @@ public class Balloon : MonoBehaviour {
 
     void Update() {
 		if(redBoundRenderer) {
-			Color c = redBoundRenderer.color;
+			Color color = redBoundRenderer.color;
 			// The red outline fades at 2 alpha per second toward 0.8 or 0. The renderer is off
 			// once it is fully clear.
-			c.a = Mathf.MoveTowards(c.a , redBound ? 0.8f : 0f , Time.deltaTime * 2f);
-			redBoundRenderer.color = c;
-            redBoundRenderer.enabled = c.a > 0f;
+			color.a = Mathf.MoveTowards(color.a , redBound ? 0.8f : 0f , Time.deltaTime * 2f);
+			redBoundRenderer.color = color;
+            redBoundRenderer.enabled = color.a > 0f;
 		}
     }
 
@@ -94,21 +94,21 @@ public class Balloon : MonoBehaviour {
 		AudioManager.PlayAudioFx(enterAudioClip , 0.4f , 1f , true , 0.4f);
         isMoveing= true;
 
-        Vector3 s = targetPoint;
-        s += Vector3.up * 20f;
+        Vector3 from = targetPoint;
+        from += Vector3.up * 20f;
 
-        transform.position = s;
+        transform.position = from;
 
-        Vector3 f = targetPoint;
+        Vector3 to = targetPoint;
 
         float time = 0;
         while(time < 1f) {
             time += Time.fixedDeltaTime;
-            transform.position = Vector3.LerpUnclamped(s, f, time);
+            transform.position = Vector3.LerpUnclamped(from, to, time);
             yield return new WaitForFixedUpdate();
         }
         // Snaps to the exact target, since the last step can overshoot time 1.
-        transform.position = f;
+        transform.position = to;
 
         isMoveing =false;
         yield return new WaitForFixedUpdate();
@@ -118,17 +118,17 @@ public class Balloon : MonoBehaviour {
     IEnumerator _Hide() {
         isMoveing = true;
 
-        Vector3 s = targetPoint;
+        Vector3 from = targetPoint;
 
-        transform.position = s;
+        transform.position = from;
 
-        Vector3 f = targetPoint;
-        f += Vector3.up * 20f;
+        Vector3 to = targetPoint;
+        to += Vector3.up * 20f;
 
         float time = 0;
         while(time < 1f) {
             time += Time.fixedDeltaTime;
-            transform.position = Vector3.LerpUnclamped(s, f, time);
+            transform.position = Vector3.LerpUnclamped(from, to, time);
             yield return new WaitForFixedUpdate();
         }
         isMoveing = false;
@@ -137,7 +137,7 @@ public class Balloon : MonoBehaviour {
         Destroy(gameObject);
     }
 
-	public void BulletHit(BulletBase b) {
+	public void BulletHit(BulletBase bullet) {
 		AnalyticsManager.DesignEvent(AnalyticsManager.Event.Action , AnalyticsManager.Event.BalloonShot , name);
 		AudioManager.PlayAudioFx(expositionAudioClip , 0.6f , 1f , true , 0.4f);
 		// The particle spawns at the visible position, not the logical one.
