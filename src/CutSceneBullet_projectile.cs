@@ -8,7 +8,7 @@ public class CutSceneBullet_projectile : UpgradableItem
 	public Transform target_b;
 	Vector3 moveDir;
 	Vector3 target;
-	Vector3 lPoint;
+	Vector3 lastPoint;
 	public Tank Owner;
 
 	public SpriteRenderer headRenderer;
@@ -30,18 +30,18 @@ public class CutSceneBullet_projectile : UpgradableItem
 		target = Vector3.Lerp(target_a.position, target_b.position, UnityEngine.Random.Range(0, 1f));
 		transform.LookAt(target);
 		moveDir = (target - transform.position).normalized;
-		lPoint = transform.position;
+		lastPoint = transform.position;
 	}
 
 	public override void SetUpgrade(int upgrade)
 	{
 		base.SetUpgrade(upgrade);
 
-        var item = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Damage);
+        var damageItem = properties.upgradeItems.Find(i => i.type == UpgradableItem.Properties.Item.Type.Damage);
 
-        if (item != null)
+        if (damageItem != null)
 		{
-			damage_p = properties.GetValueUpgrade(item, upgrade);
+			damage_p = properties.GetValueUpgrade(damageItem, upgrade);
 		}
 	}
 	
@@ -56,7 +56,7 @@ public class CutSceneBullet_projectile : UpgradableItem
 		bool exposition = false;
 		
 		// Only tanks and shields stop the shot; other physics hits are ignored.
-		if(Physics.Linecast(lPoint, pos, out hit))
+		if(Physics.Linecast(lastPoint, pos, out hit))
 		{
 			var tag = hit.transform.tag;
 
@@ -83,7 +83,7 @@ public class CutSceneBullet_projectile : UpgradableItem
 		}
 
 
-        lPoint = pos;
+        lastPoint = pos;
     }
 
 	public float CostCoins()
@@ -104,8 +104,8 @@ public class CutSceneBullet_projectile : UpgradableItem
 
 		if(expositionParticlePerfab != null)
 		{
-			GameObject go = Instantiate(expositionParticlePerfab, point, Quaternion.identity);
-			Destroy(go, 3);
+			GameObject particle = Instantiate(expositionParticlePerfab, point, Quaternion.identity);
+			Destroy(particle, 3);
 		}
 
         AudioManager.PlayAudioFx(expositionAudioFx, 0.4f, UnityEngine.Random.Range(.95f, 1.05f), true);
