@@ -35,8 +35,8 @@ public class AirForce : MonoBehaviour {
                 timer > 0.2f
             ) {
                 if (bulletGraphic != null) { bulletGraphic.enabled = false; }
-                var obj = Instantiate(airPlanBullet, firePoint.position, firePoint.rotation);
-                var airForceBullet = obj.GetComponent<AirForceBullet>();
+                var bulletObject = Instantiate(airPlanBullet, firePoint.position, firePoint.rotation);
+                var airForceBullet = bulletObject.GetComponent<AirForceBullet>();
                 airForceBullet.fromTank = fromTank;
 
 
@@ -92,11 +92,11 @@ public class AirForce : MonoBehaviour {
     /// The same upgrade picks the prefab and sets the bullet's upgrade level.
     /// </summary>
     public static AirForce MakeNewAirforce(int upgrade, Ammo ammo) {
-        var obj = Instantiate(ShareResource.GetAirForcePrefab(upgrade));
-        obj.transform.position = Vector3.zero;
-        obj.upgrade = upgrade;
-        obj.SetAmmo(ammo, upgrade);
-        return obj;
+        var airForce = Instantiate(ShareResource.GetAirForcePrefab(upgrade));
+        airForce.transform.position = Vector3.zero;
+        airForce.upgrade = upgrade;
+        airForce.SetAmmo(ammo, upgrade);
+        return airForce;
     }
 
     /// <summary>
