@@ -14,51 +14,51 @@ public class KhosheiBullet : BulletBase
         if(childPerfab != null)
         {
             // The gift mode is copied into the prefab's bullets before any split happens.
-            foreach(var i in childPerfab.GetComponentsInChildren<BulletBase>())
+            foreach(var child in childPerfab.GetComponentsInChildren<BulletBase>())
             {
-                i.heliGiftMode = heliGiftMode;
+                child.heliGiftMode = heliGiftMode;
             }
         }
     }
 
 	public override void BulletUpdate (float time)
 	{
-		Vector3 dir = shootingCurve.TimeToPos(time);
+		Vector3 pos = shootingCurve.TimeToPos(time);
 		// The split happens when height starts to fall, i.e. at the top of the arc; lastY starts
 		// very low so the first frame never splits.
-		if(dir.y - lastY < 0 && childPerfab != null)
+		if(pos.y - lastY < 0 && childPerfab != null)
 		{
 
-			GameObject go = Instantiate(childPerfab, transform.position, transform.rotation);
+			GameObject holder = Instantiate(childPerfab, transform.position, transform.rotation);
 
-			float firstAngle = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Angle).GetValueUpgrade(properties, upgrade);
+			float spreadAngle = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Angle).GetValueUpgrade(properties, upgrade);
 			
 			// Children are spread evenly across the upgraded angle, centred on the flight line,
 			// e.g. 30 degrees with 3 children gives -15, 0, 15.
-			float curAngle = -firstAngle/2;
-			float dAngle = firstAngle/(childCount - 1);
+			float curAngle = -spreadAngle/2;
+			float angleStep = spreadAngle/(childCount - 1);
 			
-			bool side;
+			bool facesRight;
 			float inheritance = 0.8f;
 
             if (Vector3.Dot(transform.right, Vector3.right) > 0)
             {
-                side = true;
+                facesRight = true;
             }
 			else
             {
-                side = false;
+                facesRight = false;
             }
 
 
 		
 			int i = 1;
 
-            foreach(BulletBase b in go.GetComponentsInChildren<BulletBase>())
+            foreach(BulletBase child in holder.GetComponentsInChildren<BulletBase>())
 			{
 				// Speed inheritance runs from 0.5 to 0.8 across the fan, reversed when the bullet
 				// flies left.
-				if(side)
+				if(facesRight)
                 {
 					inheritance = Mathf.Lerp(0.5f, 0.8f, (float)i / childCount);
                 }
@@ -69,24 +69,24 @@ public class KhosheiBullet : BulletBase
 			
 				// Each child is detached before its holder object is destroyed, then takes this
 				// bullet's curve, time, upgrade and owner.
-				b.transform.parent = null;
-				b.transform.SetPositionAndRotation(transform.position, transform.rotation);
-				b.transform.RotateAround(dir, Vector3.forward, curAngle);
+				child.transform.parent = null;
+				child.transform.SetPositionAndRotation(transform.position, transform.rotation);
+				child.transform.RotateAround(pos, Vector3.forward, curAngle);
 				
-				b.shootingCurve.speed = shootingCurve.speed;
-				b.shootingCurve.offset = shootingCurve.offset;
+				child.shootingCurve.speed = shootingCurve.speed;
+				child.shootingCurve.offset = shootingCurve.offset;
 
-                b.inheritanceSpeed = inheritance;
-				b.SetTime(time);
-				b.SetUpgrade(upgrade);
-				b.Owner = Owner;
-                b.heliGiftMode = heliGiftMode;
+                child.inheritanceSpeed = inheritance;
+				child.SetTime(time);
+				child.SetUpgrade(upgrade);
+				child.Owner = Owner;
+                child.heliGiftMode = heliGiftMode;
 
-				curAngle += dAngle;
+				curAngle += angleStep;
 				i++;
 			}
 			
-			Destroy(go);
+			Destroy(holder);
 
 			// This bullet ends once it has split.
 			CustomDestroy();
@@ -99,7 +99,7 @@ public class KhosheiBullet : BulletBase
             physicsTransform.rotation = Quaternion.Euler(angles.z, angles.y - 90, -angles.x);
         }
 
-		lastY = dir.y;
+		lastY = pos.y;
 	}
     
     private void Update()
