@@ -39,9 +39,9 @@ public class WheelBullet : BulletBase
 		if(viewTransform != null && Enamy != null)
 		{
 			// The wheel rolls along the path toward the enemy's side.
-			bool side = viewTransform.position.x > Enamy.transform.position.x;
+			bool enemyOnLeft = viewTransform.position.x > Enamy.transform.position.x;
 	
-			if(side)
+			if(enemyOnLeft)
             {
 				timeWay = wheelBullet_wayTime  - timerC * 10;
             }
@@ -52,29 +52,29 @@ public class WheelBullet : BulletBase
 		
 			groundHitPoint = GameManager.P.mainWay.TimeToPos(timeWay);
 			
-			Vector3 bw = new Vector3(groundHitPoint.x, groundHitPoint.y, groundHitPoint.z);
+			Vector3 wheelPos = new Vector3(groundHitPoint.x, groundHitPoint.y, groundHitPoint.z);
 
 			mountHitPoint = GameManager.P.mountColliderWay.NearestXPoint3D(groundHitPoint.x);
 	
 			// The wheel rests on the higher of the ground path, the mountain and any collider
 			// found by a vertical ray 12 units each way.
-			bw.y = Mathf.Max(bw.y, mountHitPoint.y);
+			wheelPos.y = Mathf.Max(wheelPos.y, mountHitPoint.y);
 	
 			RaycastHit hit;
 			
 	
-			if(Physics.Linecast(bw + Vector3.up * 12, bw + Vector3.down * 12, out hit))
+			if(Physics.Linecast(wheelPos + Vector3.up * 12, wheelPos + Vector3.down * 12, out hit))
 			{
-				bw.y = Mathf.Max(bw.y, hit.point.y);
+				wheelPos.y = Mathf.Max(wheelPos.y, hit.point.y);
 			}
 			
 			// Lifts the centre by the radius so the rim touches the surface.
-			bw.y += radius;
+			wheelPos.y += radius;
 
-			fixPos = Vector3.Lerp(fixPos, bw, Time.fixedDeltaTime * 7);
+			fixPos = Vector3.Lerp(fixPos, wheelPos, Time.fixedDeltaTime * 7);
 
             physicsTransform.position = fixPos;
-			physicsTransform.rotation = Quaternion.Euler(0, side? 0 : 180, 0);
+			physicsTransform.rotation = Quaternion.Euler(0, enemyOnLeft? 0 : 180, 0);
 	
 			// Explodes when within 1.5 units of the enemy in x or after the delay.
 			if(Mathf.Abs(viewTransform.position.x - Enamy.transform.position.x) < 1.5f || time > delayExplosition)
