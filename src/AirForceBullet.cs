@@ -15,32 +15,32 @@ public class AirForceBullet : BulletBase {
 
         // The missile starts at 10 units/s and gains 20 units/s each second, so it is at 30 after
         // one second.
-        speed12 = 10;
+        missileSpeed = 10;
     }
 
     void Update() {
     }
 
-    float speed12;
+    float missileSpeed;
     public override void BulletUpdate(float time) {
         float distance = Vector3.Distance(transform.position, targetTank.transform.position);
         Vector2 dir = targetTank.transform.position - transform.position;
 
-        Vector3 lpos = transform.position;
+        Vector3 currentPos = transform.position;
         // The step follows transform.right, and z is kept at 0 so the missile stays on the play
         // plane.
-        Vector3 cpos = transform.position + transform.right * speed12 * Time.fixedDeltaTime;
-        cpos.z = 0;
+        Vector3 nextPos = transform.position + transform.right * missileSpeed * Time.fixedDeltaTime;
+        nextPos.z = 0;
         RaycastHit hit;
         // A linecast over the next step sets off the missile early if it hits a shield.
-        if (Physics.Linecast(lpos, cpos, out hit)) {
+        if (Physics.Linecast(currentPos, nextPos, out hit)) {
             if (hit.transform.CompareTag("Shield")) {
                 OnExposition();
                 return;
             }
         }
-        transform.position = cpos;
-        speed12 += Time.fixedDeltaTime * 20;
+        transform.position = nextPos;
+        missileSpeed += Time.fixedDeltaTime * 20;
 
         // The missile's heading springs toward the direction of the target and does not snap to
         // it.
@@ -66,12 +66,12 @@ public class AirForceBullet : BulletBase {
 
 
 
-        var item = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Damage);
-        float dmg = item.GetValueUpgrade(properties, upgrade);
+        var damageItem = properties.upgradeItems.Find(x => x.type == UpgradableItem.Properties.Item.Type.Damage);
+        float damagePercent = damageItem.GetValueUpgrade(properties, upgrade);
 
         // Damage is a percentage of the league coins; for example, 25 with 1000 league coins gives
         // a cost of 250.
-        int cost = (int)((dmg / 100) * Match.GetLeagueCoins());
+        int cost = (int)((damagePercent / 100) * Match.GetLeagueCoins());
 
         // A shielded target takes no damage and no shake.
         if (!targetTank.IsActiveShield()) {
