@@ -23,10 +23,10 @@ public class TankShield : MonoBehaviour
         }
     }
 
-    int c = 0;
+    int updateCount = 0;
     private void Update()
     {
-        if (c == 2)
+        if (updateCount == 2)
         {
             if (root)
             {
@@ -35,7 +35,7 @@ public class TankShield : MonoBehaviour
         }
         else
         {
-            c++;
+            updateCount++;
         }
     }
 
