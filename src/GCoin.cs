@@ -14,9 +14,9 @@ public class GCoin : MonoBehaviour {
     public int coinId;
     public float cost;
 	void Awake(){
-		var anim = GetComponent<Animator> ();
+		var animator = GetComponent<Animator> ();
 		// A random seed desynchronises the animations of neighbouring coins.
-		anim.SetFloat ("seed", Random.Range (0f, 4));
+		animator.SetFloat ("seed", Random.Range (0f, 4));
         pointPhysics = GetComponent<PointPhysics>();
         pointPhysics.onHitAction = OnHit;
         GameReferee.P.RegisterGCoin(this);
@@ -33,12 +33,12 @@ public class GCoin : MonoBehaviour {
         transform.LookAt(GameCamera.P.transform.position);
 	}
 
-    void OnHit(Vector3 v)
+    void OnHit(Vector3 velocity)
     {
         // Impacts slower than 0.3 are silent; volume scales at 0.01 per unit and is capped at 0.3.
-        if (v.magnitude > 0.3f)
+        if (velocity.magnitude > 0.3f)
         {
-            AudioManager.PlayFxClip("coinDrop", Mathf.Clamp(v.magnitude * 0.01f, 0, 0.3f));
+            AudioManager.PlayFxClip("coinDrop", Mathf.Clamp(velocity.magnitude * 0.01f, 0, 0.3f));
         }
     }
    
