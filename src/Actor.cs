@@ -36,17 +36,18 @@ public class Actor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Negative i is damage and positive i is healing; zero returns at once with no messages sent.
+    /// Negative delta is damage and positive delta is healing; zero returns at once with no
+    /// messages sent.
     /// </summary>
-    public void DeltaDamage(float i, bool showInUI = true) {
-        if(i == 0) { return; }
-        health += i;
-        if (i < 0) {
-            SendMessage("OnDamaged", i / Match.GetMatchCoins(), SendMessageOptions.DontRequireReceiver);
+    public void DeltaDamage(float delta, bool showInUI = true) {
+        if(delta == 0) { return; }
+        health += delta;
+        if (delta < 0) {
+            SendMessage("OnDamaged", delta / Match.GetMatchCoins(), SendMessageOptions.DontRequireReceiver);
         }
 
-        if (i < 0 && showInUI) {
-            UI_DamageNumberManager.Make(transform, (int)i);
+        if (delta < 0 && showInUI) {
+            UI_DamageNumberManager.Make(transform, (int)delta);
         }
 
         // Death fires on the first drop below zero only; isDeath blocks a second OnDeath, and
