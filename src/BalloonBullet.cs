@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class BalloonBullet : BulletBase {
     public List<Balloon> balloons_perfab;
-    Vector3 lPos;
+    Vector3 lastPos;
     bool isMakeBullet = false;
     public override void BulletAwake() {
         base.BulletAwake();
@@ -13,7 +13,7 @@ public class BalloonBullet : BulletBase {
     public override void BulletStart() {
         base.BulletStart();
 
-        lPos = shootingCurve.TimeToPos(0);
+        lastPos = shootingCurve.TimeToPos(0);
     }
 
     public override void BulletUpdate(float time) {
@@ -26,12 +26,12 @@ public class BalloonBullet : BulletBase {
 
         // One balloon is spawned, 0.3 into the flight, and isMakeBullet keeps it to one.
         if(!isMakeBullet && time > 0.3f) {
-            var go = Instantiate(balloons_perfab[0], pos, Quaternion.identity);
-            go.targetPoint = pos;
+            var balloon = Instantiate(balloons_perfab[0], pos, Quaternion.identity);
+            balloon.targetPoint = pos;
             isMakeBullet = true;
         }
 
-        lPos = pos;
+        lastPos = pos;
     }
 
     private void Update() {
