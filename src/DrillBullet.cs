@@ -35,13 +35,13 @@ public class DrillBullet : BulletBase
 
             if(drillingParticle != null)
             {
-                var em = drillingParticle.emission;
+                var emission = drillingParticle.emission;
                 // Particles only emit while drilling, and take the terrain colour at the bullet
                 // position, brightened by 1.3.
-                em.enabled = IsDrilling();
+                emission.enabled = IsDrilling();
 
-                var mm = drillingParticle.main;
-                mm.startColor = (Color)GameManager.P.hillAdvanceCanvas.WorldPointToColor(viewTransform.position) * 1.3f;
+                var main = drillingParticle.main;
+                main.startColor = GameManager.P.hillAdvanceCanvas.WorldPointToColor(viewTransform.position) * 1.3f;
             }
 
             if(drillingAudioSource)
@@ -71,8 +71,8 @@ public class DrillBullet : BulletBase
 			// The particle is unparented so it outlives the bullet; emission stops and it is
 			// destroyed after 3 seconds.
 			drillingParticle.gameObject.transform.parent = null;
-			var em = drillingParticle.emission;
-			em.enabled = false;
+			var emission = drillingParticle.emission;
+			emission.enabled = false;
 			Destroy(drillingParticle.gameObject, 3);
 		}
 	}
