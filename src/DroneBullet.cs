@@ -31,21 +31,21 @@ public class DroneBullet : MonoBehaviour
                 Vector3.up * 2;
 
 
-            Vector3 p = transform.position;
-            Vector3 lastPos = p;
-            p = Vector3.MoveTowards(p, targetPos, speed * Time.deltaTime);
+            Vector3 nextPos = transform.position;
+            Vector3 lastPos = nextPos;
+            nextPos = Vector3.MoveTowards(nextPos, targetPos, speed * Time.deltaTime);
 
             RaycastHit hit;
             // Linecast between the old and new position, so a fast step cannot pass through a
             // shield; only a Shield tag stops the bullet.
-            if (Physics.Linecast(lastPos, p, out hit))
+            if (Physics.Linecast(lastPos, nextPos, out hit))
             {
                 if (hit.transform.CompareTag("Shield"))
                     Destroy(gameObject);
             }
 
        
-            transform.position = p;
+            transform.position = nextPos;
             transform.right = (targetPos - transform.position).normalized;
 
             // A 0.2 unit threshold counts as a hit, since MoveTowards reaches the jittered target
