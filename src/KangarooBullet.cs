@@ -10,7 +10,7 @@ public class KangarooBullet : BulletBase
 	public int jumpCount;
 
 	float angle;
-	bool flag;
+	bool angleSet;
 	public override void BulletUpdate (float time)
 	{
         if (viewTransform != null)
@@ -20,10 +20,10 @@ public class KangarooBullet : BulletBase
 
             // The first frame snaps to the flight angle; after that it turns at most 600 degrees
             // per second.
-            if (!flag)
+            if (!angleSet)
             {
                 angle = Mathf.Atan2(-dir.x, dir.y) * Mathf.Rad2Deg + 90;
-                flag = true;
+                angleSet = true;
             }
             else
             {
@@ -50,29 +50,29 @@ public class KangarooBullet : BulletBase
 		if(childPerfab && jumpCount > 0)
 		{
 			// The child is lifted slightly so it does not hit the same surface at once.
-			GameObject go = Instantiate(childPerfab, hitPoint + Vector3.up * 0.07f, Quaternion.identity) as GameObject;
+			GameObject child = Instantiate(childPerfab, hitPoint + Vector3.up * 0.07f, Quaternion.identity);
 	
 			// The velocity is mirrored off the ground and pushed upward so the bounce always
 			// climbs.
-			Vector3 dir = (Vector3.Reflect(velocity, Vector3.up) + Vector3.up * 0.9f).normalized;
+			Vector3 bounceDir = (Vector3.Reflect(velocity, Vector3.up) + Vector3.up * 0.9f).normalized;
 
-			go.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg);
+			child.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(bounceDir.y, bounceDir.x) * Mathf.Rad2Deg);
 			
-			BulletBase bb = go.GetComponent<BulletBase>();
-			bb.maxBulletHeight = maxBulletHeight;
+			BulletBase childBullet = child.GetComponent<BulletBase>();
+			childBullet.maxBulletHeight = maxBulletHeight;
 
-			KangarooBullet bullet = go.GetComponent<KangarooBullet>();
+			KangarooBullet childKangaroo = child.GetComponent<KangarooBullet>();
 			
-			bullet.jumpCount = jumpCount - 1;
+			childKangaroo.jumpCount = jumpCount - 1;
 			// Damage drops to 60% and shake to 70% per bounce; children do not count toward the
 			// bank.
-			bullet.jumpPower = 0.1f + (jumpPower * velocity.magnitude) * 0.8f;
-			bullet.damage_p = damage_p * 0.6f;
-			bullet.expositionShake = expositionShake * 0.7f;
+			childKangaroo.jumpPower = 0.1f + (jumpPower * velocity.magnitude) * 0.8f;
+			childKangaroo.damage_p = damage_p * 0.6f;
+			childKangaroo.expositionShake = expositionShake * 0.7f;
 			
-			bb.SetPower(bullet.jumpPower);
-			bb.isChild = true;
-			bullet.isAddToBank = false;
+			childBullet.SetPower(childKangaroo.jumpPower);
+			childBullet.isChild = true;
+			childKangaroo.isAddToBank = false;
     	}
 	}
 
