@@ -23,33 +23,33 @@ public class SequenceBullet : BulletBase
 
     public override void BulletStart()
     {
-        foreach (sequence_bullet_class i in sequence_bullets)
+        foreach (sequence_bullet_class entry in sequence_bullets)
         {
             // All entries are re-armed on start so each fires exactly once.
-            i.e = true;
+            entry.e = true;
         }
     }
 
     public override void BulletUpdate(float time)
     {
-        foreach (sequence_bullet_class i in sequence_bullets)
+        foreach (sequence_bullet_class entry in sequence_bullets)
         {
-            if (i.e)
+            if (entry.e)
             {
-                if (i.fireTime <= GetTime())
+                if (entry.fireTime <= GetTime())
                 {
-                    i.e = false;
+                    entry.e = false;
 
-                    GameObject go = Instantiate(i.child_perfab, transform.position, transform.rotation);
-                    go.transform.Rotate(0, 0, i.angleOffset, Space.Self);
+                    GameObject child = Instantiate(entry.child_perfab, transform.position, transform.rotation);
+                    child.transform.Rotate(0, 0, entry.angleOffset, Space.Self);
 
-                    BulletBase bullet = go.GetComponent<BulletBase>();
+                    BulletBase bullet = child.GetComponent<BulletBase>();
                     bullet.maxBulletHeight = maxBulletHeight;
                     bullet.Owner = Owner;
                     bullet.damage_p = damage_p;
-                    bullet.myCostWeight = i.costWeight;
+                    bullet.myCostWeight = entry.costWeight;
                     // The child's speed is this entry's fraction of the parent's speed.
-                    bullet.SetRndSeed(i.speed * GetSpeed());
+                    bullet.SetRndSeed(entry.speed * GetSpeed());
                     bullet.SetUpgrade(upgrade);
                     bullet.SetPower(GetPower());
                     bullet.SetBulletOffset(Owner.controller.ai.shootingSim.offset);
