@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SimpleBullet : BulletBase 
 {
-	bool flag;
+	bool firstStepDone;
 	float angle;
 	float viewTime;
 	bool firstAngleFlag;
@@ -22,10 +22,10 @@ public class SimpleBullet : BulletBase
 			Vector3 dir = shootingCurve.TimeToDir(time);
 			float newAngle;
 			
-			if(!flag)
+			if(!firstStepDone)
             {
                 newAngle = Mathf.Atan2(-dir.x, dir.y) * Mathf.Rad2Deg + 90;
-				flag = true;
+				firstStepDone = true;
             }
 			else
             {
@@ -48,10 +48,10 @@ public class SimpleBullet : BulletBase
             Vector3 dir = shootingCurve.TimeToDir(viewTime);
             float newAngle;
 
-            if (!flag)
+            if (!firstStepDone)
             {
                 newAngle = Mathf.Atan2(-dir.x, dir.y) * Mathf.Rad2Deg + 90;
-                flag = true;
+                firstStepDone = true;
             }
             else
             {
