@@ -31,9 +31,9 @@ public class SpawnPoint : MonoBehaviour
                 // Reseeds the global random generator from a new object's hash, which affects
                 // every other caller of Random.
                 Random.InitState(new System.Object().GetHashCode());
-                var g = Instantiate(sourcePerfab, transform.position + Vector3.up * Random.Range(-randomYRage, randomYRage), transform.rotation);
-                g.SetActive(true);
-                list.Add(g);
+                var copy = Instantiate(sourcePerfab, transform.position + Vector3.up * Random.Range(-randomYRage, randomYRage), transform.rotation);
+                copy.SetActive(true);
+                list.Add(copy);
             }
         }
 
