@@ -17,19 +17,19 @@ public class TankData
     /// <summary>
     /// Values are parsed through text, so quoted numbers also work; isUnlock is always false here.
     /// </summary>
-    public TankData(JObject jO)
+    public TankData(JObject json)
     {
-        this.id = int.Parse(jO["id"].ToString());
-        this.theme = int.Parse(jO["theme"].ToString());
-        this.upgrade = int.Parse(jO["upgrade"].ToString());
+        this.id = int.Parse(json["id"].ToString());
+        this.theme = int.Parse(json["theme"].ToString());
+        this.upgrade = int.Parse(json["upgrade"].ToString());
     }
 
-    public TankData(string joString)
+    public TankData(string jsonText)
     {
-        JObject jO = JObject.Parse(joString);
-        this.id = int.Parse(jO["id"].ToString());
-        this.theme = int.Parse(jO["theme"].ToString());
-        this.upgrade = int.Parse(jO["upgrade"].ToString());
+        JObject json = JObject.Parse(jsonText);
+        this.id = int.Parse(json["id"].ToString());
+        this.theme = int.Parse(json["theme"].ToString());
+        this.upgrade = int.Parse(json["upgrade"].ToString());
     }
 
     public TankData(int id, int theme, int upgrade)
