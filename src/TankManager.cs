@@ -21,8 +21,8 @@ public class TankManager : MonoBehaviour
             }
             if (_p == null)
             {
-                GameObject go = (GameObject)Instantiate(Resources.Load("TankManager"));
-                _p = go.GetComponent<TankManager>();
+                GameObject managerObject = (GameObject)Instantiate(Resources.Load("TankManager"));
+                _p = managerObject.GetComponent<TankManager>();
                 _p.name = "TankManager";
             }
             return _p;
