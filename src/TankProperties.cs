@@ -140,7 +140,7 @@ public class TankProperties : MonoBehaviour
     /// Shows the tank unlocked with a given look. A negative themeId falls back to the saved theme,
     /// and ChangeTheme passes false, so nothing is saved.
     /// </summary>
-    public void LoadCustomProperties(int themeId = -1, int upgradeId = 1)
+    public void LoadCustomProperties(int themeId = -1, int upgrade = 1)
     {
         if (defultFullPimp)
         {
@@ -148,7 +148,7 @@ public class TankProperties : MonoBehaviour
         }
         else
         {
-            tankUpgrade.currentUpgrade = upgradeId;
+            tankUpgrade.currentUpgrade = upgrade;
         }
         if (themeId < 0)
         {
