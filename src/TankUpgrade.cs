@@ -12,9 +12,9 @@ public class TankUpgrade : MonoBehaviour
 
     private float lastH = -100;
 
-    public void SetUpgradeLevel(int i)
+    public void SetUpgradeLevel(int level)
     {
-        currentUpgrade = i;
+        currentUpgrade = level;
     }
 
     public void Upgrade()
@@ -42,22 +42,22 @@ public class TankUpgrade : MonoBehaviour
             {
                 // Every level's sprites are turned off first, so sprites shared across levels end
                 // up on only if the current level lists them.
-                foreach (TankUpgradeLevel un in levelSetup)
+                foreach (TankUpgradeLevel level in levelSetup)
                 {
-                    foreach (SpriteRenderer sr in un.enableSprites)
+                    foreach (SpriteRenderer spriteRenderer in level.enableSprites)
                     {
-                        if (sr != null)
+                        if (spriteRenderer != null)
                         {
-                            sr.enabled = false;
+                            spriteRenderer.enabled = false;
                         }
                     }
                 }
 
-                foreach (SpriteRenderer sr in levelSetup[currentUpgrade].enableSprites)
+                foreach (SpriteRenderer spriteRenderer in levelSetup[currentUpgrade].enableSprites)
                 {
-                    if (sr != null)
+                    if (spriteRenderer != null)
                     {
-                        sr.enabled = true;
+                        spriteRenderer.enabled = true;
                     }
                 }
             }
