@@ -32,29 +32,29 @@ public class LaserLine : MonoBehaviour {
 		
 		int n = lineRendere.positionCount;
 		// Vertex i sits at fraction i/vertextCount; the first is forced to 0, so the line starts
-		// exactly at the curve origin and ends at l = 1.
+		// exactly at the curve origin and ends at fraction = 1.
 		for(int i=1;i<=n;i++){
 			
-			float l = (float)i / (float)vertextCount;
+			float fraction = (float)i / vertextCount;
 			if(i == 1){
 				
-				l = 0;
+				fraction = 0;
 			}
 			
-			float w = wCurve.Evaluate(l);
+			float width = wCurve.Evaluate(fraction);
 			
-			float bT = Mathf.Lerp(startBulletTime, bulletTime, l);
-			Vector3 bP = laserBullet.shootingCurve.TimeToPos(bT);
+			float curveTime = Mathf.Lerp(startBulletTime, bulletTime, fraction);
+			Vector3 curvePos = laserBullet.shootingCurve.TimeToPos(curveTime);
 
-			Vector3 cDir = laserBullet.shootingCurve.TimeToDir(l * laserBullet.hitTime);
+			Vector3 curveDir = laserBullet.shootingCurve.TimeToDir(fraction * laserBullet.hitTime);
 			// Perpendicular to the curve in the XY plane; both sine offsets push along it, scaled
 			// by the width curve.
-			Vector3 ParamXDoman = Vector3.Cross(Vector3.forward, cDir);
-			Vector3 P = Vector3.zero;
+			Vector3 normal = Vector3.Cross(Vector3.forward, curveDir);
+			Vector3 offset = Vector3.zero;
 			
-			P += ParamXDoman * Mathf.Sin(l * pRate + (Time.time * speedRate) + seedRate) * w * domainRate;
-			P += ParamXDoman * Mathf.Sin(Time.time * speedParam2) * w * powerParam2;
-			lineRendere.SetPosition(i - 1, bP + P);
+			offset += normal * Mathf.Sin(fraction * pRate + (Time.time * speedRate) + seedRate) * width * domainRate;
+			offset += normal * Mathf.Sin(Time.time * speedParam2) * width * powerParam2;
+			lineRendere.SetPosition(i - 1, curvePos + offset);
 
 		}
 	}
