@@ -400,8 +400,8 @@ public class Tank : Vehicle
     public void NET_Fire(Ammo ammo, Vector3 pos, Quaternion rot, float power, int fireUpgrade)
     {
         lastFirePower = power;
-        GameObject go = UnityEngine.GameObject.Instantiate((ammo.GetPrefab()).gameObject, pos, rot);
-        BulletBase bullet = go.GetComponent<BulletBase>();
+        GameObject bulletObject = UnityEngine.GameObject.Instantiate((ammo.GetPrefab()).gameObject, pos, rot);
+        BulletBase bullet = bulletObject.GetComponent<BulletBase>();
         bullet.SetUpgrade(fireUpgrade);
         bullet.SetPower(power);
         bullet.Owner = this;
@@ -461,9 +461,8 @@ public class Tank : Vehicle
 
                 Vector3 wheelPos = transform.position + rtlTransform.right * (wheelOffsetSum + wheelOffset);
 
-                float y = GameManager.P.mainWay.NearestXPoint3D(wheelPos.x).y + wheelRadius;
+                wheelPos.y = GameManager.P.mainWay.NearestXPoint3D(wheelPos.x).y + wheelRadius;
 
-                wheelPos.y = y;
                 wheelPos.z = 0;
                 item.SetPostion(wheelPos);
                 item.SetRot((wheelOffsetSum + xTimePos) * -120f);
@@ -609,19 +608,19 @@ public class Tank : Vehicle
     }
     /// <summary>
     /// Returns false when the mapped angle gives a value of 90 to 300 from 90 minus the angle; for
-    /// the right side, x = 0 gives 90 and is rejected.
+    /// the right side, tubeAngle = 0 gives 90 and is rejected.
     /// </summary>
-    public bool TubeAngleCheack(float x)
+    public bool TubeAngleCheack(float tubeAngle)
     {
         bool can = true;
         float mappedAngle = angle;
         if (sessionPosition == SessionPosition.Left)
         {
-            mappedAngle = -x - 180;
+            mappedAngle = -tubeAngle - 180;
         }
         else
         {
-            mappedAngle = x;
+            mappedAngle = tubeAngle;
         }
         float fromVertical = -(mappedAngle - 90);
         if (!(fromVertical > 300 || fromVertical < 90))
