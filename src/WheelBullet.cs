@@ -9,7 +9,7 @@ public class WheelBullet : BulletBase
 	public float radius = 1;
 
 	private float timeWay;
-	private float timerC;
+	private float rollTimer;
 
 	private float timerSpeed;
 
@@ -34,7 +34,7 @@ public class WheelBullet : BulletBase
 	{
 		// The roll speeds up from 0.3 to 0.6 at 3 per second.
 		timerSpeed = Mathf.MoveTowards(timerSpeed, 0.6f, Time.fixedDeltaTime * 3);
-		timerC += timerSpeed * Time.fixedDeltaTime;
+		rollTimer += timerSpeed * Time.fixedDeltaTime;
 	
 		if(viewTransform != null && Enamy != null)
 		{
@@ -43,11 +43,11 @@ public class WheelBullet : BulletBase
 	
 			if(enemyOnLeft)
             {
-				timeWay = wheelBullet_wayTime  - timerC * 10;
+				timeWay = wheelBullet_wayTime  - rollTimer * 10;
             }
 			else
             {
-				timeWay = wheelBullet_wayTime + timerC  * 10;
+				timeWay = wheelBullet_wayTime + rollTimer  * 10;
             }
 		
 			groundHitPoint = GameManager.P.mainWay.TimeToPos(timeWay);
