@@ -40,7 +40,7 @@ public class GameNetwork : MonoBehaviour
     public string inviteLink { get; private set; }
     public string voiceLink { get; private set; }
     public Dictionary<int, GroupFrame> notDeliverPakcets_sentBuffer = new Dictionary<int, GroupFrame>();
-    Dictionary<int, bool> chackDublicatedPacket = new Dictionary<int, bool>();
+    Dictionary<int, bool> handledPacketIds = new Dictionary<int, bool>();
 
 
     object currentConSign;
@@ -111,7 +111,7 @@ public class GameNetwork : MonoBehaviour
     }
 
 
-    float aa = 0;
+    float smoothedFps = 0;
     DateTime lastLoginDateTime { get; set; }
     DateTime loginDateTime { get; set; }
     bool isOneSignalAvalibale=false;
@@ -128,7 +128,7 @@ public class GameNetwork : MonoBehaviour
 
 
 
-    const int useReceivedBuffer = 4096;
+    const int receivedBufferSize = 4096;
 
 
 
@@ -170,13 +170,13 @@ public class GameNetwork : MonoBehaviour
     }
 
     float lastRecivedDataTimer = 0;
-    float lastRecivedDataZTimer = 0;
+    float lastKeepAliveTimer = 0;
     float connectingTimer = 0;
     float disconnectTimer = 0;
 
     void Update()
     {
-        aa = Mathf.Lerp(aa, 1f / Time.deltaTime, 0.05f);
+        smoothedFps = Mathf.Lerp(smoothedFps, 1f / Time.deltaTime, 0.05f);
         ActionProcessUpdate();
 
         networkLatency = Mathf.Lerp(networkLatency, _networkLatency, Time.deltaTime * 0.25f);
@@ -184,7 +184,7 @@ public class GameNetwork : MonoBehaviour
 
         if (status == ConnectionStatus.ConnectedWaitForData || status == ConnectionStatus.Connected)
         {
-            if (lastRecivedDataZTimer - 4 > 0)
+            if (lastKeepAliveTimer - 4 > 0)
             {
                 _networkLatency += Time.unscaledDeltaTime * 1000;
             }
@@ -223,7 +223,7 @@ public class GameNetwork : MonoBehaviour
                                     payloadBytesMaker.Add(b);
                                     
                                     payloadCounter++;
-                                    if (payloadCounter >= playLoadLength)
+                                    if (payloadCounter >= payloadLength)
                                     {
                                         byte[] receivedFormat = payloadBytesMaker.ToArray();
                                         payloadBytesMaker.Clear();
@@ -246,10 +246,10 @@ public class GameNetwork : MonoBehaviour
                                                     ForceSendFrame(deliverRequest, false);
                                                 }
 
-                                                if (groupFrame.id == -2 || !chackDublicatedPacket.ContainsKey(groupFrame.id))
+                                                if (groupFrame.id == -2 || !handledPacketIds.ContainsKey(groupFrame.id))
                                                 {
                                                     if (groupFrame.id!=-1 && groupFrame.id!=-2)
-                                                        chackDublicatedPacket.Add(groupFrame.id, true);
+                                                        handledPacketIds.Add(groupFrame.id, true);
                                                    
                                                     foreach (DataFrame recivedDFrame in groupFrame.GetFrames())
                                                     {
@@ -301,16 +301,16 @@ public class GameNetwork : MonoBehaviour
                                         headerBytes[headerCounter] = b;
                                         if (headerCounter == 3)
                                         {
-                                            playLoadLength = System.BitConverter.ToUInt32(headerBytes, 0);
+                                            payloadLength = System.BitConverter.ToUInt32(headerBytes, 0);
 
-                                            if (playLoadLength == 0)
+                                            if (payloadLength == 0)
                                             {
                                                 headerCounter = 0;
 
-                                                _networkLatency = Mathf.Max(0,lastRecivedDataZTimer-4)*1000*2;
+                                                _networkLatency = Mathf.Max(0,lastKeepAliveTimer-4)*1000*2;
                                                 networkLatency = Mathf.Lerp(networkLatency, _networkLatency,0.9f);
 
-                                                lastRecivedDataZTimer = 0;
+                                                lastKeepAliveTimer = 0;
 
                                                 continue;
                                             }                                         
@@ -345,7 +345,7 @@ public class GameNetwork : MonoBehaviour
             if (dTime < 2)
             {
                 lastRecivedDataTimer += dTime;
-                lastRecivedDataZTimer += dTime;
+                lastKeepAliveTimer += dTime;
             }
 
             if (isLogin)
@@ -452,9 +452,9 @@ public class GameNetwork : MonoBehaviour
             {
                 if (sendGroupFrame.Count()>0)
                 {
-                    var temp = sendGroupFrame;
+                    var pendingFrames = sendGroupFrame;
                     sendGroupFrame = new GroupFrame();
-                    ForceSentGroupFrame(temp);
+                    ForceSentGroupFrame(pendingFrames);
                 }
             }
 
@@ -531,22 +531,20 @@ public class GameNetwork : MonoBehaviour
             });
         }
     }
-    public static void ForceSentGroupFrameMainThread(GroupFrame gF, bool setId = true, bool flush = false)
+    public static void ForceSentGroupFrameMainThread(GroupFrame groupFrame, bool setId = true, bool flush = false)
     {
         try
         {
             if (setId)
             {
-                gF.id = Interlocked.Increment(ref packetId);
+                groupFrame.id = Interlocked.Increment(ref packetId);
                 lock (instance.notDeliverPakcets_sentBuffer)
                 {
-                    instance.notDeliverPakcets_sentBuffer.Add(gF.id, gF);
+                    instance.notDeliverPakcets_sentBuffer.Add(groupFrame.id, groupFrame);
                 }
             }
 
-            List<byte> sentBytes = new List<byte>();
-
-            string jsonStr = gF.ToJson().ToString();
+            string jsonStr = groupFrame.ToJson().ToString();
             
            byte[] payload = Compress(Encoding.UTF8.GetBytes(jsonStr));
             ForceSentGroupFrameMainThread(payload, flush);
@@ -561,7 +559,7 @@ public class GameNetwork : MonoBehaviour
         }
     }
 
-    public static void ForceSentGroupFrame(GroupFrame gF, bool setId = true)
+    public static void ForceSentGroupFrame(GroupFrame groupFrame, bool setId = true)
     {
         ThreadAction(delegate
         {
@@ -569,16 +567,14 @@ public class GameNetwork : MonoBehaviour
             {
                 if (setId)
                 {
-                    gF.id = Interlocked.Increment(ref packetId);
+                    groupFrame.id = Interlocked.Increment(ref packetId);
                     lock (instance.notDeliverPakcets_sentBuffer)
                     {
-                        instance.notDeliverPakcets_sentBuffer.Add(gF.id, gF);
+                        instance.notDeliverPakcets_sentBuffer.Add(groupFrame.id, groupFrame);
                     }
                 }
 
-                List<byte> sentBytes = new List<byte>();
-
-                string jsonStr = gF.ToJson().ToString();
+                string jsonStr = groupFrame.ToJson().ToString();
                 byte[] payload = Compress(Encoding.UTF8.GetBytes(jsonStr));
                 ForceSentGroupFrameMainThread(payload, false);
 
@@ -592,9 +588,9 @@ public class GameNetwork : MonoBehaviour
             }
         });
     }
-    void onConnectedToServer(object codeSign, bool consume)
+    void onConnectedToServer(object conSign, bool consume)
     {
-        if (codeSign != currentConSign)
+        if (conSign != currentConSign)
             return;
 
         if (!consume)
@@ -690,10 +686,10 @@ public class GameNetwork : MonoBehaviour
         switch (packet.packetType)
         {
             case "DELIVER":
-                int delPid = packet.GetInt("packetId");
+                int deliveredPacketId = packet.GetInt("packetId");
                 lock (notDeliverPakcets_sentBuffer)
                 {
-                    notDeliverPakcets_sentBuffer.Remove(delPid);
+                    notDeliverPakcets_sentBuffer.Remove(deliveredPacketId);
                 }
                 break;
             case "ACTION":
@@ -743,18 +739,18 @@ public class GameNetwork : MonoBehaviour
                         GameEventHandler.OnNewMessage();
                         break;
                     case "ADDED_NEW_FRIEND":
-                        long requestAccoint = packet.GetLong("accountId");
-                        if (requestFriends.Contains(requestAccoint))
-                            requestFriends.Remove(requestAccoint);
+                        long newFriendId = packet.GetLong("accountId");
+                        if (requestFriends.Contains(newFriendId))
+                            requestFriends.Remove(newFriendId);
 
-                        if (!friendList.Contains(requestAccoint))
-                            friendList.Add(requestAccoint);
+                        if (!friendList.Contains(newFriendId))
+                            friendList.Add(newFriendId);
 
                         break;
                     case "REMOVE_FRIEND":
-                        long removeAccoint = packet.GetLong("accountId");
-                        if (friendList.Contains(removeAccoint))
-                            friendList.Remove(removeAccoint);
+                        long removedFriendId = packet.GetLong("accountId");
+                        if (friendList.Contains(removedFriendId))
+                            friendList.Remove(removedFriendId);
                         break;
                     case "ON_EARN_CUP":
                         cup.value = packet.GetInt("cup");
@@ -950,7 +946,6 @@ public class GameNetwork : MonoBehaviour
                        
                     foreach (JObject keyValueObject in remoteKeyValueJArray)
                     {
-                        LineValue lineValue = new LineValue();                   
                         remoteKeyValue.Add((string)keyValueObject["key"], (string)keyValueObject["value"]);
                     }
 
@@ -1025,9 +1020,9 @@ public class GameNetwork : MonoBehaviour
                     lock (instance.friendList)
                     {
                         instance.friendList.Clear();
-                        foreach (long fl in friendListJArray)
+                        foreach (long friendId in friendListJArray)
                         {
-                            instance.friendList.Add(fl);
+                            instance.friendList.Add(friendId);
                         }
                     }
 
@@ -1035,9 +1030,9 @@ public class GameNetwork : MonoBehaviour
                     lock (instance.requestFriends)
                     {
                         instance.requestFriends.Clear();
-                        foreach (long fl in friendRequestListJArray)
+                        foreach (long requesterId in friendRequestListJArray)
                         {
-                            instance.requestFriends.Add(fl);
+                            instance.requestFriends.Add(requesterId);
                         }
                     }
 
@@ -1221,11 +1216,11 @@ public class GameNetwork : MonoBehaviour
 
     TcpClient tcpClient;
     NetworkStream networkStream;
-    byte[] receivedBuffer = new byte[useReceivedBuffer];
+    byte[] receivedBuffer = new byte[receivedBufferSize];
 
     int headerCounter = 0;
     int payloadCounter = 0;
-    uint playLoadLength = 0;
+    uint payloadLength = 0;
     GroupFrame sendGroupFrame = new GroupFrame();
     List<byte> payloadBytesMaker = new List<byte>();
 
@@ -1464,18 +1459,18 @@ public class GameNetwork : MonoBehaviour
     }
     public static OnlineTimer GetOnlineTimer(string key)
     {
-        OnlineTimer ot = null;
+        OnlineTimer onlineTimer = null;
 
         if (hasInstance)
         {
-            if (!instance._OnlineTimers.TryGetValue(key, out ot))
+            if (!instance._OnlineTimers.TryGetValue(key, out onlineTimer))
             {             
                 return null;
             }
 
         }
       
-        return ot;
+        return onlineTimer;
     }
 
     public long GetOnlineGem() => onlineGems.value;
@@ -1511,16 +1506,16 @@ public class GameNetwork : MonoBehaviour
 
 
     }
-    public static void EarnGems(long val, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
+    public static void EarnGems(long gems, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
     {
-        if (val > 0)
+        if (gems > 0)
         {
-            instance.onlineGems.value += val;
+            instance.onlineGems.value += gems;
 
             DataFrame dFrame = new DataFrame();
             dFrame.packetType = "ACTION";
             dFrame.body = "EARN_GEMS";
-            dFrame.SetValue("value", val);
+            dFrame.SetValue("value", gems);
             SendFrame(dFrame);
 
 
@@ -1528,21 +1523,21 @@ public class GameNetwork : MonoBehaviour
 
             if(analyticsItemId != AnalyticsManager.ItemIds.None)
             {
-                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Earn, AnalyticsManager.ResurceType.Gem, (int)val, analyticsItemId);
+                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Earn, AnalyticsManager.ResurceType.Gem, (int)gems, analyticsItemId);
             }
         }
     }
 
-    public static void EarnCoins(long val, bool CallChangeCoinsEvent = true, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
+    public static void EarnCoins(long coins, bool CallChangeCoinsEvent = true, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
     {
-        if (val > 0)
+        if (coins > 0)
         {
-            instance.onlineCoins.value += val;
+            instance.onlineCoins.value += coins;
 
             DataFrame dFrame = new DataFrame();
             dFrame.packetType = "ACTION";
             dFrame.body = "EARN_COINS";
-            dFrame.SetValue("value", val);
+            dFrame.SetValue("value", coins);
             SendFrame(dFrame);
 
             if (CallChangeCoinsEvent)
@@ -1551,28 +1546,28 @@ public class GameNetwork : MonoBehaviour
 
             if (analyticsItemId != AnalyticsManager.ItemIds.None)
             {
-                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Earn, AnalyticsManager.ResurceType.Coin, (int)val, analyticsItemId);
+                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Earn, AnalyticsManager.ResurceType.Coin, (int)coins, analyticsItemId);
             }
         }
     }
-    public static bool HasCoins(long val,bool useBorrowCoins=true)
+    public static bool HasCoins(long coins,bool useBorrowCoins=true)
     {
-        return GetOnlineCoins(useBorrowCoins) >= val;
+        return GetOnlineCoins(useBorrowCoins) >= coins;
     }
-    public static bool HasGems(long val)
+    public static bool HasGems(long gems)
     {
-        return instance.onlineGems.value >= val;
+        return instance.onlineGems.value >= gems;
     }
 
-    public static bool UseGems(long val, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
+    public static bool UseGems(long gems, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
     {
-        if (HasGems(val))
+        if (HasGems(gems))
         {
-            instance.onlineGems.value -= val;
+            instance.onlineGems.value -= gems;
             DataFrame dFrame = new DataFrame();
             dFrame.packetType = "ACTION";
             dFrame.body = "USE_GEMS";
-            dFrame.SetValue("value", val);
+            dFrame.SetValue("value", gems);
             SendFrame(dFrame);
 
             GameEventHandler.OnChangeGems();
@@ -1580,28 +1575,28 @@ public class GameNetwork : MonoBehaviour
 
             if (analyticsItemId != AnalyticsManager.ItemIds.None)
             {
-                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Use, AnalyticsManager.ResurceType.Gem, (int)val, analyticsItemId);
+                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Use, AnalyticsManager.ResurceType.Gem, (int)gems, analyticsItemId);
             }
 
             return true;
         }
         return false;
     }
-    public static bool UseCoins(long val, bool useBorrowCoins = true, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
+    public static bool UseCoins(long coins, bool useBorrowCoins = true, AnalyticsManager.ItemIds analyticsItemId = AnalyticsManager.ItemIds.None)
     {
-        if (HasCoins(val, useBorrowCoins))
+        if (HasCoins(coins, useBorrowCoins))
         {
-            instance.onlineCoins.value -= val;
+            instance.onlineCoins.value -= coins;
             DataFrame dFrame = new DataFrame();
             dFrame.packetType = "ACTION";
             dFrame.body = "USE_COINS";
-            dFrame.SetValue("value", val);
+            dFrame.SetValue("value", coins);
             SendFrame(dFrame);
             GameEventHandler.OnChangeCoins();
 
             if (analyticsItemId != AnalyticsManager.ItemIds.None)
             {
-                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Use, AnalyticsManager.ResurceType.Coin, (int)val, analyticsItemId);
+                AnalyticsManager.AddResourceEvent(AnalyticsManager.ResourceEvent.Use, AnalyticsManager.ResurceType.Coin, (int)coins, analyticsItemId);
             }
 
             return true;
@@ -1609,11 +1604,11 @@ public class GameNetwork : MonoBehaviour
         return false;
     }
 
-    public static bool BorrowingCoins(long val)
+    public static bool BorrowingCoins(long coins)
     {
-        if (HasCoins(val, true))
+        if (HasCoins(coins, true))
         {
-            instance.borrowCoins.value+= val;
+            instance.borrowCoins.value+= coins;
             GameEventHandler.OnChangeCoins();
             return true;
         }
@@ -2086,14 +2081,14 @@ public class GameNetwork : MonoBehaviour
             if (!self)
                 connectingTimer = 0;
 
-            object codeSign = new object();
-            this.currentConSign = codeSign;
+            object conSign = new object();
+            this.currentConSign = conSign;
             
             try
            {
                 headerCounter = 0;
                 payloadCounter = 0;
-                playLoadLength = 0;
+                payloadLength = 0;
                 lock (payloadBytesMaker)
                 {
                     payloadBytesMaker.Clear();
@@ -2110,10 +2105,10 @@ public class GameNetwork : MonoBehaviour
                     this.status = ConnectionStatus.Connecting;
                     disconnectTimer = 0;
                     lastRecivedDataTimer = 0;
-                    lastRecivedDataZTimer = 0;
+                    lastKeepAliveTimer = 0;
                     connectionId = string.Empty;
                     notDeliverPakcets_sentBuffer.Clear();
-                    chackDublicatedPacket.Clear();
+                    handledPacketIds.Clear();
                 }
 
                 realStatus = ConnectionStatus.Connecting;
@@ -2131,10 +2126,10 @@ public class GameNetwork : MonoBehaviour
                 tcpClient.Client.NoDelay = true;
                 tcpClient.Connect(address, port);
                 Debug.Log("Connected to server");
-                if (codeSign == currentConSign)
+                if (conSign == currentConSign)
                 {
                     lastRecivedDataTimer = 0;
-                    lastRecivedDataZTimer = 0;
+                    lastKeepAliveTimer = 0;
                     connectingTimer = 0;
                     networkStream = tcpClient.GetStream();
                     byte[] data = Encoding.ASCII.GetBytes("MAIN," + appVersion);
@@ -2150,18 +2145,18 @@ public class GameNetwork : MonoBehaviour
 
                     ThreadAction(delegate
                     {
-                        LoopSendKeepAlive(codeSign);
+                        LoopSendKeepAlive(conSign);
                     }, 4f);
                     UnityAction(delegate
                     {
-                        onConnectedToServer(codeSign, consume);
+                        onConnectedToServer(conSign, consume);
                     });
                 }
 
             }
             catch (System.Exception e)
             {
-                if (codeSign == currentConSign)
+                if (conSign == currentConSign)
                 {
                     if (consume == false)
                     {
@@ -2330,13 +2325,13 @@ public class GameNetwork : MonoBehaviour
                 List<Action> list = actionInvoke.ToList();
 
                 actionInvoke.Clear();
-                foreach (Action ac in list)
+                foreach (Action action in list)
                 {
                     // An action that throws is logged; the rest of the batch still runs.
                     try
                     {
-                        if (ac != null)
-                            ac.Invoke();
+                        if (action != null)
+                            action.Invoke();
                     }
                     catch (Exception e)
                     {
@@ -2361,12 +2356,12 @@ public class GameNetwork : MonoBehaviour
     {
         if (action != null)
         {
-            Thread ta = new Thread(new ThreadStart(delegate ()
+            Thread thread = new Thread(new ThreadStart(delegate ()
             {
                 action.Invoke();
             }));
-            ta.IsBackground = true;
-            ta.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
     }
 
@@ -2374,12 +2369,12 @@ public class GameNetwork : MonoBehaviour
     {
         if (action != null)
         {
-            Thread ta = new Thread(new ThreadStart(delegate ()
+            Thread thread = new Thread(new ThreadStart(delegate ()
             {
                 Thread.Sleep((int)(delay * 1000));
                 action.Invoke();
             }));
-            ta.Start();
+            thread.Start();
         }
     }
 
