@@ -208,7 +208,7 @@ public class MathThePlayerLevel : MonoBehaviour
     }
 
     /// <summary>
-    /// True while a matching screen exists; P is not cleared in the code shown.
+    /// True while a matching screen exists; P itself is never cleared.
     /// </summary>
     static bool InMatchThePlayer
     {
@@ -259,20 +259,20 @@ public class MathThePlayerLevel : MonoBehaviour
     /// <summary>
     /// Flips on every coin so neighbouring coins face opposite ways.
     /// </summary>
-    bool f;
-    void makeCoin(float w)
+    bool flipNext;
+    void makeCoin(float spread)
     {
-        var m = Instantiate(coinSmaple, coinsAnimationParent);
-        // With w = 20 a coin lands within ±20 horizontally and ±24 vertically of the parent.
-        m.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f, 1f) * w, UnityEngine.Random.Range(-1.2f, 1.2f) * w, 0);
-        m.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f, 1.6f);
-        m.transform.localScale = new Vector3(f ? -1 : 1, 1, 1);
-        m.transform.Find("g").localScale = new Vector3(f ? -1 : 1, 1, 1);
+        var coin = Instantiate(coinSmaple, coinsAnimationParent);
+        // With spread = 20 a coin lands within ±20 horizontally and ±24 vertically of the parent.
+        coin.GetComponent<RectTransform>().localPosition = new Vector3(UnityEngine.Random.Range(-1f, 1f) * spread, UnityEngine.Random.Range(-1.2f, 1.2f) * spread, 0);
+        coin.GetComponent<Animator>().speed = UnityEngine.Random.Range(1f, 1.6f);
+        coin.transform.localScale = new Vector3(flipNext ? -1 : 1, 1, 1);
+        coin.transform.Find("g").localScale = new Vector3(flipNext ? -1 : 1, 1, 1);
         var color = Color.Lerp(Color.white, Color.red, UnityEngine.Random.Range(0f, 0.1f));
         // The coin image starts fully transparent; its animator presumably fades it in.
         color.a = 0;
-        m.transform.Find("g").GetComponent<Image>().color = color;
-        f = !f;
+        coin.transform.Find("g").GetComponent<Image>().color = color;
+        flipNext = !flipNext;
     }
 
     bool matchFlag = false;
@@ -286,11 +286,11 @@ public class MathThePlayerLevel : MonoBehaviour
         matchFinded = true;
         CloseLeaveBtn();
         GameNetwork.PayBorrowCoins(AnalyticsManager.ItemIds.BattleScene);
-        StartCoroutine(OnmMatchedAsync());
+        StartCoroutine(OnMatchedAsync());
     }
 
 
-    IEnumerator OnmMatchedAsync()
+    IEnumerator OnMatchedAsync()
     {
         // Polls once per frame until MatchFlag is called, so the reveal never starts before that
         // signal.
