@@ -373,35 +373,34 @@ public class ShareResource : MonoBehaviour
 
     public static Sprite GetLeagueCellIcon(LeagueName leaguename)
     {
-        string leagueName = string.Empty;
+        string iconName = string.Empty;
         switch (leaguename)
         {
             case LeagueName.League_1:
-                leagueName = "Desert";
+                iconName = "Desert";
                 break;
             case LeagueName.League_2:
-                leagueName = "City";
+                iconName = "City";
                 break;
             case LeagueName.League_3:
-                leagueName = "Mountain";
+                iconName = "Mountain";
                 break;
             case LeagueName.League_4:
-                leagueName = "Cave";
+                iconName = "Cave";
                 break;
             case LeagueName.League_5:
-                leagueName = "Swamp";
+                iconName = "Swamp";
                 break;
             case LeagueName.League_6:
-                leagueName = "Arctic";
+                iconName = "Arctic";
                 break;
             default:
-                leagueName = string.Empty;
+                iconName = string.Empty;
                 break;
         }
 
         // An unmapped league loads "CellIcon/", which Resources.Load will usually resolve to null.
-        Sprite icon = Resources.Load<Sprite>("CellIcon/" + leagueName);
-        return icon;
+        return Resources.Load<Sprite>("CellIcon/" + iconName);
     }
 
     #endregion
@@ -413,8 +412,7 @@ public class ShareResource : MonoBehaviour
     {
         // The max-XP line comes from remote config, so level thresholds can change without a
         // build.
-        var value = (int)GameNetwork.RemoteEvalulateLineValue("maxXp", level);
-        return value;
+        return (int)GameNetwork.RemoteEvalulateLineValue("maxXp", level);
     }
     // Evaluate level from exprience value
     public static int GetLevelFromExperience(int exp)
@@ -450,17 +448,17 @@ public class ShareResource : MonoBehaviour
     /// </summary>
     public static ChatMessage IdToChatMessage(string id)
     {
-        int _groupId;
-        int _id;
+        int groupId;
+        int messageId;
 
-        if(int.TryParse(id.Split(',')[0], out _groupId))
+        if(int.TryParse(id.Split(',')[0], out groupId))
         {
-            if (int.TryParse(id.Split(',')[1], out _id))
+            if (int.TryParse(id.Split(',')[1], out messageId))
             {
-                var chatGroupMessage = instance.chatGroupMessages.Find(i => i.id.Equals(_groupId));
+                var chatGroupMessage = instance.chatGroupMessages.Find(i => i.id.Equals(groupId));
                 if(chatGroupMessage != null)
                 {
-                    var chatMessage = chatGroupMessage.messages.Find(i => i.id.Equals(_id));
+                    var chatMessage = chatGroupMessage.messages.Find(i => i.id.Equals(messageId));
                     if(chatMessage != null)
                     {
                         // Copies the group's background onto the shared message object, so that
