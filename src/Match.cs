@@ -321,9 +321,9 @@ public class Match
 		}
 		MathThePlayerLevel.P.OnMatched();
 	}
-	public static void OnReceviedChatMessage(string str) {
+	public static void OnReceviedChatMessage(string messageId) {
 		if(ChatUI.instance !=null)
-			ChatUI.instance.OnReciveSessionMessage(str);
+			ChatUI.instance.OnReciveSessionMessage(messageId);
 	}
 	private static void OnOpponentLowConnection() {
 		var msg  = new NotificationMessage(string.Empty, "Opponent connection is weak. Please wait...!", NotificationMessage.MessageType.Normal, null);
@@ -538,8 +538,7 @@ public class Match
 	}
 	
 	public static void SetMyTank(TankData tankData) {
-		var myPlayer = GetMyPlayer();
-		myPlayer.tankData = tankData;
+		GetMyPlayer().tankData = tankData;
 	}
 	public static RequestMatchData GetRequestMatchData() {
 		return instance.requestMatchData;
@@ -633,8 +632,8 @@ public class Match
 			// After an opponent leaves, the owner's remaining health becomes the coin award,
 			// clamped at zero; GetWinnerCoins still raises it to the match prize.
 			SetWinnerCoins(Mathf.Max(0, (int) GameReferee.P.GetOwnerTank().health));// Give points based on health left 
-			var nfm = new NotificationMessage(string.Empty, "Opponent left!", NotificationMessage.MessageType.Normal, null); 
-			MessageBox.Show_Notification (nfm, 5f, null, null, NotifioactionTheme.Theme_2); 
+			var notification = new NotificationMessage(string.Empty, "Opponent left!", NotificationMessage.MessageType.Normal, null); 
+			MessageBox.Show_Notification (notification, 5f, null, null, NotifioactionTheme.Theme_2); 
 			yield return new WaitForSeconds(2);
 		}
 		// With no result screen open, the local player is declared winner and the normal finish
