@@ -74,9 +74,9 @@ public class AutoLogin_Scene : MonoBehaviour {
     /// does not parse as a float, the version check is skipped.
     /// </summary>
     public static void OnLoginToServer() {
-        float cVersion;
-        if(float.TryParse(Application.version , System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cVersion)) {
-            if(GameNetwork.lastVersion > cVersion) {
+        float currentVersion;
+        if(float.TryParse(Application.version , System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out currentVersion)) {
+            if(GameNetwork.lastVersion > currentVersion) {
                 P.UpdateWindow.Open();
             } else {
                 P.GoToGame();

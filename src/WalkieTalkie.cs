@@ -240,9 +240,9 @@ public class WalkieTalkie : MonoBehaviour
 		int len = floatArray.Length * 4;
 		byte[] byteArray = new byte[len];
 		int pos = 0;
-		foreach (float f in floatArray)
+		foreach (float sample in floatArray)
 		{
-			byte[] data = System.BitConverter.GetBytes(f);
+			byte[] data = System.BitConverter.GetBytes(sample);
 			System.Array.Copy(data, 0, byteArray, pos, 4);
 			pos += 4;
 		}
