@@ -153,8 +153,8 @@ public class RequestMatchManager : MonoBehaviour {
         MessageBox.Show_Notification(notif, 0f, 
         () => { 
             GameStaticData.data.onlineMode = GameOnlineMode.RequestMatch;
-            TankData enemyTank = TankManager.instance.GetMyTankData();
-            Match.MatchLeague(requestData, enemyTank);
+            TankData myTank = TankManager.instance.GetMyTankData();
+            Match.MatchLeague(requestData, myTank);
             // Old borrowed coins are released before borrowing the new stake, so only one stake
             // stays held.
             GameNetwork.RemoveBorrowCoins();
@@ -200,8 +200,8 @@ public class RequestMatchManager : MonoBehaviour {
         GameNetwork.RemoveBorrowCoins();
         GameNetwork.BorrowingCoins(requestData.GetLeague().GetCoin());
         GameStaticData.data.onlineMode = GameOnlineMode.RequestMatch;
-        TankData enemyTank = TankManager.instance.GetMyTankData();
-        Match.MatchLeague(requestData, enemyTank);
+        TankData myTank = TankManager.instance.GetMyTankData();
+        Match.MatchLeague(requestData, myTank);
         // Every window and popup is closed before moving to Upgrade so none stays above it.
         MainMenu.CloseAllWindows();
         UpgradeMessageBox.Close();
