@@ -52,7 +52,7 @@ public class MakeRequest
 		private void MakeRequestIn (string metod, DataFrame input, Action<DataFrame> onResponse = null)
 		{
 				// With no GameNetwork instance nothing is sent and requestPacket stays null, so
-				// later GFlag calls would throw.
+				// later GetResponseFlag calls would throw.
 				if (GameNetwork.instance != null) {
 						// Round-trips the input through JSON so the caller's frame is not
 						// modified.
@@ -67,7 +67,7 @@ public class MakeRequest
 				}
 		}
 
-		private ResponseRequestFlags GFlag ()
+		private ResponseRequestFlags GetResponseFlag ()
 		{
 				lock (responseList) {
 						if (responseList.TryGetValue (requestPacket.other, out responsePacker)) {
@@ -79,7 +79,7 @@ public class MakeRequest
 
 		public bool IsDown ()
 		{
-				return GFlag () == ResponseRequestFlags.Down;
+				return GetResponseFlag () == ResponseRequestFlags.Down;
 		}
 
 		/// <summary>
@@ -94,15 +94,15 @@ public class MakeRequest
 
 		public bool IsWait ()
 		{
-				return GFlag () == ResponseRequestFlags.Wait;
+				return GetResponseFlag () == ResponseRequestFlags.Wait;
 		}
 
 
 		public DataFrame GetResponsePacket ()
 		{
-				// GFlag fills responsePacker as a side effect; the result stays null while the
+				// GetResponseFlag fills responsePacker as a side effect; the result stays null while the
 				// response is still pending.
-				GFlag ();
+				GetResponseFlag ();
 				return responsePacker;
 		}
 }
