@@ -31,11 +31,11 @@ public class Gift
     {
         if (useLevel)
         {
-            int data = TankToTank.Formula.GiftCollect(int.Parse(this.data.value));
+            int amount = TankToTank.Formula.GiftCollect(int.Parse(this.data.value));
             // A round of zero throws a DivideByZeroException here.
-            data = data / round;
-            data = data * round;
-            return data.ToString();
+            amount = amount / round;
+            amount = amount * round;
+            return amount.ToString();
         }
         else
         {
