@@ -228,19 +228,19 @@ public class AnalyticsManager : MonoBehaviour
         try
         {
             // Undefined is only kept if a new ResourceEvent member is added without a case here.
-            GAResourceFlowType rType = GAResourceFlowType.Undefined;
+            GAResourceFlowType flowType = GAResourceFlowType.Undefined;
             switch (eventType)
             {
                 case ResourceEvent.Earn:
-                    rType = GAResourceFlowType.Source;
+                    flowType = GAResourceFlowType.Source;
                     break;
                 case ResourceEvent.Use:
-                    rType = GAResourceFlowType.Sink;
+                    flowType = GAResourceFlowType.Sink;
                     break;
             }
             // Every resource flow reports the currency "Soft"; sourceType goes in as the item
             // type.
-            GameAnalytics.NewResourceEvent(rType, "Soft", amount, sourceType.ToString(), itemId.ToString());
+            GameAnalytics.NewResourceEvent(flowType, "Soft", amount, sourceType.ToString(), itemId.ToString());
         }
         catch
         {

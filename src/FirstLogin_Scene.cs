@@ -28,8 +28,8 @@ public class FirstLogin_Scene : MonoBehaviour
 
     public void SetAvatar(int avatarId)
     {
-        Avatar ava = new Avatar(avatarId);
-        GameNetwork.instance.SetAvatar(ava);
+        Avatar avatar = new Avatar(avatarId);
+        GameNetwork.instance.SetAvatar(avatar);
         avatarList.SetActive(false);
     }
 

@@ -111,9 +111,9 @@ public static class Util
     /// </summary>
     public static Vector3 GetCameraWorldSize(Camera cam, float distance)
     {
-        Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, distance));
-        Vector3 b = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, distance));
-        return new Vector3(Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y), 0);
+        Vector3 bottomLeft = cam.ScreenToWorldPoint(new Vector3(0, 0, distance));
+        Vector3 topRight = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, distance));
+        return new Vector3(Mathf.Abs(topRight.x - bottomLeft.x), Mathf.Abs(topRight.y - bottomLeft.y), 0);
     }
 
     /// <summary>
