@@ -6,15 +6,15 @@ using UnityEngine;
 public class SocketInstance : MonoBehaviour
 {
     public GameObject perfab;
-    GameObject go;
+    GameObject spawned;
 
     void Awake ()
     {
         if (perfab)
         {
-            go = Instantiate(perfab, transform.position, transform.rotation);
-            go.name = perfab.name;
-            go.transform.parent = transform;
+            spawned = Instantiate(perfab, transform.position, transform.rotation);
+            spawned.name = perfab.name;
+            spawned.transform.parent = transform;
         }
     }
 
@@ -24,11 +24,11 @@ public class SocketInstance : MonoBehaviour
     /// </summary>
     public T Find<T>(string childName)
     {
-        var sub = Utility.FindDeepChilld(transform, childName);
+        var child = Utility.FindDeepChilld(transform, childName);
 
-        if (sub != null)
+        if (child != null)
         {
-            return sub.GetComponent<T>();
+            return child.GetComponent<T>();
         }
         else
         {
@@ -38,10 +38,10 @@ public class SocketInstance : MonoBehaviour
 
     public T GetInstanceComponent<T>()
     {
-        if (go == null)
+        if (spawned == null)
             return default(T);
 
-        return go.GetComponent<T>();
+        return spawned.GetComponent<T>();
     }
 
 }
