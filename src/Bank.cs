@@ -52,8 +52,8 @@ public class Bank : MonoBehaviour {
         }
     }
 
-    public void SetValue(float i) {
-        coins = i;
+    public void SetValue(float value) {
+        coins = value;
         Refresh();
     }
 

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class LogoScene : MonoBehaviour
 {
-    private static bool f;
+    private static bool startedGame;
     Animator animator;
     public float dpi = 250;
 
@@ -25,9 +25,9 @@ public class LogoScene : MonoBehaviour
 
     public void GoToGame()
     {
-        if (!f)
+        if (!startedGame)
         {
-            f = true;
+            startedGame = true;
         }
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
