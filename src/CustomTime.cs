@@ -8,12 +8,12 @@ public class CustomTime
     public int m;
     public int s;
 
-    public CustomTime(int D = 0, int H = 0, int M = 0, int S = 0)
+    public CustomTime(int days = 0, int hours = 0, int minutes = 0, int seconds = 0)
     {
-        this.d = D;
-        this.h = H;
-        this.m = M;
-        this.s = S;
+        this.d = days;
+        this.h = hours;
+        this.m = minutes;
+        this.s = seconds;
     }
 
     /// <summary>

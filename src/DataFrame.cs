@@ -117,14 +117,14 @@ public class DataFrame
 
     public Vector3 GetVector3(string key)
     {
-        float[] p = ParseFloats(GetString(key), 3);
-        return new Vector3(p[0], p[1], p[2]);
+        float[] xyz = ParseFloats(GetString(key), 3);
+        return new Vector3(xyz[0], xyz[1], xyz[2]);
     }
 
     public Quaternion GetQuaternion(string key)
     {
-        float[] p = ParseFloats(GetString(key), 4);
-        return new Quaternion(p[0], p[1], p[2], p[3]);
+        float[] xyzw = ParseFloats(GetString(key), 4);
+        return new Quaternion(xyzw[0], xyzw[1], xyzw[2], xyzw[3]);
     }
 
     private static float[] ParseFloats(string text, int count)

@@ -54,15 +54,15 @@ public class GroupFrame
     public JObject ToJson()
     {
         JObject jo = new JObject();
-        JArray ar = new JArray();
+        JArray frameArray = new JArray();
 
         foreach (DataFrame item in frames)
         {
-            ar.Add(item.ToJObject());
+            frameArray.Add(item.ToJObject());
         }
 
         jo["id"] = id;
-        jo["frames"] = ar;
+        jo["frames"] = frameArray;
 
         return jo;
     }
