@@ -11,7 +11,7 @@ using UnityEngine;
 public class MakeRequest
 {
 		private DataFrame requestPacket;
-		private DataFrame responsePacker;
+		private DataFrame responsePacket;
 		public MakeRequest (string metod)
 		{
 				MakeRequestIn (metod, new DataFrame ());
@@ -70,7 +70,7 @@ public class MakeRequest
 		private ResponseRequestFlags GetResponseFlag ()
 		{
 				lock (responseList) {
-						if (responseList.TryGetValue (requestPacket.other, out responsePacker)) {
+						if (responseList.TryGetValue (requestPacket.other, out responsePacket)) {
 								return ResponseRequestFlags.Down;
 						}
 						return ResponseRequestFlags.Wait;
@@ -100,9 +100,9 @@ public class MakeRequest
 
 		public DataFrame GetResponsePacket ()
 		{
-				// GetResponseFlag fills responsePacker as a side effect; the result stays null while the
+				// GetResponseFlag fills responsePacket as a side effect; the result stays null while the
 				// response is still pending.
 				GetResponseFlag ();
-				return responsePacker;
+				return responsePacket;
 		}
 }
