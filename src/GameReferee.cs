@@ -219,12 +219,12 @@ public class GameReferee : MonoBehaviour
 			Inventory.SetOfflineDefault();
 			Revolver.instance.GetInventoeyContetnt();
 		}
-		GameObject obj = null;
+		GameObject tankObject = null;
 		Tank tank = null;
 		TankController tankC = null;
 		TankProperties tankP = null;
-		obj = UnityEngine.Object.Instantiate(TankManager.GetTankPrefab(Match.GetLeftPlayer().tankData));
-		tankP = obj.GetComponent<TankProperties>();
+		tankObject = UnityEngine.Object.Instantiate(TankManager.GetTankPrefab(Match.GetLeftPlayer().tankData));
+		tankP = tankObject.GetComponent<TankProperties>();
 		tank = tankP.tank;
 		tankC = tankP.tankController;
 		tankP.tankController.GetTank().SetPower(0.12f, 0);
@@ -236,8 +236,8 @@ public class GameReferee : MonoBehaviour
 		tank.sessionPosition = SessionPosition.Left;
 		leftTankController = tankC;
 		leftTank = tank;
-		obj = UnityEngine.Object.Instantiate(TankManager.GetTankPrefab(Match.GetRightPlayer().tankData));
-		tankP = obj.GetComponent<TankProperties>();
+		tankObject = UnityEngine.Object.Instantiate(TankManager.GetTankPrefab(Match.GetRightPlayer().tankData));
+		tankP = tankObject.GetComponent<TankProperties>();
 		tank = tankP.tank;
 		tankC = tankP.tankController;
 		tankP.tankController.GetTank().SetPower(0.12f, 0);
@@ -282,8 +282,7 @@ public class GameReferee : MonoBehaviour
 		leftTankController.xTimePos = 0f - Match.GetStartDistacne();
 		rightTankController.xTimePos = Match.GetStartDistacne();
 		yield return Util.FIXED_WAIT(1f);
-		TankObstacle[] array = tankObstacles;
-		foreach (TankObstacle tankObstacle in array)
+		foreach (TankObstacle tankObstacle in tankObstacles)
 		{
 			tankObstacle.Show();
 			tankObstacle.Refresh();
@@ -356,14 +355,14 @@ public class GameReferee : MonoBehaviour
 	public void ShowPickupItemsWithRandomSeed(int seed)
 	{
 		UnityEngine.Random.InitState(seed);
-		int num = UnityEngine.Random.Range(1, 5);
+		int pickCount = UnityEngine.Random.Range(1, 5);
 		// The count is drawn before this check, so the random sequence is consumed even when the
 		// list is empty.
 		if (pickupItems.Count <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < pickCount; i++)
 		{
 			int index = UnityEngine.Random.Range(0, pickupItems.Count);
 			if (pickupItems[index] != null)
@@ -373,20 +372,20 @@ public class GameReferee : MonoBehaviour
 		}
 	}
 
-	public void AddToBigBank(float i)
+	public void AddToBigBank(float coins)
 	{
 		if (bigBank != null)
 		{
-			bigBank.SetValue(bigBank.GetCoins() + i);
+			bigBank.SetValue(bigBank.GetCoins() + coins);
 		}
 	}
 
-	public void AddToSmallBank(float i)
+	public void AddToSmallBank(float coins)
 	{
-		Debug.Log("AddToSmallBank " + i);
+		Debug.Log("AddToSmallBank " + coins);
 		if (smallBank != null)
 		{
-			smallBank.SetValue(smallBank.GetCoins() + i);
+			smallBank.SetValue(smallBank.GetCoins() + coins);
 		}
 	}
 
@@ -557,12 +556,12 @@ public class GameReferee : MonoBehaviour
 				lastPauseGameTime = DateTime.Now;
 				return;
 			}
-			float num = (float)(DateTime.Now - this.lastPauseGameTime).TotalSeconds;
-			num = Mathf.Clamp(num, 0f, 25f);
-			if (num > 0.3f)
+			float awaySeconds = (float)(DateTime.Now - this.lastPauseGameTime).TotalSeconds;
+			awaySeconds = Mathf.Clamp(awaySeconds, 0f, 25f);
+			if (awaySeconds > 0.3f)
 			{
-				Debug.Log("MinimazedGameDelay " + num + " from " + Time.fixedTime + " to " + (Time.fixedTime + num));
-				simulateTimeV = num;
+				Debug.Log("MinimazedGameDelay " + awaySeconds + " from " + Time.fixedTime + " to " + (Time.fixedTime + awaySeconds));
+				simulateTimeV = awaySeconds;
 				timeSimulateing = true;
 			}
 		}
@@ -707,16 +706,16 @@ public class GameReferee : MonoBehaviour
 		// run out.
 		if (!packet.HasValue("END_TIMER"))
 		{
-			float num = packet.GetFloat("timer");
-			while (timer < num)
+			float senderTimer = packet.GetFloat("timer");
+			while (timer < senderTimer)
 			{
 				yield return new WaitForFixedUpdate();
 			}
 		}
-		Tank t = tankController.GetTank();
+		Tank tank = tankController.GetTank();
 		tankController.NET_SetxTimePos(packet.GetFloat("tankXPos"));
 		yield return new WaitForFixedUpdate();
-		while (t.IsMoveing())
+		while (tank.IsMoveing())
 		{
 			yield return new WaitForFixedUpdate();
 		}
@@ -803,16 +802,16 @@ public class GameReferee : MonoBehaviour
 		}
 		if (packet.HasValue("CREATE_HELICOPTER"))
 		{
-			int num2 = packet.GetInt("Helicopter_index");
+			int helicopterIndex = packet.GetInt("Helicopter_index");
 			// Out-of-range prefab indices are ignored rather than thrown on.
-			if (num2 >= 0 && num2 < ShareResource.instance.helicopter_perfabs.Count())
+			if (helicopterIndex >= 0 && helicopterIndex < ShareResource.instance.helicopter_perfabs.Count())
 			{
-				Helicpter component = UnityEngine.Object.Instantiate(ShareResource.instance.helicopter_perfabs[num2], Vector3.zero, Quaternion.identity).GetComponent<Helicpter>();
-				component.rightToLeft = packet.GetBoolean("Helicopter_leftToRight");
-				component.giftMode = packet.GetInt("giftMode");
+				Helicpter helicopter = UnityEngine.Object.Instantiate(ShareResource.instance.helicopter_perfabs[helicopterIndex], Vector3.zero, Quaternion.identity).GetComponent<Helicpter>();
+				helicopter.rightToLeft = packet.GetBoolean("Helicopter_leftToRight");
+				helicopter.giftMode = packet.GetInt("giftMode");
 				// Shifts the helicopter ahead by both peers' latency. For example, 120 ms and 80
 				// ms give 0.2 × speed × fixedDeltaTime.
-				component.AddOffsetTime(((float)opponentLatency / 1000f + GameNetwork.GetNetworkLatency() / 1000f) * component.speed * Time.fixedDeltaTime);
+				helicopter.AddOffsetTime((opponentLatency / 1000f + GameNetwork.GetNetworkLatency() / 1000f) * helicopter.speed * Time.fixedDeltaTime);
 				LogScreen.AddLog("CREATE_HELICOPTER");
 			}
 		}
@@ -826,12 +825,12 @@ public class GameReferee : MonoBehaviour
 		}
 		if (packet.HasValue("CREATE_BALLOON"))
 		{
-			int num3 = packet.GetInt("Balloon_index");
-			if (num3 >= 0 && num3 < ShareResource.instance.balloon_perfabs.Count())
+			int balloonIndex = packet.GetInt("Balloon_index");
+			if (balloonIndex >= 0 && balloonIndex < ShareResource.instance.balloon_perfabs.Count())
 			{
-				Balloon component2 = UnityEngine.Object.Instantiate(ShareResource.instance.balloon_perfabs[num3], Vector3.zero, Quaternion.identity).GetComponent<Balloon>();
-				component2.targetPoint = packet.GetVector3("balloonTargetPoint");
-				component2.Show();
+				Balloon balloon = UnityEngine.Object.Instantiate(ShareResource.instance.balloon_perfabs[balloonIndex], Vector3.zero, Quaternion.identity).GetComponent<Balloon>();
+				balloon.targetPoint = packet.GetVector3("balloonTargetPoint");
+				balloon.Show();
 			}
 		}
 		if (packet.HasValue("HIDE_BALLOON") && currentBalloon != null)
@@ -885,28 +884,28 @@ public class GameReferee : MonoBehaviour
 		Vector3 balloonTargetPoint = Vector3.zero;
 		// Average of both players' levels, using integer division. For example, levels 9 and 6
 		// give 7, so the prefab index is drawn from 0..1.
-		int num = (Match.GetLeftPlayer().level + Match.GetRightPlayer().level) / 2;
+		int averageLevel = (Match.GetLeftPlayer().level + Match.GetRightPlayer().level) / 2;
 		bool flagHide_Balloon = false;
 		// In a two-player online match, only the side whose turn it is rolls sky objects. The
 		// other side receives the same decisions in the turn frame.
 		if (!GameManager.P.IsOnlineGame() || GameManager.P.IsOnlineBot() || (GameManager.P.IsOnlineTowPlayer() && IsOwnerTurn()))
 		{
-			string text = "NONE";
-			if (TankAi.AIRandomSucess((int)ShareResource.instance.levelToExistSkyObject_Curve.Evaluate(num)))
+			string skyObject = "NONE";
+			if (TankAi.AIRandomSucess((int)ShareResource.instance.levelToExistSkyObject_Curve.Evaluate(averageLevel)))
 			{
 				int aIRandom = TankAi.GetAIRandom();
 				if (TankAi.AIRandomSucess(aIRandom, 0, 60))
 				{
-					text = "BALLOON";
-					if (num >= 10)
+					skyObject = "BALLOON";
+					if (averageLevel >= 10)
 					{
 						index = UnityEngine.Random.Range(0, 4);
 					}
-					else if (num >= 8)
+					else if (averageLevel >= 8)
 					{
 						index = UnityEngine.Random.Range(0, 3);
 					}
-					else if (num >= 5)
+					else if (averageLevel >= 5)
 					{
 						index = UnityEngine.Random.Range(0, 2);
 					}
@@ -917,16 +916,16 @@ public class GameReferee : MonoBehaviour
 				}
 				else
 				{
-					text = "HELICOPTER";
-					if (num >= 10)
+					skyObject = "HELICOPTER";
+					if (averageLevel >= 10)
 					{
 						index = UnityEngine.Random.Range(0, 4);
 					}
-					else if (num >= 8)
+					else if (averageLevel >= 8)
 					{
 						index = UnityEngine.Random.Range(0, 3);
 					}
-					else if (num >= 5)
+					else if (averageLevel >= 5)
 					{
 						index = UnityEngine.Random.Range(0, 2);
 					}
@@ -934,11 +933,11 @@ public class GameReferee : MonoBehaviour
 					{
 						// Below average level 5, a helicopter roll results in nothing being
 						// spawned.
-						text = "NONE";
+						skyObject = "NONE";
 					}
 				}
 			}
-			if (text.Equals("HELICOPTER") && currentHelicopter == null)
+			if (skyObject.Equals("HELICOPTER") && currentHelicopter == null)
 			{
 				flagMake_Heli = true;
 				flagLeftRight_Heli = UnityEngine.Random.Range(0f, 1f) > 0.5f;
@@ -961,7 +960,7 @@ public class GameReferee : MonoBehaviour
 					_network_game_data.SetValue("DESTROY_HELICOPTER", "TRUE");
 				}
 			}
-			if (text.Equals("BALLOON") && currentBalloon == null)
+			if (skyObject.Equals("BALLOON") && currentBalloon == null)
 			{
 				flagMake_Balloon = true;
 				if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
@@ -1083,9 +1082,9 @@ public class GameReferee : MonoBehaviour
 			// Spawning and hiding are decided earlier but applied only if the match continues.
 			if (flagMake_Heli)
 			{
-				Helicpter component = UnityEngine.Object.Instantiate(ShareResource.instance.helicopter_perfabs[index], Vector3.zero, Quaternion.identity).GetComponent<Helicpter>();
-				component.rightToLeft = flagLeftRight_Heli;
-				component.giftMode = heliGiftMode;
+				Helicpter helicopter = UnityEngine.Object.Instantiate(ShareResource.instance.helicopter_perfabs[index], Vector3.zero, Quaternion.identity).GetComponent<Helicpter>();
+				helicopter.rightToLeft = flagLeftRight_Heli;
+				helicopter.giftMode = heliGiftMode;
 			}
 			if (flagDestroy_Heli && currentHelicopter != null)
 			{
@@ -1094,9 +1093,9 @@ public class GameReferee : MonoBehaviour
 			if (flagMake_Balloon)
 			{
 				Debug.Log("@@@ make balloon");
-				Balloon component2 = UnityEngine.Object.Instantiate(ShareResource.instance.balloon_perfabs[index], Vector3.zero, Quaternion.identity).GetComponent<Balloon>();
-				component2.targetPoint = balloonTargetPoint;
-				component2.Show();
+				Balloon balloon = UnityEngine.Object.Instantiate(ShareResource.instance.balloon_perfabs[index], Vector3.zero, Quaternion.identity).GetComponent<Balloon>();
+				balloon.targetPoint = balloonTargetPoint;
+				balloon.Show();
 			}
 			if (flagHide_Balloon && currentBalloon != null)
 			{
@@ -1278,12 +1277,11 @@ public class GameReferee : MonoBehaviour
 		FireController.SetProgressIntensity(0.7f);
 		Debug.Log("FirstTutorial 1");
 		Revolver.instance.GoToSlot(7);
-		int sims = 0;
-		Coroutine enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
+		Coroutine aimSimulation = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		TutorialManager.TutorialClass tutItem2 = TutorialManager.GetTutorialWithKey("Wellcom");
 		tutItem2.Start();
 		yield return new WaitForSecondsRealtime(0.2f);
-		yield return enemineCoro;
+		yield return aimSimulation;
 		FireWayPreview fireWay = MakeFireWayPreview(leftTankController.ai.shootingSim);
 		ControlPanel.p.Open();
 		ControlPanel.p.DisableAll();
@@ -1317,7 +1315,7 @@ public class GameReferee : MonoBehaviour
 		yield return Util.FIXED_WAIT(1.5f);
 		yield return Tutorial_MoveSlider();
 		tutItem2.End();
-		enemineCoro = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
+		aimSimulation = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		ControlPanel.p.moveSlider.interactable = false;
 		GameManager.SetCanUse(state: false);
 		tutItem2 = TutorialManager.GetTutorialWithKey("SafedYourPosition");
@@ -1336,7 +1334,7 @@ public class GameReferee : MonoBehaviour
 		fireWay = MakeFireWayPreview(leftTankController.ai.shootingSim);
 		FireController.P.Work(work: true);
 		ControlPanel.p.DisableAll();
-		yield return enemineCoro;
+		yield return aimSimulation;
 		yield return Tutorial_TryAiming(fireWay);
 		UnityEngine.Object.Destroy(fireWay.gameObject);
 		yield return Tutorial_TapToFire();
@@ -1558,8 +1556,8 @@ public class GameReferee : MonoBehaviour
 					checkFlag = Vector3.Distance(FireController.P.shooting.GetNearestHitPoint(fireWay.tutTempTargetPoint), fireWay.tutTempTargetPoint) < 0.4f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 25f;
 					continue;
 				}
-				float num = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed);
-				Debug.Log(num);
+				float speedDifference = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed);
+				Debug.Log(speedDifference);
 				checkFlag = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed) < 0.3f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 4f;
 			}
 			while (!checkFlag);
@@ -1741,14 +1739,14 @@ public class GameReferee : MonoBehaviour
 		return leftTankController;
 	}
 
-	public void AddBullet(BulletBase b)
+	public void AddBullet(BulletBase bullet)
 	{
-		bullets.Add(b);
+		bullets.Add(bullet);
 	}
 
-	public void AddPickupItme(PickupItems i)
+	public void AddPickupItme(PickupItems item)
 	{
-		pickupItems.Add(i);
+		pickupItems.Add(item);
 	}
 
 	public PickupItems GetPickupItemWithId(int id)
@@ -1756,19 +1754,19 @@ public class GameReferee : MonoBehaviour
 		return pickupItems.Find((PickupItems i) => i.id == id);
 	}
 
-	public void RegisterGCoin(GCoin i)
+	public void RegisterGCoin(GCoin coin)
 	{
-		gCoins.Add(i);
+		gCoins.Add(coin);
 	}
 
-	public void UnRegisterGCoin(GCoin i)
+	public void UnRegisterGCoin(GCoin coin)
 	{
-		gCoins.Remove(i);
+		gCoins.Remove(coin);
 	}
 
-	public void RemoveBullet(BulletBase b)
+	public void RemoveBullet(BulletBase bullet)
 	{
-		bullets.Remove(b);
+		bullets.Remove(bullet);
 	}
 
 	/// <summary>
@@ -1776,16 +1774,16 @@ public class GameReferee : MonoBehaviour
 	/// </summary>
 	public float GetMaxYBullets()
 	{
-		float num = -100000f;
+		float maxY = -100000f;
 		foreach (BulletBase bullet in bullets)
 		{
 			float y = bullet.GetPosition().y;
-			if (y > num)
+			if (y > maxY)
 			{
-				num = y;
+				maxY = y;
 			}
 		}
-		return num;
+		return maxY;
 	}
 
 	/// <summary>
@@ -1793,16 +1791,16 @@ public class GameReferee : MonoBehaviour
 	/// </summary>
 	public float GetNearstDistancePointWithAllBullets(Vector3 pos)
 	{
-		float num = 100000f;
+		float nearestDistance = 100000f;
 		foreach (BulletBase bullet in bullets)
 		{
-			float num2 = Vector3.Distance(pos, bullet.GetPosition());
-			if (num > num2)
+			float distance = Vector3.Distance(pos, bullet.GetPosition());
+			if (nearestDistance > distance)
 			{
-				num = num2;
+				nearestDistance = distance;
 			}
 		}
-		return num;
+		return nearestDistance;
 	}
 
 	public int GetBulletsCount()
