@@ -115,7 +115,6 @@ public class TankAi : AiBase
 
         float rndDeltaAngle = Random.Range(1f, 1.1f);
 
-        var sTime = Time.fixedTime;
 
         float powerRnd_H_weight = Random.Range(0.3f, 8);
         float maxPower;
@@ -130,7 +129,6 @@ public class TankAi : AiBase
         }
 
         bool existProcess = false;
-        bool hasExitsProcess = !(type == AiSimType.DontHitToMount || type == AiSimType.Bank);
 
         rndDeltaAngle *= Mathf.Sign(toAngle - fromAngle);
         // Sweeps the barrel from fromAngle to toAngle in steps of 1 to 1.1 degrees; the step is
@@ -165,16 +163,16 @@ public class TankAi : AiBase
 
                     if (type == AiSimType.DontHitToMountAndBaloon || type == AiSimType.AirObject)
                     {
-                        Vector3 h2 = shootingSim.GetNearestHitPoint(headHill);
+                        Vector3 pathNearHill = shootingSim.GetNearestHitPoint(headHill);
                         // Rejects shots whose path passes below the hill top (plus a margin) when
                         // the hill lies between this tank and the target; the right-side check
                         // uses a larger 1-unit margin.
-                        if (startPoint.x < headHill.x && h2.y < (headHill.y + 0.4f) && headHill.x < targetPos.x)
+                        if (startPoint.x < headHill.x && pathNearHill.y < (headHill.y + 0.4f) && headHill.x < targetPos.x)
                         {
                             isAcceptable = false;
                         }
 
-                        if (startPoint.x > headHill.x && h2.y < (headHill.y + 1f) && headHill.x > targetPos.x)
+                        if (startPoint.x > headHill.x && pathNearHill.y < (headHill.y + 1f) && headHill.x > targetPos.x)
                         {
                             isAcceptable = false;
                         }
@@ -184,11 +182,11 @@ public class TankAi : AiBase
                     {
                         if (existBalloon == 1)
                         {
-                            Vector3 bCenter = shootingSim.GetNearestHitPoint(balloonPoint);
-                            float size = Vector3.Distance(bCenter, balloonPoint);
+                            Vector3 pathNearBalloon = shootingSim.GetNearestHitPoint(balloonPoint);
+                            float balloonDistance = Vector3.Distance(pathNearBalloon, balloonPoint);
                             // Any trajectory passing within 4 units of the balloon centre is
                             // rejected so the shell is not spent on the balloon.
-                            if (size < 4f)
+                            if (balloonDistance < 4f)
                             {
                                 isAcceptable = false;
                             }
@@ -580,14 +578,14 @@ public class TankAi : AiBase
 
             AI_STATES_CLASS selectState = null;
             float max = 0f;
-            foreach (AI_STATES_CLASS i in states)
+            foreach (AI_STATES_CLASS state in states)
             {
                 // Up to 5 percent jitter lets near-equal options swap between turns.
-                i.h *= Random.Range(0.95f, 1.05f);
-                if (i.h > max && i.h > 0f)
+                state.h *= Random.Range(0.95f, 1.05f);
+                if (state.h > max && state.h > 0f)
                 {
-                    max = i.h;
-                    selectState = i;
+                    max = state.h;
+                    selectState = state;
                 }
             }
 
@@ -731,17 +729,17 @@ public class TankAi : AiBase
         yield return new WaitForFixedUpdate();
     }
 
-    public IEnumerator AI_MOVE_TO_FORWARD(float p)
+    public IEnumerator AI_MOVE_TO_FORWARD(float distance)
     {
         yield return WAIT_A();
         float pos = tank.xTimePos;
         if (tank.sessionPosition == SessionPosition.Left)
         {
-            pos += p;
+            pos += distance;
         }
         else
         {
-            pos -= p;
+            pos -= distance;
         }
 
         yield return AI_MOVE_TO_X_POS(pos);
@@ -754,17 +752,17 @@ public class TankAi : AiBase
         yield return AI_MOVE_TO_X_POS(pos);
     }
 
-    public IEnumerator AI_MOVE_TO_BACKWARD(float p)
+    public IEnumerator AI_MOVE_TO_BACKWARD(float distance)
     {
         yield return WAIT_B();
         float pos = tankController.GetTank().xTimePos;
         if (tank.sessionPosition == SessionPosition.Left)
         {
-            pos -= p;
+            pos -= distance;
         }
         else
         {
-            pos += p;
+            pos += distance;
         }
 
         yield return AI_MOVE_TO_X_POS(pos);
@@ -792,17 +790,17 @@ public class TankAi : AiBase
             max = +10000f,
         };
 
-        foreach (AreaBullet i in AreaBullet.instances)
+        foreach (AreaBullet areaBullet in AreaBullet.instances)
         {
             // An area bullet wholly to one side narrows the free interval's bound on that side.
             // Bounds start at plus and minus 10000.
-            if (base.transform.position.x + tank.circleSize < i.transform.position.x - i.finalSize)
+            if (base.transform.position.x + tank.circleSize < areaBullet.transform.position.x - areaBullet.finalSize)
             {
-                area.max = Mathf.Min(area.max, i.transform.position.x - i.finalSize);
+                area.max = Mathf.Min(area.max, areaBullet.transform.position.x - areaBullet.finalSize);
             }
-            else if (base.transform.position.x - tank.circleSize > i.transform.position.x + i.finalSize)
+            else if (base.transform.position.x - tank.circleSize > areaBullet.transform.position.x + areaBullet.finalSize)
             {
-                area.min = Mathf.Max(area.min, i.transform.position.x + i.finalSize);
+                area.min = Mathf.Max(area.min, areaBullet.transform.position.x + areaBullet.finalSize);
             }
         }
 
@@ -815,13 +813,13 @@ public class TankAi : AiBase
         yield return WAIT_B();
         float minPos = 1000000f;
         float maxPos = -100000f;
-        bool flag = false;
-        SessionPosition s = tankController.GetTank().sessionPosition;
+        bool coinOnMySide = false;
+        SessionPosition mySide = tankController.GetTank().sessionPosition;
         Vector3 headHillPoint = GameManager.P.headHill.position;
-        foreach (GCoin i in GameReferee.P.gCoins)
+        foreach (GCoin coin in GameReferee.P.gCoins)
         {
-            float xPos = i.transform.position.x;
-            if ((s == SessionPosition.Left && i.transform.position.x < headHillPoint.x) || (s == SessionPosition.Right && i.transform.position.x > headHillPoint.x))
+            float xPos = coin.transform.position.x;
+            if ((mySide == SessionPosition.Left && coin.transform.position.x < headHillPoint.x) || (mySide == SessionPosition.Right && coin.transform.position.x > headHillPoint.x))
             {
                 if (minPos > xPos)
                 {
@@ -831,7 +829,7 @@ public class TankAi : AiBase
                 {
                     maxPos = xPos;
                 }
-                flag = true;
+                coinOnMySide = true;
             }
         }
         AreaClass area = AreaBulletSafeArea();
@@ -839,7 +837,7 @@ public class TankAi : AiBase
         minPos = Mathf.Max(minPos, area.min);
         maxPos = Mathf.Min(maxPos, area.max);
 
-        if (flag)
+        if (coinOnMySide)
         {
             float myTimePos = tankController.GetTank().xTimePos;
             // Tank between coins: drives one unit past the far end, then one past the near end to
@@ -912,7 +910,7 @@ public class TankAi : AiBase
         Debug.Log("START : AI_FIRE_TO_TANK");
         SetGun(GetAmmoForFireToEnamy());
         // Gives the bot one to three extra repositions before it fires regardless of the result.
-        int timeOut = (int)Mathf.Lerp((float)Random.Range(1, 3), (float)Random.Range(2, 4), _aI_Difficlty);
+        int timeOut = (int)Mathf.Lerp(Random.Range(1, 3), Random.Range(2, 4), _aI_Difficlty);
         bool isFire = false;
         float misstake = ShareResource.instance.aiData.DifficultyToOffsetPosition(_aI_Difficlty);
         do
@@ -979,13 +977,13 @@ public class TankAi : AiBase
     {
         yield return Util.FIXED_WAIT(Random.Range(1f, 2f));
     }
-    public IEnumerator WAIT(float a)
+    public IEnumerator WAIT(float seconds)
     {
-        yield return Util.FIXED_WAIT(a);
+        yield return Util.FIXED_WAIT(seconds);
     }
-    public IEnumerator WAIT(float a, float b)
+    public IEnumerator WAIT(float min, float max)
     {
-        yield return Util.FIXED_WAIT(Random.Range(a, b));
+        yield return Util.FIXED_WAIT(Random.Range(min, max));
     }
 
     public IEnumerator AI_FIRE_TO_SMALL_BANK()
@@ -1131,7 +1129,7 @@ public class TankAi : AiBase
 
                 // Fake adjustments widen toward the final try, then the last one snaps exactly to
                 // the stored solution.
-                float w = Mathf.Clamp01((float)i / (float)tryCount);
+                float w = Mathf.Clamp01((float)i / tryCount);
 
                 float angle;
                 float power;
@@ -1178,28 +1176,28 @@ public class TankAi : AiBase
 
     }
 
-    void OnDamaged(float a)
+    void OnDamaged(float damage)
     {
         if (isBot)
         {
-            onLastDamaged = Mathf.Abs(a);
+            onLastDamaged = Mathf.Abs(damage);
             // Chat lines on damage fire only off-turn with a 15 percent chance; the damage amount
             // is then passed to the opponent's AI.
-            if (!IsMyTurn() && GetCoinsToWeight(Mathf.Abs(a)) > 0.06f && AIRandomSucess(15))
+            if (!IsMyTurn() && GetCoinsToWeight(Mathf.Abs(damage)) > 0.06f && AIRandomSucess(15))
             {
                 SendChatMessage(Random.Range(4f, 8f), "1,12", "1,4", "0,1", "0,20", "1,21");
             }
         }
 
-        GetEnamyTank().controller.ai.OnEnamyDamage(a);
+        GetEnamyTank().controller.ai.OnEnamyDamage(damage);
 
     }
 
-    void OnEnamyDamage(float a)
+    void OnEnamyDamage(float damage)
     {
         if (isBot)
         {
-            if (IsMyTurn() && GetCoinsToWeight(Mathf.Abs(a)) > 0.06f && AIRandomSucess(15))
+            if (IsMyTurn() && GetCoinsToWeight(Mathf.Abs(damage)) > 0.06f && AIRandomSucess(15))
             {
                 SendChatMessage(Random.Range(4f, 8f), "0,3", "0,4", "1,2", "0,11", "0,14", "0,19");
             }
@@ -1413,12 +1411,12 @@ public class TankAi : AiBase
 
     bool ExistCoinInMyGround()
     {
-        bool flag = false;
-        SessionPosition s = tankController.GetTank().sessionPosition;
+        bool exists = false;
+        SessionPosition mySide = tankController.GetTank().sessionPosition;
         Vector3 headHillPoint = GameManager.P.headHill.position;
         float limLeft;
         float limRight;
-        if (s == SessionPosition.Left)
+        if (mySide == SessionPosition.Left)
         {
             limLeft = GameResourceManager.P.tankMoveLeft_LimLeft.position.x;
             limRight = GameResourceManager.P.tankMoveLeft_LimRight.position.x;
@@ -1428,18 +1426,18 @@ public class TankAi : AiBase
             limLeft = GameResourceManager.P.tankMoveRight_LimLeft.position.x;
             limRight = GameResourceManager.P.tankMoveRight_LimRight.position.x;
         }
-        foreach (GCoin i in GameReferee.P.gCoins)
+        foreach (GCoin coin in GameReferee.P.gCoins)
         {
-            float xPos = i.transform.position.x;
+            float xPos = coin.transform.position.x;
             // Coins within one unit of either limit of own range are ignored.
             if (limLeft + 1f < xPos && xPos < limRight - 1f)
             {
-                flag = true;
+                exists = true;
                 break;
             }
         }
 
-        return flag;
+        return exists;
     }
     SessionPosition GetMySessionPosition()
     {
@@ -1461,16 +1459,16 @@ public class TankAi : AiBase
     }
     public Tank GetMyTank()
     {
-        Tank enamy = null;
+        Tank myTank = null;
         if (tankController.GetTank().sessionPosition == SessionPosition.Left)
         {
-            enamy = GameReferee.P.GetLeftTank().GetTank();
+            myTank = GameReferee.P.GetLeftTank().GetTank();
         }
         else
         {
-            enamy = GameReferee.P.GetRightTank().GetTank();
+            myTank = GameReferee.P.GetRightTank().GetTank();
         }
-        return enamy;
+        return myTank;
     }
 
     public float GetNearestDistance(Vector3 target)
