@@ -90,54 +90,51 @@ public class Shooting : MonoBehaviour {
     /// whichever end it converged toward.
     /// </summary>
     public float GetHitTime_ToPath(PatchCurve curve) {
-        float time = -1;
-
-        Vector3 p0;
-        Vector3 p1;
-        float a = 0;
-        float b = 20;
+        Vector3 shellPos;
+        Vector3 curvePos;
+        float minTime = 0;
+        float maxTime = 20;
         int safeChecker = 1000;
-        float time3;
+        float midTime;
         do {
-            time3 = (a + b) / 2f;
-            p0 = TimeToPos(time3);
-            p1 = curve.TimeToPos(curve.PosToTime(p0));
-            if (p0.y - p1.y > 0) {
-                a = time3;
+            midTime = (minTime + maxTime) / 2f;
+            shellPos = TimeToPos(midTime);
+            curvePos = curve.TimeToPos(curve.PosToTime(shellPos));
+            if (shellPos.y - curvePos.y > 0) {
+                minTime = midTime;
             } else {
-                b = time3;
+                maxTime = midTime;
             }
             safeChecker--;
-        } while (Mathf.Abs(p0.y - p1.y) >= 0.01f && safeChecker > 0);
-        time = time3;
-        return time;
+        } while (Mathf.Abs(shellPos.y - curvePos.y) >= 0.01f && safeChecker > 0);
+        return midTime;
     }
     /// <summary>
     /// Coarse to fine search over time 0 to 10: sample 6 steps, then narrow to plus or minus two
     /// steps around the best one. It stops at a width of 0.002 or after 13 passes.
     /// </summary>
-    public float GetNearTimeFromPos(Vector3 v) {
-        float a = 0;
-        float b = 10;
-        float lastTime = 10000;
-        float bNear = 10000;
-        int derm = 6;
-        int safeCS = 0;
+    public float GetNearTimeFromPos(Vector3 point) {
+        float minTime = 0;
+        float maxTime = 10;
+        float bestTime = 10000;
+        float bestDistance = 10000;
+        int steps = 6;
+        int passes = 0;
         do {
-            float der = (b - a) / derm;
-            for (float i = a; i < b; i += der) {
-                float tNear = Vector3.Distance(v, TimeToPos(i));
-                if (tNear < bNear) {
-                    bNear = tNear;
-                    lastTime = i;
+            float step = (maxTime - minTime) / steps;
+            for (float i = minTime; i < maxTime; i += step) {
+                float distance = Vector3.Distance(point, TimeToPos(i));
+                if (distance < bestDistance) {
+                    bestDistance = distance;
+                    bestTime = i;
                 }
             }
-            a = lastTime - der * 2;
-            b = lastTime + der * 2;
-            safeCS++;
-            if (safeCS > 12) break;
-        } while (Mathf.Abs(a - b) >= 0.002f);
-        return (a + b) / 2f;
+            minTime = bestTime - step * 2;
+            maxTime = bestTime + step * 2;
+            passes++;
+            if (passes > 12) break;
+        } while (Mathf.Abs(minTime - maxTime) >= 0.002f);
+        return (minTime + maxTime) / 2f;
     }
 
     /// <summary>
@@ -146,33 +143,33 @@ public class Shooting : MonoBehaviour {
     /// </summary>
     public Vector3 GetHighestPos() {
         Vector3 highPos = Vector3.down * 10000;
-        float timeT = 10000;
+        float highTime = 10000;
         for (float i = 0; i < 10; i += 0.2f) {
             Vector3 p = TimeToPos(i);
             if (highPos.y < p.y) {
                 highPos = p;
-                timeT = i;
+                highTime = i;
             }
         }
-        float a = timeT - 1;
-        float b = timeT + 1;
-        float der = (b - a) / 4;
-        int safeCS = 0;
+        float minTime = highTime - 1;
+        float maxTime = highTime + 1;
+        float step = (maxTime - minTime) / 4;
+        int passes = 0;
 
         do {
-            for (float i = a; i < b; i += der) {
+            for (float i = minTime; i < maxTime; i += step) {
                 Vector3 p = TimeToPos(i);
                 if (highPos.y < p.y) {
                     highPos = p;
-                    timeT = i;
+                    highTime = i;
                 }
             }
-            a = timeT - der;
-            b = timeT + der;
-            der = (b - a) / 4;
-            safeCS++;
-            if (safeCS > 12) break;
-        } while (Mathf.Abs(a - b) >= 0.001f);
+            minTime = highTime - step;
+            maxTime = highTime + step;
+            step = (maxTime - minTime) / 4;
+            passes++;
+            if (passes > 12) break;
+        } while (Mathf.Abs(minTime - maxTime) >= 0.001f);
 
         return highPos;
     }
