@@ -179,15 +179,15 @@ public class GameManager : MonoBehaviour
 		return GameStaticData.data.gameMode ==GameMode.OnllineTowPlayer;
 	}
 
-    public void LoadLevelFade(string str)
+    public void LoadLevelFade(string sceneName)
     {
         // Fades master volume over half a second, about the length of the screen fade that hides
         // the switch.
         AudioManager.FadeMasterVolume(0,.5f);
-        LevelManager.LoadScene(str, true, true);
+        LevelManager.LoadScene(sceneName, true, true);
     }
 
-    IEnumerator _LoadLevelFade(string str)
+    IEnumerator _LoadLevelFade(string sceneName)
     {
         FadeScreen.FadeIn();
 
@@ -200,7 +200,7 @@ public class GameManager : MonoBehaviour
         {
             yield return true;
         }
-        UnityEngine.SceneManagement.SceneManager.LoadScene(str);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
 
 
         
@@ -208,14 +208,12 @@ public class GameManager : MonoBehaviour
 
     public Vector2 GetNearestPointToGround(Vector3 p)
     {
-        Vector2 p1 = P.mainWay.NearestPoint3D(p);
-        return p1;
+        return P.mainWay.NearestPoint3D(p);
     }
 
     public Vector3 GetNearestAndUpperXToGround(float x)
     {
-        Vector3 p1 = P.mainWay.NearestXPoint3D(x);
-        return p1;
+        return P.mainWay.NearestXPoint3D(x);
     }
 
     public static float simulateTimeScale;
