@@ -26,9 +26,9 @@ public class HealthNumber : MonoBehaviour
         y += speed * Time.deltaTime;
         transform.position = firstPos + new Vector3(0, y);
     }
-    void SetNumber(int i)
+    void SetNumber(int number)
     {
-        text.text = i.ToString("0");
+        text.text = number.ToString("0");
     }
 
 }

@@ -19,23 +19,23 @@ public class UI_DamageNumberManager : MonoBehaviour
 		p = this;
 	}
 
-	public static void Make (Transform tranfrom, float number)
+	public static void Make (Transform target, float number)
 	{
 		
 		// Needs Awake to have run first; the shared instance is set there.
-		GameObject timText = Instantiate (p.perfabSample, p.transform);
-		RectTransform rect = timText.GetComponent<RectTransform> ();
-		timText.transform.parent = rect.parent;
+		GameObject numberObject = Instantiate (p.perfabSample, p.transform);
+		RectTransform rect = numberObject.GetComponent<RectTransform> ();
+		numberObject.transform.parent = rect.parent;
 		rect.localScale = Vector3.one;
-		timText.SetActive (true);
+		numberObject.SetActive (true);
 
 		// Offsets the number randomly by up to 2 units sideways and 0 to 2 upward so numbers at
 		// one spot do not overlap.
-		Utility.SetWorldPosition (rect, tranfrom.position + new Vector3 (UnityEngine.Random.Range (-2f, 2f), UnityEngine.Random.Range (0f, 2f), 0));
+		Utility.SetWorldPosition (rect, target.position + new Vector3 (UnityEngine.Random.Range (-2f, 2f), UnityEngine.Random.Range (0f, 2f), 0));
 		Utility.FindDeepChilld (rect, "Text").GetComponent<TextMeshProUGUI> ().text = number.ToString ();
 
 		// Each number removes itself after 5 seconds.
-		Destroy (timText, 5);	
+		Destroy (numberObject, 5);	
 	}
 
 	#endregion
