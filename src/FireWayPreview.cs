@@ -37,16 +37,16 @@ public class FireWayPreview : MonoBehaviour
 			dot.name = "dot_" + i;
 		}
 		
-		var temp = new System.Collections.Generic.List<SpriteRenderer>();
+		var dotRenderers = new System.Collections.Generic.List<SpriteRenderer>();
 		foreach(var dot in GetComponentsInChildren<SpriteRenderer>())
 		{
 			if(dot.name.Contains("dot_"))
 			{
-				temp.Add(dot);
+				dotRenderers.Add(dot);
 			}
 		}
 
-		dots = temp.ToArray();
+		dots = dotRenderers.ToArray();
 	}
 	
 	void LateUpdate()

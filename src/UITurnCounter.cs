@@ -38,17 +38,17 @@ public class UITurnCounter : MonoBehaviour
             renderer1.sprite = renderer2.sprite = normalModeSprite;
         }
 
-        string s = "";
+        string turnsText = "";
         if ( leftTurns == 1 )
         {
-            s = "Last turn";
+            turnsText = "Last turn";
         }
         else
         {
-            s = leftTurns.ToString() + " Turns left";
+            turnsText = leftTurns.ToString() + " Turns left";
         }
 
-        turnCountText.text = s;
+        turnCountText.text = turnsText;
 	}
 	
 	public void HideYourTurn()
