@@ -52,7 +52,7 @@ public class GameReferee : MonoBehaviour
 
 	public TutorialItem uiTutorial;
 
-	private bool flagFastMode;
+	private bool fastTurnNoticeShown;
 
 	public int full_turnCounter;
 
@@ -81,7 +81,7 @@ public class GameReferee : MonoBehaviour
 
 	private bool timeSimulateing;
 
-	private float simulateTimeV;
+	private float simulateTimeLeft;
 
 	private bool isTurning;
 
@@ -247,7 +247,7 @@ public class GameReferee : MonoBehaviour
 		tank.sessionPosition = SessionPosition.Right;
 		rightTankController = tankC;
 		rightTank = tank;
-		if (Match.GetMatchType() == MatchType.Training && (bool)rightTankController.transform.Find("trainer"))
+		if (Match.GetMatchType() == MatchType.Training && rightTankController.transform.Find("trainer"))
 		{
 			rightTankController.transform.Find("trainer").gameObject.SetActive(value: true);
 		}
@@ -530,9 +530,9 @@ public class GameReferee : MonoBehaviour
 		}
 		// Fast-forwards game time lost while the app was paused. At scale 40, 10 s of backlog
 		// drains in about 0.25 s of real time.
-		if (simulateTimeV > 0f && GameNetwork.IsLogin())
+		if (simulateTimeLeft > 0f && GameNetwork.IsLogin())
 		{
-			simulateTimeV -= Time.fixedDeltaTime;
+			simulateTimeLeft -= Time.fixedDeltaTime;
 			Time.timeScale = 40f;
 			timeSimulateing = true;
 		}
@@ -561,7 +561,7 @@ public class GameReferee : MonoBehaviour
 			if (awaySeconds > 0.3f)
 			{
 				Debug.Log("MinimazedGameDelay " + awaySeconds + " from " + Time.fixedTime + " to " + (Time.fixedTime + awaySeconds));
-				simulateTimeV = awaySeconds;
+				simulateTimeLeft = awaySeconds;
 				timeSimulateing = true;
 			}
 		}
@@ -1221,10 +1221,10 @@ public class GameReferee : MonoBehaviour
 			}
 		}
 		isTurning = false;
-		// flagFastMode makes the fast-turn notice show only once per match.
-		if (!endGame && !flagFastMode && IsFastTurnMode())
+		// fastTurnNoticeShown makes the fast-turn notice show only once per match.
+		if (!endGame && !fastTurnNoticeShown && IsFastTurnMode())
 		{
-			flagFastMode = true;
+			fastTurnNoticeShown = true;
 			OnStartFastTurnMode();
 		}
 		if (!endGame)
@@ -1458,9 +1458,9 @@ public class GameReferee : MonoBehaviour
 		while (!done)
 		{
 			TutorialManager.TutorialClass tutItem = TutorialManager.GetTutorialWithKey("DragAndFire");
-			GameObject g = tutItem.Start();
-			Tutorial_drag_and_fire tutorial_drag_and_fire = g.GetComponent<Tutorial_drag_and_fire>();
-			if ((bool)tutorial_drag_and_fire)
+			GameObject tutorialObject = tutItem.Start();
+			Tutorial_drag_and_fire tutorial_drag_and_fire = tutorialObject.GetComponent<Tutorial_drag_and_fire>();
+			if (tutorial_drag_and_fire)
 			{
 				tutorial_drag_and_fire.changeShootingCurve = isFitstShow;
 			}
@@ -1477,25 +1477,25 @@ public class GameReferee : MonoBehaviour
 			tutItem.End();
 			yield return new WaitForSecondsRealtime(1f);
 			FireController.ForceShow = true;
-			float t = 0f;
+			float idleTime = 0f;
 			do
 			{
-				if (t > 2f)
+				if (idleTime > 2f)
 				{
 					break;
 				}
 				if (!FireController.P.IsWorking())
 				{
-					t += Time.fixedDeltaTime;
+					idleTime += Time.fixedDeltaTime;
 				}
 				else
 				{
-					t = 0f;
+					idleTime = 0f;
 				}
 				yield return new WaitForFixedUpdate();
 			}
 			while (!FireController.IsGreen());
-			if (t <= 2f)
+			if (idleTime <= 2f)
 			{
 				done = true;
 			}
@@ -1515,9 +1515,9 @@ public class GameReferee : MonoBehaviour
 		while (!done)
 		{
 			TutorialManager.TutorialClass tutItem = TutorialManager.GetTutorialWithKey("DragAndFire");
-			GameObject g = tutItem.Start();
-			Tutorial_drag_and_fire tutorial_drag_and_fire = g.GetComponent<Tutorial_drag_and_fire>();
-			if ((bool)tutorial_drag_and_fire)
+			GameObject tutorialObject = tutItem.Start();
+			Tutorial_drag_and_fire tutorial_drag_and_fire = tutorialObject.GetComponent<Tutorial_drag_and_fire>();
+			if (tutorial_drag_and_fire)
 			{
 				tutorial_drag_and_fire.changeShootingCurve = isFitstShow;
 			}
@@ -1534,34 +1534,34 @@ public class GameReferee : MonoBehaviour
 			tutItem.End();
 			yield return new WaitForSecondsRealtime(1f);
 			FireController.ForceShow = true;
-			float t = 0f;
-			bool checkFlag = false;
+			float idleTime = 0f;
+			bool aimMatches = false;
 			do
 			{
-				if (t > 2f)
+				if (idleTime > 2f)
 				{
 					break;
 				}
 				if (!FireController.P.IsWorking())
 				{
-					t += Time.fixedDeltaTime;
+					idleTime += Time.fixedDeltaTime;
 				}
 				else
 				{
-					t = 0f;
+					idleTime = 0f;
 				}
 				yield return new WaitForEndOfFrame();
 				if (forBank)
 				{
-					checkFlag = Vector3.Distance(FireController.P.shooting.GetNearestHitPoint(fireWay.tutTempTargetPoint), fireWay.tutTempTargetPoint) < 0.4f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 25f;
+					aimMatches = Vector3.Distance(FireController.P.shooting.GetNearestHitPoint(fireWay.tutTempTargetPoint), fireWay.tutTempTargetPoint) < 0.4f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 25f;
 					continue;
 				}
 				float speedDifference = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed);
 				Debug.Log(speedDifference);
-				checkFlag = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed) < 0.3f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 4f;
+				aimMatches = Mathf.Abs(fireWay.shooting.speed - FireController.P.shooting.speed) < 0.3f && Mathf.Abs(Mathf.DeltaAngle(FireController.P.shooting.transform.eulerAngles.z, fireWay.shooting.transform.eulerAngles.z)) < 4f;
 			}
-			while (!checkFlag);
-			if (t <= 2f)
+			while (!aimMatches);
+			if (idleTime <= 2f)
 			{
 				done = true;
 			}
@@ -1612,16 +1612,16 @@ public class GameReferee : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 		tutItem.End();
-		float t = 0f;
-		while (t < 0.5f)
+		float stillTime = 0f;
+		while (stillTime < 0.5f)
 		{
 			if (GetLeftTank().GetTank().IsMoveing())
 			{
-				t = 0f;
+				stillTime = 0f;
 			}
 			else
 			{
-				t += Time.fixedDeltaTime;
+				stillTime += Time.fixedDeltaTime;
 			}
 			yield return new WaitForFixedUpdate();
 		}
@@ -1658,11 +1658,11 @@ public class GameReferee : MonoBehaviour
 
 	public void FirstTurn()
 	{
-		if ((bool)leftTankController)
+		if (leftTankController)
 		{
 			leftTankController.Set_XPositionForce(0f - Match.GetStartDistacne());
 		}
-		if ((bool)rightTankController)
+		if (rightTankController)
 		{
 			rightTankController.Set_XPositionForce(Match.GetStartDistacne());
 		}
