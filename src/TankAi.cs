@@ -1129,7 +1129,7 @@ public class TankAi : AiBase
 
                 // Fake adjustments widen toward the final try, then the last one snaps exactly to
                 // the stored solution.
-                float w = Mathf.Clamp01((float)i / tryCount);
+                float spread = Mathf.Clamp01((float)i / tryCount);
 
                 float angle;
                 float power;
@@ -1142,8 +1142,8 @@ public class TankAi : AiBase
                 else
                 {
                     tank.enterpolateTimerSource += Random.Range(0.05f, 0.1f);
-                    angle = targetAngle + Random.Range(-10f, 10f) * changeTlorance * w;
-                    power = targetPower + Random.Range(-0.4f, 0.4f) * changeTlorance * w;
+                    angle = targetAngle + Random.Range(-10f, 10f) * changeTlorance * spread;
+                    power = targetPower + Random.Range(-0.4f, 0.4f) * changeTlorance * spread;
                 }
 
                 power = Mathf.Clamp(power, 0.2f, 1f);
@@ -1208,10 +1208,10 @@ public class TankAi : AiBase
     public void OnReceivedMessage(string id)
     {
         Debug.Log("CC");
-        ChatMessage cM = ShareResource.IdToChatMessage(id);
-        if (cM != null)
+        ChatMessage chatMessage = ShareResource.IdToChatMessage(id);
+        if (chatMessage != null)
         {
-            lastChatMessage = cM;
+            lastChatMessage = chatMessage;
             StopCoroutine("_OnReceivedMessage");
             StartCoroutine("_OnReceivedMessage");
         }
@@ -1237,14 +1237,14 @@ public class TankAi : AiBase
     }
     void SendChatMessage(string id, float delay = 0f)
     {
-        ChatMessage cM = ShareResource.IdToChatMessage(id);
-        if (cM != null)
+        ChatMessage chatMessage = ShareResource.IdToChatMessage(id);
+        if (chatMessage != null)
         {
-            StartCoroutine(_SendChatMessage(cM, delay));
+            StartCoroutine(_SendChatMessage(chatMessage, delay));
         }
     }
     float lastChatTime = -100f;
-    IEnumerator _SendChatMessage(ChatMessage cM, float delay)
+    IEnumerator _SendChatMessage(ChatMessage chatMessage, float delay)
     {
         // A message is sent only if 20 to 40 seconds of unscaled time have passed since the last
         // one; others are dropped, not queued.
@@ -1253,48 +1253,48 @@ public class TankAi : AiBase
             lastChatTime = Time.unscaledTime;
             yield return new WaitForSecondsRealtime(delay);
             yield return PING_PONG();
-            Match.OnReceviedChatMessage(ShareResource.ChatMessageToId(cM));
+            Match.OnReceviedChatMessage(ShareResource.ChatMessageToId(chatMessage));
         }
     }
     List<string> list;
     string GetAmmoForFireToEnamy()
     {
         list = new List<string>();
-        int c = 0;
+        int entries = 0;
 
         // The free gun is added only when the light gun costs more than current health; weights
         // favour heavy (40..50) and medium (25..40) guns.
         if (!CanUseGun(lightGun))
         {
-            c = (int)Mathf.Lerp(3, 1, _aI_Difficlty);
-            for (int i = 0; i < c; i++)
+            entries = (int)Mathf.Lerp(3, 1, _aI_Difficlty);
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(freeGun);
             }
         }
 
-        c = (int)Mathf.Lerp(5, 6, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(5, 6, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(lightGun);
             }
         }
 
-        c = (int)Mathf.Lerp(25, 40, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(25, 40, _aI_Difficlty);
         if (CanUseGun(mediumGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(mediumGun);
             }
         }
 
-        c = (int)Mathf.Lerp(40, 50, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(40, 50, _aI_Difficlty);
         if (CanUseGun(heavyGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(heavyGun);
             }
@@ -1308,26 +1308,26 @@ public class TankAi : AiBase
     {
         Util.Randomize();
         list = new List<string>();
-        int c = 0;
+        int entries = 0;
 
         // The drill gun holds 100 entries, so at difficulty 1 it is always chosen; at difficulty 0
         // it is about 100 of 109.
-        c = (int)Mathf.Lerp(100, 100, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        entries = (int)Mathf.Lerp(100, 100, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
             list.Add(drillGun);
         }
 
-        c = (int)Mathf.Lerp(5, 0, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        entries = (int)Mathf.Lerp(5, 0, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
             list.Add(freeGun);
         }
 
-        c = (int)Mathf.Lerp(4, 0, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(4, 0, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(lightGun);
             }
@@ -1355,17 +1355,17 @@ public class TankAi : AiBase
     string GetGunForHeli()
     {
         Util.Randomize();
-        int c = 0;
+        int entries = 0;
         list = new List<string>();
-        c = (int)Mathf.Lerp(20, 40, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        entries = (int)Mathf.Lerp(20, 40, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
             list.Add(freeGun);
         }
-        c = (int)Mathf.Lerp(5, 1, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(5, 1, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
                 list.Add(lightGun);
             }
