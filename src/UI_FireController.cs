@@ -41,17 +41,17 @@ public class UI_FireController : MonoBehaviour
 
 
 
-		var session = tank.GetTank ().sessionPosition;
+		var screenSide = tank.GetTank ().sessionPosition;
 
 		// With the camera reversed the screen sides swap, so the readout moves to the other side.
 		if (GameManager.P.reverseCam) {
-			if (session == SessionPosition.Left) {
-				session = SessionPosition.Right;
+			if (screenSide == SessionPosition.Left) {
+				screenSide = SessionPosition.Right;
 			} else {
-				session = SessionPosition.Left;
+				screenSide = SessionPosition.Left;
 			}
 		}
-		if (session == SessionPosition.Left) {
+		if (screenSide == SessionPosition.Left) {
 			localTransfom.anchoredPosition = new Vector2 (-150, 50);
 		} else {
 			localTransfom.anchoredPosition = new Vector2 (150, 50);
