@@ -715,16 +715,16 @@ public class TankAi : AiBase
         }
 
         tankController.MoveTo_xPos(xPos);
-        float cPos = 0f;
-        float cPosL = 0f;
+        float currentPos = 0f;
+        float lastPos = 0f;
         // Waits until the tank's position stops changing between two physics steps, taken as
         // arrival.
         do
         {
-            cPosL = tank.xTimePos;
+            lastPos = tank.xTimePos;
             yield return new WaitForFixedUpdate();
-            cPos = tank.xTimePos;
-        } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+            currentPos = tank.xTimePos;
+        } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
         Debug.Log("END : AI_MOVE_TO_X_POS");
         yield return new WaitForFixedUpdate();
     }
@@ -846,50 +846,50 @@ public class TankAi : AiBase
             {
                 Debug.Log("A .....T......B");
                 tankController.MoveTo_xPos(maxPos + 1f);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
                 yield return Util.FIXED_WAIT(UnityEngine.Random.Range(0.1f, 0.3f));
                 tankController.MoveTo_xPos(minPos - 1f);
-                cPos = 0f;
-                cPosL = 0f;
+                currentPos = 0f;
+                lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
             else if (minPos < myTimePos && maxPos < myTimePos)
             {
                 Debug.Log("A ............B..........T");
                 tankController.MoveTo_xPos(minPos);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
             else if (minPos > myTimePos && maxPos > myTimePos)
             {
                 Debug.Log("T.........A ............B");
                 tankController.MoveTo_xPos(maxPos);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
         }
 
@@ -1256,10 +1256,10 @@ public class TankAi : AiBase
             Match.OnReceviedChatMessage(ShareResource.ChatMessageToId(chatMessage));
         }
     }
-    List<string> list;
+    List<string> gunChoices;
     string GetAmmoForFireToEnamy()
     {
-        list = new List<string>();
+        gunChoices = new List<string>();
         int entries = 0;
 
         // The free gun is added only when the light gun costs more than current health; weights
@@ -1269,7 +1269,7 @@ public class TankAi : AiBase
             entries = (int)Mathf.Lerp(3, 1, _aI_Difficlty);
             for (int i = 0; i < entries; i++)
             {
-                list.Add(freeGun);
+                gunChoices.Add(freeGun);
             }
         }
 
@@ -1278,7 +1278,7 @@ public class TankAi : AiBase
         {
             for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
 
@@ -1287,7 +1287,7 @@ public class TankAi : AiBase
         {
             for (int i = 0; i < entries; i++)
             {
-                list.Add(mediumGun);
+                gunChoices.Add(mediumGun);
             }
         }
 
@@ -1296,18 +1296,18 @@ public class TankAi : AiBase
         {
             for (int i = 0; i < entries; i++)
             {
-                list.Add(heavyGun);
+                gunChoices.Add(heavyGun);
             }
         }
 
         Util.Randomize();
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     string GetGunForBank()
     {
         Util.Randomize();
-        list = new List<string>();
+        gunChoices = new List<string>();
         int entries = 0;
 
         // The drill gun holds 100 entries, so at difficulty 1 it is always chosen; at difficulty 0
@@ -1315,13 +1315,13 @@ public class TankAi : AiBase
         entries = (int)Mathf.Lerp(100, 100, _aI_Difficlty);
         for (int i = 0; i < entries; i++)
         {
-            list.Add(drillGun);
+            gunChoices.Add(drillGun);
         }
 
         entries = (int)Mathf.Lerp(5, 0, _aI_Difficlty);
         for (int i = 0; i < entries; i++)
         {
-            list.Add(freeGun);
+            gunChoices.Add(freeGun);
         }
 
         entries = (int)Mathf.Lerp(4, 0, _aI_Difficlty);
@@ -1329,10 +1329,10 @@ public class TankAi : AiBase
         {
             for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     public float GetMyHealthWeight()
@@ -1356,21 +1356,21 @@ public class TankAi : AiBase
     {
         Util.Randomize();
         int entries = 0;
-        list = new List<string>();
+        gunChoices = new List<string>();
         entries = (int)Mathf.Lerp(20, 40, _aI_Difficlty);
         for (int i = 0; i < entries; i++)
         {
-            list.Add(freeGun);
+            gunChoices.Add(freeGun);
         }
         entries = (int)Mathf.Lerp(5, 1, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
             for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     Vector3 lastEnamyPos = Vector3.zero;
