@@ -1278,8 +1278,8 @@ public class GameReferee : MonoBehaviour
 		Debug.Log("FirstTutorial 1");
 		Revolver.instance.GoToSlot(7);
 		Coroutine aimSimulation = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
-		TutorialManager.TutorialClass tutItem2 = TutorialManager.GetTutorialWithKey("Wellcom");
-		tutItem2.Start();
+		TutorialManager.TutorialClass tutItem = TutorialManager.GetTutorialWithKey("Wellcom");
+		tutItem.Start();
 		yield return new WaitForSecondsRealtime(0.2f);
 		yield return aimSimulation;
 		FireWayPreview fireWay = MakeFireWayPreview(leftTankController.ai.shootingSim);
@@ -1287,11 +1287,11 @@ public class GameReferee : MonoBehaviour
 		ControlPanel.p.DisableAll();
 		yield return Tutorial_TryAiming(fireWay);
 		UnityEngine.Object.Destroy(fireWay.gameObject);
-		tutItem2 = TutorialManager.GetTutorialWithKey("FireToOpponent");
-		tutItem2.Start();
+		tutItem = TutorialManager.GetTutorialWithKey("FireToOpponent");
+		tutItem.Start();
 		yield return Util.FIXED_WAIT(1.5f);
 		yield return Tutorial_TapToFire();
-		tutItem2.End();
+		tutItem.End();
 		FireController.ForceShow = false;
 		GameManager.SetCanUse(state: false);
 		ControlPanel.p.Close();
@@ -1310,17 +1310,17 @@ public class GameReferee : MonoBehaviour
 		ControlPanel.p.Open();
 		ControlPanel.p.DisableAll();
 		yield return new WaitForSeconds(1f);
-		tutItem2 = TutorialManager.GetTutorialWithKey("MoveMove");
-		tutItem2.Start();
+		tutItem = TutorialManager.GetTutorialWithKey("MoveMove");
+		tutItem.Start();
 		yield return Util.FIXED_WAIT(1.5f);
 		yield return Tutorial_MoveSlider();
-		tutItem2.End();
+		tutItem.End();
 		aimSimulation = StartCoroutine(GetLeftTank().ai.SimulateShooting(GetRightTank().transform.position, AiSimType.DontHitToMountAndBaloon, 0f));
 		ControlPanel.p.moveSlider.interactable = false;
 		GameManager.SetCanUse(state: false);
-		tutItem2 = TutorialManager.GetTutorialWithKey("SafedYourPosition");
-		tutItem2.Start();
-		while (!tutItem2.IsEnded())
+		tutItem = TutorialManager.GetTutorialWithKey("SafedYourPosition");
+		tutItem.Start();
+		while (!tutItem.IsEnded())
 		{
 			yield return new WaitForFixedUpdate();
 		}
@@ -1342,9 +1342,9 @@ public class GameReferee : MonoBehaviour
 		FireController.SetTutorialMode(isTut: false);
 		GameManager.SetCanUse(state: false);
 		yield return Tut_WaitForAllBullets();
-		tutItem2 = TutorialManager.GetTutorialWithKey("InGameWin");
-		tutItem2.Start();
-		while (!tutItem2.IsEnded())
+		tutItem = TutorialManager.GetTutorialWithKey("InGameWin");
+		tutItem.Start();
+		while (!tutItem.IsEnded())
 		{
 			yield return new WaitForFixedUpdate();
 		}
