@@ -115,7 +115,6 @@ public class TankAi : AiBase
 
         float rndDeltaAngle = Random.Range(1f, 1.1f);
 
-        var sTime = Time.fixedTime;
 
         float powerRnd_H_weight = Random.Range(0.3f, 8);
         float maxPower;
@@ -130,7 +129,6 @@ public class TankAi : AiBase
         }
 
         bool existProcess = false;
-        bool hasExitsProcess = !(type == AiSimType.DontHitToMount || type == AiSimType.Bank);
 
         rndDeltaAngle *= Mathf.Sign(toAngle - fromAngle);
         // Sweeps the barrel from fromAngle to toAngle in steps of 1 to 1.1 degrees; the step is
@@ -165,16 +163,16 @@ public class TankAi : AiBase
 
                     if (type == AiSimType.DontHitToMountAndBaloon || type == AiSimType.AirObject)
                     {
-                        Vector3 h2 = shootingSim.GetNearestHitPoint(headHill);
+                        Vector3 pathNearHill = shootingSim.GetNearestHitPoint(headHill);
                         // Rejects shots whose path passes below the hill top (plus a margin) when
                         // the hill lies between this tank and the target; the right-side check
                         // uses a larger 1-unit margin.
-                        if (startPoint.x < headHill.x && h2.y < (headHill.y + 0.4f) && headHill.x < targetPos.x)
+                        if (startPoint.x < headHill.x && pathNearHill.y < (headHill.y + 0.4f) && headHill.x < targetPos.x)
                         {
                             isAcceptable = false;
                         }
 
-                        if (startPoint.x > headHill.x && h2.y < (headHill.y + 1f) && headHill.x > targetPos.x)
+                        if (startPoint.x > headHill.x && pathNearHill.y < (headHill.y + 1f) && headHill.x > targetPos.x)
                         {
                             isAcceptable = false;
                         }
@@ -184,11 +182,11 @@ public class TankAi : AiBase
                     {
                         if (existBalloon == 1)
                         {
-                            Vector3 bCenter = shootingSim.GetNearestHitPoint(balloonPoint);
-                            float size = Vector3.Distance(bCenter, balloonPoint);
+                            Vector3 pathNearBalloon = shootingSim.GetNearestHitPoint(balloonPoint);
+                            float balloonDistance = Vector3.Distance(pathNearBalloon, balloonPoint);
                             // Any trajectory passing within 4 units of the balloon centre is
                             // rejected so the shell is not spent on the balloon.
-                            if (size < 4f)
+                            if (balloonDistance < 4f)
                             {
                                 isAcceptable = false;
                             }
@@ -580,14 +578,14 @@ public class TankAi : AiBase
 
             AI_STATES_CLASS selectState = null;
             float max = 0f;
-            foreach (AI_STATES_CLASS i in states)
+            foreach (AI_STATES_CLASS state in states)
             {
                 // Up to 5 percent jitter lets near-equal options swap between turns.
-                i.h *= Random.Range(0.95f, 1.05f);
-                if (i.h > max && i.h > 0f)
+                state.h *= Random.Range(0.95f, 1.05f);
+                if (state.h > max && state.h > 0f)
                 {
-                    max = i.h;
-                    selectState = i;
+                    max = state.h;
+                    selectState = state;
                 }
             }
 
@@ -717,31 +715,31 @@ public class TankAi : AiBase
         }
 
         tankController.MoveTo_xPos(xPos);
-        float cPos = 0f;
-        float cPosL = 0f;
+        float currentPos = 0f;
+        float lastPos = 0f;
         // Waits until the tank's position stops changing between two physics steps, taken as
         // arrival.
         do
         {
-            cPosL = tank.xTimePos;
+            lastPos = tank.xTimePos;
             yield return new WaitForFixedUpdate();
-            cPos = tank.xTimePos;
-        } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+            currentPos = tank.xTimePos;
+        } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
         Debug.Log("END : AI_MOVE_TO_X_POS");
         yield return new WaitForFixedUpdate();
     }
 
-    public IEnumerator AI_MOVE_TO_FORWARD(float p)
+    public IEnumerator AI_MOVE_TO_FORWARD(float distance)
     {
         yield return WAIT_A();
         float pos = tank.xTimePos;
         if (tank.sessionPosition == SessionPosition.Left)
         {
-            pos += p;
+            pos += distance;
         }
         else
         {
-            pos -= p;
+            pos -= distance;
         }
 
         yield return AI_MOVE_TO_X_POS(pos);
@@ -754,17 +752,17 @@ public class TankAi : AiBase
         yield return AI_MOVE_TO_X_POS(pos);
     }
 
-    public IEnumerator AI_MOVE_TO_BACKWARD(float p)
+    public IEnumerator AI_MOVE_TO_BACKWARD(float distance)
     {
         yield return WAIT_B();
         float pos = tankController.GetTank().xTimePos;
         if (tank.sessionPosition == SessionPosition.Left)
         {
-            pos -= p;
+            pos -= distance;
         }
         else
         {
-            pos += p;
+            pos += distance;
         }
 
         yield return AI_MOVE_TO_X_POS(pos);
@@ -792,17 +790,17 @@ public class TankAi : AiBase
             max = +10000f,
         };
 
-        foreach (AreaBullet i in AreaBullet.instances)
+        foreach (AreaBullet areaBullet in AreaBullet.instances)
         {
             // An area bullet wholly to one side narrows the free interval's bound on that side.
             // Bounds start at plus and minus 10000.
-            if (base.transform.position.x + tank.circleSize < i.transform.position.x - i.finalSize)
+            if (base.transform.position.x + tank.circleSize < areaBullet.transform.position.x - areaBullet.finalSize)
             {
-                area.max = Mathf.Min(area.max, i.transform.position.x - i.finalSize);
+                area.max = Mathf.Min(area.max, areaBullet.transform.position.x - areaBullet.finalSize);
             }
-            else if (base.transform.position.x - tank.circleSize > i.transform.position.x + i.finalSize)
+            else if (base.transform.position.x - tank.circleSize > areaBullet.transform.position.x + areaBullet.finalSize)
             {
-                area.min = Mathf.Max(area.min, i.transform.position.x + i.finalSize);
+                area.min = Mathf.Max(area.min, areaBullet.transform.position.x + areaBullet.finalSize);
             }
         }
 
@@ -815,13 +813,13 @@ public class TankAi : AiBase
         yield return WAIT_B();
         float minPos = 1000000f;
         float maxPos = -100000f;
-        bool flag = false;
-        SessionPosition s = tankController.GetTank().sessionPosition;
+        bool coinOnMySide = false;
+        SessionPosition mySide = tankController.GetTank().sessionPosition;
         Vector3 headHillPoint = GameManager.P.headHill.position;
-        foreach (GCoin i in GameReferee.P.gCoins)
+        foreach (GCoin coin in GameReferee.P.gCoins)
         {
-            float xPos = i.transform.position.x;
-            if ((s == SessionPosition.Left && i.transform.position.x < headHillPoint.x) || (s == SessionPosition.Right && i.transform.position.x > headHillPoint.x))
+            float xPos = coin.transform.position.x;
+            if ((mySide == SessionPosition.Left && coin.transform.position.x < headHillPoint.x) || (mySide == SessionPosition.Right && coin.transform.position.x > headHillPoint.x))
             {
                 if (minPos > xPos)
                 {
@@ -831,7 +829,7 @@ public class TankAi : AiBase
                 {
                     maxPos = xPos;
                 }
-                flag = true;
+                coinOnMySide = true;
             }
         }
         AreaClass area = AreaBulletSafeArea();
@@ -839,7 +837,7 @@ public class TankAi : AiBase
         minPos = Mathf.Max(minPos, area.min);
         maxPos = Mathf.Min(maxPos, area.max);
 
-        if (flag)
+        if (coinOnMySide)
         {
             float myTimePos = tankController.GetTank().xTimePos;
             // Tank between coins: drives one unit past the far end, then one past the near end to
@@ -848,50 +846,50 @@ public class TankAi : AiBase
             {
                 Debug.Log("A .....T......B");
                 tankController.MoveTo_xPos(maxPos + 1f);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
                 yield return Util.FIXED_WAIT(UnityEngine.Random.Range(0.1f, 0.3f));
                 tankController.MoveTo_xPos(minPos - 1f);
-                cPos = 0f;
-                cPosL = 0f;
+                currentPos = 0f;
+                lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
             else if (minPos < myTimePos && maxPos < myTimePos)
             {
                 Debug.Log("A ............B..........T");
                 tankController.MoveTo_xPos(minPos);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
             else if (minPos > myTimePos && maxPos > myTimePos)
             {
                 Debug.Log("T.........A ............B");
                 tankController.MoveTo_xPos(maxPos);
-                float cPos = 0f;
-                float cPosL = 0f;
+                float currentPos = 0f;
+                float lastPos = 0f;
                 do
                 {
-                    cPosL = tankController.GetTank().xTimePos;
+                    lastPos = tankController.GetTank().xTimePos;
                     yield return new WaitForFixedUpdate();
-                    cPos = tankController.GetTank().xTimePos;
-                } while (Mathf.Abs(cPosL - cPos) > 0.0001f);
+                    currentPos = tankController.GetTank().xTimePos;
+                } while (Mathf.Abs(lastPos - currentPos) > 0.0001f);
             }
         }
 
@@ -912,7 +910,7 @@ public class TankAi : AiBase
         Debug.Log("START : AI_FIRE_TO_TANK");
         SetGun(GetAmmoForFireToEnamy());
         // Gives the bot one to three extra repositions before it fires regardless of the result.
-        int timeOut = (int)Mathf.Lerp((float)Random.Range(1, 3), (float)Random.Range(2, 4), _aI_Difficlty);
+        int timeOut = (int)Mathf.Lerp(Random.Range(1, 3), Random.Range(2, 4), _aI_Difficlty);
         bool isFire = false;
         float misstake = ShareResource.instance.aiData.DifficultyToOffsetPosition(_aI_Difficlty);
         do
@@ -979,13 +977,13 @@ public class TankAi : AiBase
     {
         yield return Util.FIXED_WAIT(Random.Range(1f, 2f));
     }
-    public IEnumerator WAIT(float a)
+    public IEnumerator WAIT(float seconds)
     {
-        yield return Util.FIXED_WAIT(a);
+        yield return Util.FIXED_WAIT(seconds);
     }
-    public IEnumerator WAIT(float a, float b)
+    public IEnumerator WAIT(float min, float max)
     {
-        yield return Util.FIXED_WAIT(Random.Range(a, b));
+        yield return Util.FIXED_WAIT(Random.Range(min, max));
     }
 
     public IEnumerator AI_FIRE_TO_SMALL_BANK()
@@ -1131,7 +1129,7 @@ public class TankAi : AiBase
 
                 // Fake adjustments widen toward the final try, then the last one snaps exactly to
                 // the stored solution.
-                float w = Mathf.Clamp01((float)i / (float)tryCount);
+                float spread = Mathf.Clamp01((float)i / tryCount);
 
                 float angle;
                 float power;
@@ -1144,8 +1142,8 @@ public class TankAi : AiBase
                 else
                 {
                     tank.enterpolateTimerSource += Random.Range(0.05f, 0.1f);
-                    angle = targetAngle + Random.Range(-10f, 10f) * changeTlorance * w;
-                    power = targetPower + Random.Range(-0.4f, 0.4f) * changeTlorance * w;
+                    angle = targetAngle + Random.Range(-10f, 10f) * changeTlorance * spread;
+                    power = targetPower + Random.Range(-0.4f, 0.4f) * changeTlorance * spread;
                 }
 
                 power = Mathf.Clamp(power, 0.2f, 1f);
@@ -1178,28 +1176,28 @@ public class TankAi : AiBase
 
     }
 
-    void OnDamaged(float a)
+    void OnDamaged(float damage)
     {
         if (isBot)
         {
-            onLastDamaged = Mathf.Abs(a);
+            onLastDamaged = Mathf.Abs(damage);
             // Chat lines on damage fire only off-turn with a 15 percent chance; the damage amount
             // is then passed to the opponent's AI.
-            if (!IsMyTurn() && GetCoinsToWeight(Mathf.Abs(a)) > 0.06f && AIRandomSucess(15))
+            if (!IsMyTurn() && GetCoinsToWeight(Mathf.Abs(damage)) > 0.06f && AIRandomSucess(15))
             {
                 SendChatMessage(Random.Range(4f, 8f), "1,12", "1,4", "0,1", "0,20", "1,21");
             }
         }
 
-        GetEnamyTank().controller.ai.OnEnamyDamage(a);
+        GetEnamyTank().controller.ai.OnEnamyDamage(damage);
 
     }
 
-    void OnEnamyDamage(float a)
+    void OnEnamyDamage(float damage)
     {
         if (isBot)
         {
-            if (IsMyTurn() && GetCoinsToWeight(Mathf.Abs(a)) > 0.06f && AIRandomSucess(15))
+            if (IsMyTurn() && GetCoinsToWeight(Mathf.Abs(damage)) > 0.06f && AIRandomSucess(15))
             {
                 SendChatMessage(Random.Range(4f, 8f), "0,3", "0,4", "1,2", "0,11", "0,14", "0,19");
             }
@@ -1210,10 +1208,10 @@ public class TankAi : AiBase
     public void OnReceivedMessage(string id)
     {
         Debug.Log("CC");
-        ChatMessage cM = ShareResource.IdToChatMessage(id);
-        if (cM != null)
+        ChatMessage chatMessage = ShareResource.IdToChatMessage(id);
+        if (chatMessage != null)
         {
-            lastChatMessage = cM;
+            lastChatMessage = chatMessage;
             StopCoroutine("_OnReceivedMessage");
             StartCoroutine("_OnReceivedMessage");
         }
@@ -1239,14 +1237,14 @@ public class TankAi : AiBase
     }
     void SendChatMessage(string id, float delay = 0f)
     {
-        ChatMessage cM = ShareResource.IdToChatMessage(id);
-        if (cM != null)
+        ChatMessage chatMessage = ShareResource.IdToChatMessage(id);
+        if (chatMessage != null)
         {
-            StartCoroutine(_SendChatMessage(cM, delay));
+            StartCoroutine(_SendChatMessage(chatMessage, delay));
         }
     }
     float lastChatTime = -100f;
-    IEnumerator _SendChatMessage(ChatMessage cM, float delay)
+    IEnumerator _SendChatMessage(ChatMessage chatMessage, float delay)
     {
         // A message is sent only if 20 to 40 seconds of unscaled time have passed since the last
         // one; others are dropped, not queued.
@@ -1255,86 +1253,86 @@ public class TankAi : AiBase
             lastChatTime = Time.unscaledTime;
             yield return new WaitForSecondsRealtime(delay);
             yield return PING_PONG();
-            Match.OnReceviedChatMessage(ShareResource.ChatMessageToId(cM));
+            Match.OnReceviedChatMessage(ShareResource.ChatMessageToId(chatMessage));
         }
     }
-    List<string> list;
+    List<string> gunChoices;
     string GetAmmoForFireToEnamy()
     {
-        list = new List<string>();
-        int c = 0;
+        gunChoices = new List<string>();
+        int entries = 0;
 
         // The free gun is added only when the light gun costs more than current health; weights
         // favour heavy (40..50) and medium (25..40) guns.
         if (!CanUseGun(lightGun))
         {
-            c = (int)Mathf.Lerp(3, 1, _aI_Difficlty);
-            for (int i = 0; i < c; i++)
+            entries = (int)Mathf.Lerp(3, 1, _aI_Difficlty);
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(freeGun);
+                gunChoices.Add(freeGun);
             }
         }
 
-        c = (int)Mathf.Lerp(5, 6, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(5, 6, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
 
-        c = (int)Mathf.Lerp(25, 40, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(25, 40, _aI_Difficlty);
         if (CanUseGun(mediumGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(mediumGun);
+                gunChoices.Add(mediumGun);
             }
         }
 
-        c = (int)Mathf.Lerp(40, 50, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(40, 50, _aI_Difficlty);
         if (CanUseGun(heavyGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(heavyGun);
+                gunChoices.Add(heavyGun);
             }
         }
 
         Util.Randomize();
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     string GetGunForBank()
     {
         Util.Randomize();
-        list = new List<string>();
-        int c = 0;
+        gunChoices = new List<string>();
+        int entries = 0;
 
         // The drill gun holds 100 entries, so at difficulty 1 it is always chosen; at difficulty 0
         // it is about 100 of 109.
-        c = (int)Mathf.Lerp(100, 100, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        entries = (int)Mathf.Lerp(100, 100, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
-            list.Add(drillGun);
+            gunChoices.Add(drillGun);
         }
 
-        c = (int)Mathf.Lerp(5, 0, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        entries = (int)Mathf.Lerp(5, 0, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
-            list.Add(freeGun);
+            gunChoices.Add(freeGun);
         }
 
-        c = (int)Mathf.Lerp(4, 0, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(4, 0, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     public float GetMyHealthWeight()
@@ -1357,22 +1355,22 @@ public class TankAi : AiBase
     string GetGunForHeli()
     {
         Util.Randomize();
-        int c = 0;
-        list = new List<string>();
-        c = (int)Mathf.Lerp(20, 40, _aI_Difficlty);
-        for (int i = 0; i < c; i++)
+        int entries = 0;
+        gunChoices = new List<string>();
+        entries = (int)Mathf.Lerp(20, 40, _aI_Difficlty);
+        for (int i = 0; i < entries; i++)
         {
-            list.Add(freeGun);
+            gunChoices.Add(freeGun);
         }
-        c = (int)Mathf.Lerp(5, 1, _aI_Difficlty);
+        entries = (int)Mathf.Lerp(5, 1, _aI_Difficlty);
         if (CanUseGun(lightGun))
         {
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < entries; i++)
             {
-                list.Add(lightGun);
+                gunChoices.Add(lightGun);
             }
         }
-        return list[Random.Range(0, list.Count)];
+        return gunChoices[Random.Range(0, gunChoices.Count)];
     }
 
     Vector3 lastEnamyPos = Vector3.zero;
@@ -1413,12 +1411,12 @@ public class TankAi : AiBase
 
     bool ExistCoinInMyGround()
     {
-        bool flag = false;
-        SessionPosition s = tankController.GetTank().sessionPosition;
+        bool exists = false;
+        SessionPosition mySide = tankController.GetTank().sessionPosition;
         Vector3 headHillPoint = GameManager.P.headHill.position;
         float limLeft;
         float limRight;
-        if (s == SessionPosition.Left)
+        if (mySide == SessionPosition.Left)
         {
             limLeft = GameResourceManager.P.tankMoveLeft_LimLeft.position.x;
             limRight = GameResourceManager.P.tankMoveLeft_LimRight.position.x;
@@ -1428,18 +1426,18 @@ public class TankAi : AiBase
             limLeft = GameResourceManager.P.tankMoveRight_LimLeft.position.x;
             limRight = GameResourceManager.P.tankMoveRight_LimRight.position.x;
         }
-        foreach (GCoin i in GameReferee.P.gCoins)
+        foreach (GCoin coin in GameReferee.P.gCoins)
         {
-            float xPos = i.transform.position.x;
+            float xPos = coin.transform.position.x;
             // Coins within one unit of either limit of own range are ignored.
             if (limLeft + 1f < xPos && xPos < limRight - 1f)
             {
-                flag = true;
+                exists = true;
                 break;
             }
         }
 
-        return flag;
+        return exists;
     }
     SessionPosition GetMySessionPosition()
     {
@@ -1461,16 +1459,16 @@ public class TankAi : AiBase
     }
     public Tank GetMyTank()
     {
-        Tank enamy = null;
+        Tank myTank = null;
         if (tankController.GetTank().sessionPosition == SessionPosition.Left)
         {
-            enamy = GameReferee.P.GetLeftTank().GetTank();
+            myTank = GameReferee.P.GetLeftTank().GetTank();
         }
         else
         {
-            enamy = GameReferee.P.GetRightTank().GetTank();
+            myTank = GameReferee.P.GetRightTank().GetTank();
         }
-        return enamy;
+        return myTank;
     }
 
     public float GetNearestDistance(Vector3 target)
